@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace cyderel
+{
+    public class Sound_op : MonoBehaviour
+    {
+        private static volatile Sound_op instance = null; //声明一个实例  
+        private static object lockHelper = new object(); //声明一块（锁、小黑屋、厕所）  
+
+        public static int cancall = 0;
+        public static string test = string.Empty;
+        public static Sound_op Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    cancall = 0;
+                    //分开判断可以提高效率，避免每次都进入该区域（类似厕所）排队  
+                    lock (lockHelper) //厕所门口排队  
+                    {
+                        if (instance == null) //双保险（开门看下，确认里面没人，或者说加塞）  
+                        {
+                            instance = new Sound_op();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+
+        private static GameObject uiObj;
+        public static void active()
+        {
+            if (cancall == 0)
+            {
+                AttributeUI.Instance.SetSound(null);
+            }
+        }
+
+        public static void inactive()
+        {
+            cancall = 0;
+            GameObject.Destroy(uiObj);
+        }
+
+    }
+}

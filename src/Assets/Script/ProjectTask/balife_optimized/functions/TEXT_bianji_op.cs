@@ -1,0 +1,68 @@
+using UnityEngine;
+using sysdef;
+using platform;
+
+
+using UnityEngine.UI;
+
+
+namespace cyderel
+{
+    public class TEXT_bianji_op : MonoBehaviour
+    {
+
+        private static volatile TEXT_bianji_op instance = null; //声明一个实例  
+        private static object lockHelper = new object(); //声明一块（锁、小黑屋、厕所）  
+
+        public static int cancall = 0;
+        public static string test = string.Empty;
+        public static TEXT_bianji_op Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    cancall = 0;
+                    //分开判断可以提高效率，避免每次都进入该区域（类似厕所）排队  
+                    lock (lockHelper) //厕所门口排队  
+                    {
+                        if (instance == null) //双保险（开门看下，确认里面没人，或者说加塞）  
+                        {
+                            instance = new TEXT_bianji_op();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+
+
+        private static GameObject go;
+        private static string _xmlPath;
+        
+        public static void active()
+        {
+            if (cancall == 0)
+            {
+
+                AttributeUI.Instance.SetText(null);
+
+            }
+        }
+
+        private void OnDestroy()
+        {
+            cancall = 0;
+        }
+
+        public static void inactive()
+        {
+            cancall = 0;
+            GameObject.Destroy(go);
+
+        }
+
+
+
+    }
+}
