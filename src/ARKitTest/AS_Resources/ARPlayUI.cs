@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.XR.iOS;
 
 public class ARPlayUI : MonoBehaviour
 {

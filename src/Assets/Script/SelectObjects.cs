@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using VF;
-using Vision;
 public class SelectObjects : MonoBehaviour
 {
     public Material rectMat;//画框的材质

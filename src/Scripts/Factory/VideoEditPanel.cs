@@ -3,8 +3,6 @@ using System.Collections;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 using DG.Tweening;
-using LuaFramework;
-using Plus;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.Networking;

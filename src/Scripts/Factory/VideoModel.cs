@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using LuaFramework;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using StoryTeller;
 using DG.Tweening;
 public class RotationNode : MonoBehaviour {
     public static RotationNode instance;

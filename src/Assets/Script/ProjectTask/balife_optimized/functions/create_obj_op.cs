@@ -1,6 +1,4 @@
 using UnityEngine;
-using sysdef;
-using platform;
 
 namespace cyderel
 {

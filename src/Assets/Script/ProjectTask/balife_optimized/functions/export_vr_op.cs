@@ -1,9 +1,7 @@
 using UnityEngine;
-using sysdef;
-using platform;
 using UnityEngine.Events;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 using UnityEngine.UI;
 using DG.Tweening;
