@@ -30,9 +30,40 @@ public sealed class World : IDisposable
         Debug.Lines.Clear();
     }
 
+    public Server.ProductServer Server;
+
+    // Starts the server stand-in on a free port with a copy of its data, and points the copied tables at it.
+    public Server.ProductServer StartServer()
+    {
+        string data = Path.Combine(Temp, "server");
+        Copy(Path.Combine(Root, "stubs", "Server", "data"), data);
+        Server = new Server.ProductServer(0, data);
+        Server.Start();
+        string table = Path.Combine(Data, "StreamingAssets", "Table", "GameTable.txt");
+        File.WriteAllText(table, File.ReadAllText(table).Replace("http://127.0.0.1:8765", Server.Url));
+        return Server;
+    }
+
+    // Adds an account to the server's data: permissions as "parent/name" pairs.
+    public void AddAccount(string user, string password, string roleCode = "user", int? days = null, params string[] permissions)
+    {
+        string file = Path.Combine(Server.DataFolder, "accounts.json");
+        var list = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(file));
+        var perms = new Newtonsoft.Json.Linq.JArray();
+        foreach (string p in permissions)
+            perms.Add(new Newtonsoft.Json.Linq.JObject { ["perent_name"] = p.Split('/')[0], ["name"] = p.Split('/')[1] });
+        list.Add(new Newtonsoft.Json.Linq.JObject
+        {
+            ["username"] = user, ["password"] = password, ["nickName"] = user, ["phone"] = null, ["eMail"] = null,
+            ["roleCode"] = roleCode, ["days"] = days, ["permission"] = perms
+        });
+        File.WriteAllText(file, list.ToString());
+    }
+
     public void Dispose()
     {
         Engine.Reset();
+        if (Server != null) Server.Stop();
         try { Directory.Delete(Temp, true); } catch (IOException) { }
     }
 

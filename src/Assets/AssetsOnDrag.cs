@@ -428,6 +428,7 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             {
                 gameObj.tag = "Texture";
             }
+            gameObj.layer = 8;
             ParentObj.Instance.SetParent(null, gameObj);
             gameObj.transform.rotation = Quaternion.Euler(Vector3.zero);
             gameObj.AddComponent<OBJ>().objPath = objIP;
@@ -459,7 +460,6 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
                 }
             });
             StartScript.insert_value(gameObj, "name", name);
-            gameObj.layer = 8;
         }
         else
         {

@@ -46,6 +46,7 @@ namespace cyderel
         {
             cancall = 0;
         }
+        public static void create() { }
         public static string test = string.Empty;
         public static int cancall = 0;//防止频繁触发调用函数
         static GameObject uiObj;

@@ -59,6 +59,12 @@ namespace UnityEngine
             }
         }
         public void LoadImageIntoTexture(Texture2D tex) { if (m_done) tex.LoadImage(m_bytes); }
+        // Sound is not decoded: a clip named after the file, ten seconds long, as the video stand-in gives.
+        public AudioClip GetAudioClip(bool threeD)
+        {
+            if (!m_done || m_error != null) return null;
+            return AudioClip.Create(System.IO.Path.GetFileNameWithoutExtension(url), 441000, 2, 44100, false);
+        }
 
         // The bundle read from the downloaded view; the same object on every call.
         public AssetBundle assetBundle

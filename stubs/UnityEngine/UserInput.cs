@@ -125,7 +125,7 @@ namespace UnityEngine.EventSystems
         {
             var sb = new StringBuilder();
             if (root != null) Write(sb, root, 0);
-            else foreach (GameObject r in Engine.Roots) if (r.activeInHierarchy) Write(sb, r.transform, 0);
+            else foreach (GameObject r in Engine.Roots) if (r.activeInHierarchy && (r.hideFlags & HideFlags.HideInHierarchy) == 0) Write(sb, r.transform, 0);
             return sb.ToString();
         }
 

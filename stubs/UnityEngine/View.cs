@@ -118,6 +118,9 @@ namespace UnityEngine
             lock (s_types)
             {
                 if (s_types.TryGetValue(name, out var t)) return t;
+                foreach (var a in AppDomain.CurrentDomain.GetAssemblies().ToList())
+                    foreach (var r in a.GetReferencedAssemblies())
+                        try { Assembly.Load(r); } catch (Exception) { }
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     Type[] types;

@@ -298,6 +298,7 @@ public class AttributeUI : MonoBehaviour {
 
         //设置id
         SetID(obj);
+        addObj = obj;
 
         foreach (Transform t in prefabGrid.transform)
         {
@@ -313,7 +314,7 @@ public class AttributeUI : MonoBehaviour {
                         if (obj.GetComponent<AddRot>() != null)
                         {
                             tt.gameObject.SetActive(true);
-                            obj.GetComponent<AddRot>().Set(tt.transform.Find("Rotate(Clone)").GetComponent<ui_rotate>());
+                            obj.GetComponent<AddRot>().Set(tt.transform.Find("Rotate").GetComponent<ui_rotate>());
                         }
                     }
 
@@ -322,7 +323,7 @@ public class AttributeUI : MonoBehaviour {
                         if (obj.GetComponent<AddSca>() != null)
                         {
                             tt.gameObject.SetActive(true);
-                            obj.GetComponent<AddSca>().Set(tt.transform.Find("Zoom(Clone)").GetComponent<ui_zoom>());
+                            obj.GetComponent<AddSca>().Set(tt.transform.Find("Zoom").GetComponent<ui_zoom>());
                         }
                     }
 
@@ -331,7 +332,7 @@ public class AttributeUI : MonoBehaviour {
                         if (obj.GetComponent<AddPos>() != null)
                         {
                             tt.gameObject.SetActive(true);
-                            obj.GetComponent<AddPos>().Set(tt.transform.Find("Move(Clone)").GetComponent<Test_>());
+                            obj.GetComponent<AddPos>().Set(tt.transform.Find("Move").GetComponent<Test_>());
                         }
                     }
                 }

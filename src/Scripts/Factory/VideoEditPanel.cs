@@ -161,6 +161,7 @@ public class VideoEditPanel : MonoBehaviour
         if (trigger_auto.isOn)
         {
             triggerType = VideoTriggerType.Auto;
+            operationVideoModel.trigger = VideoTriggerType.Auto;
             input_objectID.interactable = false;
         }
     }
@@ -310,6 +311,7 @@ public class VideoEditPanel : MonoBehaviour
     {
         if (toggle_loop.isOn)
         {
+            operationVideoModel.isLoop = true;
         }
         else
         {

@@ -503,9 +503,9 @@ public class ColorWindow : MonoBehaviour
 
         }
 
-        input_R.text = (col.r * 255).ToString("f2");
-        input_G.text = (col.g * 255).ToString("f2");
-        input_B.text = (col.b * 255).ToString("f2");
+        input_R.text = ((int)(col.r * 255)).ToString();
+        input_G.text = ((int)(col.g * 255)).ToString();
+        input_B.text = ((int)(col.b * 255)).ToString();
         float c = col.a*255;
 		input_A.text =string.Empty+( int )c;
         previewImage.color = new Color(col.r, col.g, col.b, col.a);

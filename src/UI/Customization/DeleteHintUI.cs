@@ -52,7 +52,7 @@ public class DeleteHintUI : MonoBehaviour
     {
         if (isInit)
         {
-            System.IO.Directory.Delete(_path, true);
+            if (System.IO.File.Exists(_path)) System.IO.File.Delete(_path); else System.IO.Directory.Delete(_path, true);
 
             if (_type == "图片")
             {
@@ -75,6 +75,7 @@ public class DeleteHintUI : MonoBehaviour
         _type = type;
 
         parentGO.SetActive(true);
+        parentGO.transform.localScale = Vector3.one;
 
         //设置在最上层
         parentGO.transform.SetSiblingIndex(parentGO.transform.parent.childCount);

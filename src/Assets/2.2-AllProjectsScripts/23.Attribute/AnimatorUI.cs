@@ -112,6 +112,8 @@ public class AnimatorUI : MonoBehaviour
 
 		deleteButton.onClick.AddListener(delegate ()
 		{
+			UICreateXml.CreateInstance().deleteXml(ARCompileUI.Instance.videoButDic[textureObj].Type);
+			ARCompileUI.Instance.attributeObjList.Remove(textureObj);
 			ARCompileUI.Instance.videoButDic.Remove(textureObj);
 			Destroy(textureObj);
 			AttributeUI.Instance.SetARButtonAnimator(null);

@@ -10,7 +10,7 @@ void Start () {
         _a("sd.global_Singleton", "bb", new object[]{"22323"});
         _a("sd.global_Singleton", "bbs", null);
     }
-    public static void _a (string classname,string methed,object[] obj) {
+    public static void _a (string classname,string methed,object[] obj = null) {
         is_state = false;
         foreach (string str in strList)
         {
@@ -25,6 +25,7 @@ void Start () {
         System.Type type = Assembly.GetExecutingAssembly().GetType(classname);
         type.GetMethod(methed).Invoke(null,obj);
     }
+    public static void InvokeStatic(string classname, string methed, object[] obj = null) { _a(classname, methed, obj); }
    
     public static void _reset (string classname,string methed,int obj) {
         System.Type type = Assembly.GetExecutingAssembly().GetType(classname);
@@ -34,6 +35,7 @@ void Start () {
                 properties[i].SetValue(properties[i],obj,null);
             }
         }
+        FieldInfo f = type.GetField(methed); if (f != null) f.SetValue(null, obj);
     }
 
     // Update is called once per frame

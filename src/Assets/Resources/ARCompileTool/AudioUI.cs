@@ -85,6 +85,8 @@ public class AudioUI : MonoBehaviour
         // 删除选项
         deleteButton.onClick.AddListener(() =>
         {
+            UICreateXml.CreateInstance().deleteXml(ARCompileUI.Instance.musicButDic[textureObj].Type);
+            ARCompileUI.Instance.attributeObjList.Remove(textureObj);
             ARCompileUI.Instance.musicButDic.Remove(textureObj);
             Destroy(textureObj);
             AttributeUI.Instance.SetARButtonAudio(null);

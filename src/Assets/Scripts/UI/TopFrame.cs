@@ -280,8 +280,8 @@ public class TopFrame : MonoBehaviour
         for (int i = 0; i < MainManager.Instance.graphList.Count; i++)
         {
             Graph graph = MainManager.Instance.graphList[i];
-            graph.Container.GetComponent<RectTransform>().sizeDelta = new Vector2(graph.data.width, graph.data.height);
-            graph.transform.localPosition = new Vector3(graph.data.x, graph.data.y);
+            graph.Container.GetComponent<RectTransform>().sizeDelta = new Vector2((float)graph.data.width, (float)graph.data.height);
+            graph.transform.localPosition = new Vector3((float)graph.data.x, (float)graph.data.y);
             graph.transform.localScale = Vector3.one;
         }
 
@@ -340,7 +340,7 @@ public class TopFrame : MonoBehaviour
                 component.graph = graph;
                 graph.Container.componentList.Add(component);
             }
-            component.transform.localPosition = new Vector3(component.data.x, component.data.y);
+            component.transform.localPosition = new Vector3((float)component.data.x, (float)component.data.y);
         }
 
         //由于先添加Line再添加Graph，会一开始就出线，因此在最后设置线为不显示。
@@ -389,6 +389,7 @@ public class TopFrame : MonoBehaviour
         {
             item.Delete();
         }
+        deleteList.Clear();
         JudgeNodes();
         Prompt.Instance.Show("加载成功！", 2.5f);
     }

@@ -42,10 +42,10 @@ public class all_project : MonoBehaviour
     public Image sceneNameImage1;
     public Image sceneNameImage2;
 
-    public static string btn_path;
-    public static string btn_pathorname;
-    public static string nickName;
-    public static string userId;
+    public static string btn_path { get { return EditProjectUI.btn_path; } set { EditProjectUI.btn_path = value; } }
+    public static string btn_pathorname { get { return EditProjectUI.btn_pathorname; } set { EditProjectUI.btn_pathorname = value; } }
+    public static string nickName { get { return LoginAccountUI.nickName; } set { LoginAccountUI.nickName = value; } }
+    public static string userId { get { return LoginAccountUI.userId; } set { LoginAccountUI.userId = value; } }
     private ArrayList arrlist = new ArrayList();
 
     private string[] s;
@@ -312,7 +312,7 @@ public class all_project : MonoBehaviour
         {
             /*项目选择按钮*/
             btn_path = EventSystem.current.currentSelectedGameObject.transform.FindChild("Select_project_window_Btn_path").
-                       GetComponent<Text>().text.Replace("\\", "/");
+                       GetComponent<Text>().text.Replace("\\", "/") + "/";
             btn_pathorname = btn_path +
                              EventSystem.current.currentSelectedGameObject.transform.FindChild("Select_project_window_Btn_name").
                        GetComponent<Text>().text.Replace("\\", "/");
@@ -566,7 +566,7 @@ public class all_project : MonoBehaviour
                         case "10001":
                             _error.transform.Find("Text").GetComponent<Text>().text = "对不起，您输入用户名/密码错误！";
                             break;
-                        case "10003 ":
+                        case "10003":
                             _error.transform.Find("Text").GetComponent<Text>().text = "用户名为空/对不起，您输入用户名和密码！";
                             break;
                         case "10004":

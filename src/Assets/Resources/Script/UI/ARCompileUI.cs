@@ -200,19 +200,19 @@ public class ARCompileUI : MonoBehaviour
         attributeObjList.Remove(go);
         if (go.name.IndexOf("LinkButton") == 0)
         {
-            AttributeUI.Instance.SetARButtonLink();
+            AttributeUI.Instance.SetARButtonLink(null);
         }
         else if (go.name.IndexOf("VideoButton") == 0)
         {
-            AttributeUI.Instance.SetARButtonAnimator();
+            AttributeUI.Instance.SetARButtonAnimator(null);
         }
         else if (go.name.IndexOf("TextButton") == 0)
         {
-            AttributeUI.Instance.SetARButtonText();
+            AttributeUI.Instance.SetARButtonText(null);
         }
         else if (go.name.IndexOf("MusicButton") == 0)
         {
-            AttributeUI.Instance.SetARButtonAudio();
+            AttributeUI.Instance.SetARButtonAudio(null);
         }
         else if (go.name.IndexOf("ContentImage") == 0)
         {
@@ -229,7 +229,7 @@ public class ARCompileUI : MonoBehaviour
                     }
                 }
             }
-            AttributeUI.Instance.SetARContainer();
+            AttributeUI.Instance.SetARContainer(null);
         }
     }
     #region 添加
@@ -494,7 +494,7 @@ public class ARCompileUI : MonoBehaviour
         uiXmlData.Size = gameObject.GetComponent<Image>().rectTransform.sizeDelta;
         uiXmlData.Type = "AR";
         uiXmlData.VolumeValue = backAlphaSlider.value;
-        UICreateXml.CreateInstance().UpdateXml(parentGO.name, uiXmlData);
+        UICreateXml.CreateInstance().UpdateXml(parentGO.name, uiXmlData, false);
         foreach (var item in attributeObjList)
         {
             if (item.name.IndexOf("LinkButton") == 0)

@@ -83,10 +83,10 @@ namespace cyderel
                 rect.offsetMax = new Vector2(0, 0);
                 rect.offsetMin = new Vector2(0, 0);
                 //动画打开
-                cyderel.StartScript.insert_value(uiObj, "needsave", "true");
-                cyderel.StartScript.insert_value(uiObj, "uuid", Guid.NewGuid().ToString());
-                cyderel.StartScript.insert_value(uiObj, "synchro", "false");
-                cyderel.StartScript.insert_value(uiObj, "name", uiObj.name);
+                StartScript.insert_value(uiObj, "needsave", "true");
+                StartScript.insert_value(uiObj, "uuid", Guid.NewGuid().ToString());
+                StartScript.insert_value(uiObj, "synchro", "false");
+                StartScript.insert_value(uiObj, "name", uiObj.name);
                 uiObj.GetComponent<ARPlayUI>().Init();
                 HierarchyUI.Instance.topFrameButton.enabled = false;
                 Hitinfo.is_Play = PlayType.play;

@@ -46,10 +46,10 @@ namespace cyderel
                 cancall = 1;
                 //AB包载入
                 uiObj = AssetBundleManager.Instance.GetName("ARUI");
-                cyderel.StartScript.insert_value(uiObj, "needsave", "true");
-                cyderel.StartScript.insert_value(uiObj, "uuid", Guid.NewGuid().ToString());
-                cyderel.StartScript.insert_value(uiObj, "synchro", "false");
-                cyderel.StartScript.insert_value(uiObj, "name", uiObj.name);
+                StartScript.insert_value(uiObj, "needsave", "true");
+                StartScript.insert_value(uiObj, "uuid", Guid.NewGuid().ToString());
+                StartScript.insert_value(uiObj, "synchro", "false");
+                StartScript.insert_value(uiObj, "name", uiObj.name);
                 if (EditProjectUI.is_mr == true)
                     uiObj.transform.localScale = Vector3.one;
                 else

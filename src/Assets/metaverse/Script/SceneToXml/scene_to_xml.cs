@@ -427,7 +427,7 @@ public class scene_to_xml : MonoBehaviour {
                             model_list.Add(str);
                         }
                     }
-				string name = get_field_value(node.transform.GetChild(i).gameObject,"namedes:");
+				string name = get_field_value(node.transform.GetChild(i).gameObject,"name");
 				if(name != string.Empty)
 				{
 					node_xml.SetAttribute("namedes",name);
@@ -452,7 +452,7 @@ public class scene_to_xml : MonoBehaviour {
                             model_list.Add(str);
                         }
                     }
-				string name = get_field_value(node.transform.GetChild(i).gameObject,"namedes:");
+				string name = get_field_value(node.transform.GetChild(i).gameObject,"name");
 				if(name != string.Empty)
 				{
 					node_xml.SetAttribute("namedes",name);

@@ -412,7 +412,7 @@ public class LoginAccountUI : MonoBehaviour
                         if (IsVIP)
                         {
                             DateTime dt = System.DateTime.Now;
-                            mVipOverTime = dt.Ticks + long.Parse(get_permission("days"));
+                            mVipOverTime = dt.AddDays(long.Parse(get_permission("days"))).Ticks;
                         }
                     }
 
@@ -431,7 +431,7 @@ public class LoginAccountUI : MonoBehaviour
                         case "10001":
                             contentText.text = "对不起，您输入用户名/密码错误！";
                             break;
-                        case "10003 ":
+                        case "10003":
                             contentText.text = "用户名为空/对不起，您输入用户名和密码！";
                             break;
                         case "10004":

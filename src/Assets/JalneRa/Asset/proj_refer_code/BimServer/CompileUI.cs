@@ -72,7 +72,7 @@ public class CompileUI : MonoBehaviour
             rawIma = materialButton.transform.Find("Image").GetComponent<RawImage>();
             initMat = mat;
             ProjectUI.Instance.GetTexture();
-            SelectSpritetUI.Instance.SetTexture();
+            SelectSpritetUI.Instance.SetTexture(null, string.Empty, null, null, false);
         });
     }
 
@@ -419,11 +419,11 @@ public class CompileUI : MonoBehaviour
                     //判断点击的是否第一次点击的，
                     //措施 ： 判断top中是否由HighLigh组件存在，如果存在说明晓得高亮该对象
                     //      反乃第一次点击就加一个脚本
-                    if (materList[int.Parse(go.name) - 1].obj.GetComponent<VelleLix.HighLight>() == null)
+                    if (materList[int.Parse(go.name) - 1].obj.GetComponent<ARVRDeveloper.HighLight>() == null)
                     {
                         //将之前的高亮去掉
-                        VelleLix.HighLight.Removeall(go);
-                        VelleLix.HighLight.Add(materList[int.Parse(go.name) - 1].obj);
+                        ARVRDeveloper.HighLight.Removeall(go);
+                        ARVRDeveloper.HighLight.Add(materList[int.Parse(go.name) - 1].obj);
                         materialButton.transform.Find("Image").GetComponent<RawImage>().texture = materList[int.Parse(go.name) - 1].mat.mainTexture;
                         colorButton.GetComponent<Image>().color = materList[int.Parse(go.name) - 1].mat.color;
                         mat = materList[int.Parse(go.name) - 1].mat;
@@ -431,7 +431,7 @@ public class CompileUI : MonoBehaviour
                     }
                     else
                     {
-                        VelleLix.HighLight.Add(materList[int.Parse(go.name) - 1].obj);
+                        ARVRDeveloper.HighLight.Add(materList[int.Parse(go.name) - 1].obj);
                         materialButton.transform.Find("Image").GetComponent<RawImage>().texture = materList[int.Parse(go.name) - 1].mat.mainTexture;
                         colorButton.GetComponent<Image>().color = materList[int.Parse(go.name) - 1].mat.color;
                         mat = materList[int.Parse(go.name) - 1].mat;

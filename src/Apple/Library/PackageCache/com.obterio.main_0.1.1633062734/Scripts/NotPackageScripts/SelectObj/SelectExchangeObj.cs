@@ -213,6 +213,7 @@ public class SelectExchangeObj : MonoBehaviour
             gameObj = new GameObject();
             gameObj.name = _name;
             gameObj.tag = "Obj";
+            gameObj.layer = 8;
             ParentObj.Instance.SetParent(null, gameObj);
             gameObj.transform.SetSiblingIndex(tran.transform.GetSiblingIndex());
             gameObj.transform.rotation = Quaternion.Euler(Vector3.zero);
@@ -244,7 +245,6 @@ public class SelectExchangeObj : MonoBehaviour
             });
 
             StartScript.insert_value(gameObj, "name", _name);
-            gameObj.layer = 8;
             yield return 1;
         }
         else

@@ -1,0 +1,5 @@
+/// <summary>The opened project's folder.</summary>
+public class inputMessage
+{
+    public static string mypro_path;
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HelpUI : MonoBehaviour
+{
+    public static HelpUI Instance;
+    private GameObject parentGO;
+    private Button closeButton1;
+    private Button closeButton2;
+    public Button but;
+    private string url;
+
+    private void Awake()
+    {
+        parentGO = this.gameObject;
+        Instance = this.GetComponent<HelpUI>();
+        closeButton1 = parentGO.transform.Find("CloseButton1").GetComponent<Button>();
+        closeButton2 = parentGO.transform.Find("CloseButton2").GetComponent<Button>();
+
+        url = "http://forum.example/forum.php?mod=forumdisplay&fid=2";
+    }
+
+    void Start()
+    {
+        closeButton1.onClick.AddListener(delegate ()
+        {
+            OnClose();
+        });
+
+        closeButton2.onClick.AddListener(delegate ()
+        {
+            OnClose();
+        });
+
+        but.onClick.AddListener(delegate ()
+        {
+            Application.OpenURL(url);
+        });
+    }
+
+    void OnClose()
+    {
+        test_global._a("cyderel.Help_op", "inactive", null);
+    }
+}
