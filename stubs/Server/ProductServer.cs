@@ -1,6 +1,7 @@
 // Stand-in for the product's web server (sign-in and token, VIP price list, AR project deletion,
 // template material copy, files): an HttpListener on 127.0.0.1, a route table, the record of requests.
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -35,7 +36,9 @@ namespace Server
             }
             Port = port;
             DataFolder = Path.GetFullPath(dataFolder);
-            AddProductRoutes();
+            // Each AddXxxRoutes method of this partial class adds its answers.
+            foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (m.Name.StartsWith("Add") && m.Name.EndsWith("Routes") && m.GetParameters().Length == 0) m.Invoke(this, null);
         }
 
         public int Port { get; private set; }

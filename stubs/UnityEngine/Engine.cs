@@ -119,11 +119,31 @@ namespace UnityEngine
             return condition();
         }
 
+        // Work on a worker thread (downloads) that the next frame waits for, so that runs repeat exactly.
+        static int s_background;
+        public static void RunInBackground(Action work)
+        {
+            lock (s_mainThread) s_background++;
+            var t = new System.Threading.Thread(() =>
+            {
+                try { work(); }
+                finally { lock (s_mainThread) { s_background--; System.Threading.Monitor.PulseAll(s_mainThread); } }
+            }) { IsBackground = true };
+            t.Start();
+        }
+        static void WaitForBackground()
+        {
+            var until = DateTime.UtcNow.AddSeconds(30);
+            lock (s_mainThread)
+                while (s_background > 0 && DateTime.UtcNow < until) System.Threading.Monitor.Wait(s_mainThread, 100);
+        }
+
         // Queues an action to run on the main thread in the next frame (for callbacks from worker threads).
         public static void Post(Action action) { lock (s_mainThread) s_mainThread.Add(action); }
 
         public static void Step()
         {
+            WaitForBackground();
             Time.deltaTime = FrameStep;
             Time.time += FrameStep;
             Time.frameCount++;

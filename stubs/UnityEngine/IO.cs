@@ -32,8 +32,7 @@ namespace UnityEngine
             m_url = url;
             if (IsHttp(url))
             {
-                var t = new Thread(() => Http(method ?? "GET", postData, headers)) { IsBackground = true };
-                t.Start();
+                Engine.RunInBackground(() => Http(method ?? "GET", postData, headers));
             }
             else ReadFile();
         }

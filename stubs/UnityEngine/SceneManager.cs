@@ -74,6 +74,8 @@ namespace UnityEngine.SceneManagement
             Engine.LevelLoadTime = Time.time;
             string file = Path.Combine(Path.Combine(Application.dataPath, "Scenes"), name);
             if (File.Exists(file)) View.Load(file, false);
+            else if (Directory.Exists(file))   // a scene's view may come in parts: the files of its folder, read as one
+                View.Build(Directory.GetFiles(file).OrderBy(f => f, StringComparer.Ordinal).SelectMany(File.ReadAllLines).ToArray(), false, name);
             else Debug.LogError("no view of scene " + name + " at " + file);
             var handler = sceneLoaded;
             if (handler != null) Engine.Safe(() => handler(s_active, LoadSceneMode.Single));

@@ -8,6 +8,7 @@
 // "@path" for an object of the view or "@path:Type" for one of its components, and for lists several values
 // separated by " | ". "member += @path:Type.Method [argument]" adds an Inspector listener to a UnityEvent.
 // Lines starting with "#" are comments. In an asset bundle each root object is a prefab; in a scene, a root object.
+// A scene's view may be a folder of files, read in name order as one view.
 using System;
 using System.Collections;
 using System.Collections.Generic;

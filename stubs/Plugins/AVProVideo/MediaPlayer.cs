@@ -108,7 +108,7 @@ namespace RenderHeads.Media.AVProVideo
             {
                 // A stream opens when its server answers; an error event follows if it does not.
                 m_player.Pending = true;
-                ThreadPool.QueueUserWorkItem(_ =>
+                Engine.RunInBackground(() =>
                 {
                     bool ok = Reachable(fullPath);
                     Engine.Post(() =>

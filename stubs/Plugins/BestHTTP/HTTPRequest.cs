@@ -38,7 +38,7 @@ namespace BestHTTP
 
         public HTTPRequest Send()
         {
-            ThreadPool.QueueUserWorkItem(_ => Run());
+            Engine.RunInBackground(() => Run());
             return this;
         }
 
