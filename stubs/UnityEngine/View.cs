@@ -104,7 +104,7 @@ namespace UnityEngine
             go = new GameObject(path.Substring(slash + 1), asset && parent == null, false);
             if (parent != null)
             {
-                if (!asset) Engine.RemoveRoot(go);
+                Engine.RemoveRoot(go);
                 go.transform.m_parent = parent.transform;
                 parent.transform.m_children.Add(go.transform);
             }
