@@ -9,6 +9,9 @@ using Xunit;
 public sealed class World : IDisposable
 {
     public static readonly string Root = FindRoot();
+
+    // Mono's file dialogs start in the desktop folder, which a machine without a desktop lacks.
+    static World() { Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath()); }
     public readonly string Data;
     public readonly string Temp;
 

@@ -47,6 +47,7 @@ public class OBJ : MonoBehaviour
             r.enabled = false;
         foreach (Collider c in GetComponentsInChildren<Collider>())
             c.enabled = false;
+        xml_to_scene.download_list_count--;
         if (done != null)
             done(gameObject);
     }

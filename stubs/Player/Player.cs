@@ -42,7 +42,7 @@ static class Player
         string[] parts = line.Split(new[] { ' ' }, 3);
         switch (parts[0])
         {
-            case "click": UserInput.Click(Find(parts[1])); Engine.Frames(1); break;
+            case "click": UserInput.Click(Find(line.Substring(6))); Engine.Frames(1); break;
             case "type": UserInput.Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); Engine.Frames(1); break;
             case "key":
                 var keys = line.Split(' ').Skip(1).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();

@@ -108,15 +108,25 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out var v) ? v : 0f; }
+        // An axis set for this frame; else "Mouse X"/"Mouse Y": the mouse's movement since the last frame (sensitivity 0.1, as Unity's default).
+        public static float GetAxis(string axisName)
+        {
+            if (s_axes.TryGetValue(axisName, out var v)) return v;
+            if (axisName == "Mouse X") return (mousePosition.x - s_lastMouse.x) * 0.1f;
+            if (axisName == "Mouse Y") return (mousePosition.y - s_lastMouse.y) * 0.1f;
+            return 0f;
+        }
+        static Vector3 s_lastMouse;
+        // The pointer put on a UI object (UserInput): there at once, without a mouse movement.
+        internal static void Warp(Vector3 position) { mousePosition = s_lastMouse = position; }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         // For the player and tests: press or release a key (or mouse button, KeyCode.Mouse0..2) before the next frame.
         public static void Press(KeyCode key) { if (s_held.Add(key)) s_down.Add(key); }
         public static void Release(KeyCode key) { if (s_held.Remove(key)) s_up.Add(key); }
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
-        internal static void EndFrame() { s_down.Clear(); s_up.Clear(); s_axes.Clear(); inputString = ""; }
-        internal static void ResetAll() { s_held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
+        internal static void EndFrame() { s_down.Clear(); s_up.Clear(); s_axes.Clear(); inputString = ""; s_lastMouse = mousePosition; }
+        internal static void ResetAll() { s_held.Clear(); EndFrame(); mousePosition = s_lastMouse = Vector3.zero; }
     }
 
     public static class Cursor

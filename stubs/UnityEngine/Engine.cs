@@ -104,10 +104,11 @@ namespace UnityEngine
             foreach (var r in s_roots.ToList()) DestroyNow(r);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear(); s_invokes.Clear();
             lock (s_mainThread) s_mainThread.Clear();
-            Time.time = 0; Time.frameCount = 0; Time.deltaTime = FrameStep; LevelLoadTime = 0; Quit = false;
+            Time.deltaTime = FrameStep; LevelLoadTime = Time.time; Quit = false;   // time goes on, as in one long run of the program
             EndOfFrame = null;
             Input.ResetAll();
             SceneManagement.SceneManager.ResetAll();
+            Triggers2D.Reset();
         }
 
         public static void Frames(int n) { for (int i = 0; i < n && !Quit; i++) Step(); }
@@ -151,6 +152,7 @@ namespace UnityEngine
             lock (s_mainThread) { posted = s_mainThread.ToArray(); s_mainThread.Clear(); }
             foreach (var a in posted) Safe(a);
             RunStarts();
+            Triggers2D.Step();
             foreach (var b in s_behaviours.ToArray()) if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Message(b, "Update");
             RunInvokes();
             RunCoroutines(false);
@@ -351,7 +353,7 @@ namespace UnityEngine
                 s_roots.Remove(go);
                 go.OnDestroyed();
             }
-            else if (obj is Transform t) DestroyNow(t.gameObject);
+            else if (obj is Transform) Debug.LogError("Destroying the transform component is not allowed.");   // as Unity refuses
             else if (obj is Component c)
             {
                 if (c.gameObject.activeInHierarchy && c is Behaviour b && b.m_enabled) Deactivate(c);

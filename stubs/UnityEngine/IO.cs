@@ -224,7 +224,7 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value)
         {
-            Add(fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, "text/plain; charset=\"utf-8\"");
+            Add(fieldName, Encoding.UTF8.GetBytes(value), null, "text/plain; charset=\"utf-8\"");   // null throws, as in Unity
         }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)

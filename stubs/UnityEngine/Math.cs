@@ -482,6 +482,7 @@ namespace UnityEngine
 
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains((Vector2)point);
+        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 
         public static bool operator ==(Rect l, Rect r) => l.x == r.x && l.y == r.y && l.width == r.width && l.height == r.height;
         public static bool operator !=(Rect l, Rect r) => !(l == r);
@@ -634,9 +635,9 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        // The stand-in has no project settings: Unity's built-in layers, and every other name
-        // gets the next free user layer (8..31) the first time it is asked for.
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        // Unity's built-in layers and the project's named ones (8 "transform" .. 11; 12 holds locked objects, unnamed);
+        // every other name gets the next free user layer (13..31) the first time it is asked for.
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "transform", "rps", "sounds", "go_xyz", null };
         static readonly List<string> layers = new List<string>(names);
 
         int m_Mask;

@@ -115,6 +115,42 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
+        // The world rectangle (x, y) of the box: offset and size under the object's position and scale.
+        internal Rect WorldRect()
+        {
+            Vector3 c = transform.TransformPoint(offset), s = transform.lossyScale;
+            float w = Math.Abs(size.x * s.x), h = Math.Abs(size.y * s.y);
+            return new Rect(c.x - w / 2, c.y - h / 2, w, h);
+        }
+    }
+
+    // 2D trigger contacts, once a frame before Update: a pair of enabled BoxCollider2Ds on active objects, one of them a
+    // trigger, that starts to overlap sends OnTriggerEnter2D(other) to the scripts of both objects; one that stops
+    // (moved apart, disabled or gone) sends OnTriggerExit2D to those of them still active.
+    internal static class Triggers2D
+    {
+        static List<Tuple<BoxCollider2D, BoxCollider2D>> s_touching = new List<Tuple<BoxCollider2D, BoxCollider2D>>();
+
+        internal static void Reset() { s_touching.Clear(); }
+
+        internal static void Step()
+        {
+            var boxes = Engine.AllSceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BoxCollider2D>()).Where(b => b.enabled).ToList();
+            var now = new List<Tuple<BoxCollider2D, BoxCollider2D>>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                    if ((boxes[i].isTrigger || boxes[j].isTrigger) && boxes[i].WorldRect().Overlaps(boxes[j].WorldRect()))
+                        now.Add(Tuple.Create(boxes[i], boxes[j]));
+            foreach (var p in now.Where(p => !s_touching.Contains(p)).ToList()) { Send(p.Item1, "OnTriggerEnter2D", p.Item2); Send(p.Item2, "OnTriggerEnter2D", p.Item1); }
+            foreach (var p in s_touching.Where(p => !now.Contains(p)).ToList()) { Send(p.Item1, "OnTriggerExit2D", p.Item2); Send(p.Item2, "OnTriggerExit2D", p.Item1); }
+            s_touching = now;
+        }
+
+        static void Send(Collider2D to, string message, Collider2D other)
+        {
+            if (!Object.Alive(to) || !to.gameObject.activeInHierarchy) return;
+            foreach (MonoBehaviour b in to.GetComponents<MonoBehaviour>()) Engine.CallMessage(b, message, other);
+        }
     }
 
     public sealed class Rigidbody : Component

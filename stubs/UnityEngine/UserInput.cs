@@ -19,7 +19,9 @@ namespace UnityEngine.EventSystems
             return s_hover && s_hover.activeInHierarchy && Input.mousePosition == s_hoverPosition;
         }
 
-        // A left click: enter, down (the selection follows, as Unity's input module and Selectable do), up, click.
+        // A left click: enter, down (the selection follows, as Unity's input module and Selectable do), up, click. As
+        // Unity's input module, the click goes to the pressed object only if it is still the one that takes the click
+        // (a press that hides the object, or a handler that takes the press but not the click, gives no click).
         public static void Click(GameObject go)
         {
             if (!Reachable(go, "click")) return;
@@ -27,7 +29,8 @@ namespace UnityEngine.EventSystems
             data.clickCount = 1;
             Press(go, data);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go))
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
         }
 
         // Types into an InputField (focused, and left focused), or sets a Slider, Scrollbar, Dropdown (option text or index) or Toggle (true/false).
@@ -68,13 +71,15 @@ namespace UnityEngine.EventSystems
             else Debug.LogError("type: " + PathOf(go) + " has no InputField, Slider, Scrollbar, Dropdown or Toggle");
         }
 
-        // Presses the modifiers and the key for one frame, then releases them.
+        // Presses the modifiers and the key for one frame, then releases the key, and the modifiers a frame later
+        // (held while the key goes down and up, as fingers do).
         public static void Key(KeyCode key, params KeyCode[] modifiers)
         {
             foreach (KeyCode m in modifiers) Input.Press(m);
             Input.Press(key);
             Engine.Step();
             Input.Release(key);
+            if (modifiers.Length > 0) Engine.Step();
             foreach (KeyCode m in modifiers) Input.Release(m);
         }
 
@@ -109,7 +114,7 @@ namespace UnityEngine.EventSystems
             data.delta = p - from.transform.position;
             data.position = p;
             data.pointerCurrentRaycast = new RaycastResult { gameObject = to, screenPosition = p };
-            Input.mousePosition = p;
+            Input.Warp(p);
             if (data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
             MoveHover(to, data);
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
@@ -175,7 +180,7 @@ namespace UnityEngine.EventSystems
         static PointerEventData PointAt(GameObject go)
         {
             Vector3 p = go.transform.position;
-            Input.mousePosition = p;
+            Input.Warp(p);
             var data = new PointerEventData(EventSystem.current)
             {
                 button = PointerEventData.InputButton.Left,

@@ -47,9 +47,11 @@ namespace UnityEngine
                     if (indent == 0)
                     {
                         string[] parts = line.Split(' ');
-                        current = GetOrCreate(parts[0], objects, roots, asset);
+                        int n = parts.Length;   // the flags come last; names may hold spaces ("Scroll View")
+                        while (n > 1 && (parts[n - 1] == "-" || parts[n - 1].StartsWith("tag=") || parts[n - 1].StartsWith("layer="))) n--;
+                        current = GetOrCreate(string.Join(" ", parts, 0, n), objects, roots, asset);
                         component = null;
-                        foreach (string flag in parts.Skip(1))
+                        foreach (string flag in parts.Skip(n))
                         {
                             if (flag == "-") current.m_activeSelf = false;
                             else if (flag.StartsWith("tag=")) current.tag = flag.Substring(4);
@@ -92,6 +94,11 @@ namespace UnityEngine
         static Component AddQuiet(GameObject go, Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            // As Unity's serialized objects: a script's serialized string fields are "", not null.
+            for (Type t = type; c is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.FieldType == typeof(string) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(c) == null)
+                        f.SetValue(c, "");
             go.AddExisting(c);
             return c;
         }

@@ -268,13 +268,13 @@ public class AttributeUI : MonoBehaviour {
     {
         if (obj && null != obj.transform.Find("synchro:false"))
         {
-            toggle.isOn = false;
             thisGameObj = obj;
+            toggle.isOn = false;
         }
         else if (obj && null != obj.transform.Find("synchro:true"))
         {
-            toggle.isOn = true;
             thisGameObj = obj;
+            toggle.isOn = true;
         }
 
 

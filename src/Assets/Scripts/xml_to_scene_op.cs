@@ -15,7 +15,9 @@ namespace cyderel
                 cancall = 1;
                 xml_to_scene.path = path;
                 xml_to_scene.all_Path = EditProjectUI.btn_path;
-                GameObject.FindObjectOfType<xml_to_scene>().go();
+                xml_to_scene loader = GameObject.FindObjectOfType<xml_to_scene>();
+                loader.is_sum_List.Clear();//每次加载重新放置模型物体（列表只防止同一次加载重复放置）
+                loader.go();
             }
         }
 

@@ -150,11 +150,20 @@ namespace RenderHeads.Media.AVProVideo
             switch (location)
             {
                 case FileLocation.RelativeToProjectFolder: return Path.GetFullPath(Path.Combine(Path.Combine(Application.dataPath, ".."), path));
-                case FileLocation.RelativeToStreamingAssetsFolder: return Path.Combine(Application.streamingAssetsPath, path);
+                case FileLocation.RelativeToStreamingAssetsFolder: return WindowsCombine(Application.streamingAssetsPath, path);
                 case FileLocation.RelativeToDataFolder: return Path.Combine(Application.dataPath, path);
-                case FileLocation.RelativeToPeristentDataFolder: return Path.Combine(Application.persistentDataPath, path);
+                case FileLocation.RelativeToPeristentDataFolder: return WindowsCombine(Application.persistentDataPath, path);
             }
             return path;
+        }
+
+        // Path.Combine as on Windows, where the plug-in runs: a character no path may hold throws, a rooted path
+        // ("\\dir", "/dir", "C:...") is used as it is.
+        static string WindowsCombine(string folder, string path)
+        {
+            foreach (char c in path)
+                if (c < 32 || "\"<>|".IndexOf(c) >= 0) throw new ArgumentException("Illegal characters in path.");
+            return path[0] == '\\' || path[0] == '/' || path.IndexOf(':') == 1 ? path : Path.Combine(folder, path);
         }
 
         public void CloseVideo()

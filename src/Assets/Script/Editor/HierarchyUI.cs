@@ -386,7 +386,7 @@ public class HierarchyUI : MonoBehaviour
     {
         GetScene(ParentObj.objList, parentGrid, contentButtonObj.GetComponent<LayoutElement>().minWidth, tagStr);
     }
-    public void Release()
+    public void OnDestroy()
     {
         ParentObj.ParentObjEvent -= ParentObj_ParentObjEvent;
     }

@@ -156,7 +156,7 @@ public class SelectSpritetUI : MonoBehaviour
                     gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().texture = item.Key;
                     gameObj.transform.Find("Text").GetComponent<Text>().text = item.Key.name;
                     StartScript.TextSize(gameObj.transform.Find("Text").GetComponent<Text>(), 75f);
-                    string[] strArr = item.Value.Split('\\');
+                    string[] strArr = item.Value.Split('\\', '/');
                     if (!System.IO.File.Exists(EditProjectUI.btn_path + @"/Texture/" + strArr[strArr.Length - 1]))
                     {
                         System.IO.File.Copy(item.Value, EditProjectUI.btn_path + @"/Texture/" + strArr[strArr.Length - 1]);
@@ -411,7 +411,7 @@ public class SelectSpritetUI : MonoBehaviour
             foreach (string item in ProjectUI.Instance.aviList)
             {
                 GameObject gameObj = UnityEngine.Object.Instantiate(prefabImageObj);
-                string[] _arr = item.Split('\\');
+                string[] _arr = item.Split('\\', '/');
                 string soundName = item;
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().texture = Resources.Load<Texture2D>("Texture/Save/SaveTexture_Avi");
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().SetNativeSize();

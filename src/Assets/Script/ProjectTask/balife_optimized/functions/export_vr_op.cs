@@ -119,7 +119,7 @@ namespace cyderel
             {
                 content = new GUIContent(uiObj2.transform.FindChild("url").GetComponent<Text>().text)
             };
-            te.Copy();
+            te.SelectAll(); te.Copy();
         }
 
         public static void vr(GameObject go)

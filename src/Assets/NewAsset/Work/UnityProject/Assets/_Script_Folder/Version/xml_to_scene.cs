@@ -225,7 +225,7 @@ public class xml_to_scene : MonoBehaviour {
 					}
 				}
 				ParentObj.Instance.SetParent (null, obj);
-				obj.transform.localRotation=Quaternion.Euler (str_to_v(xnl [i].Attributes [8].Value));
+				obj.transform.localRotation=Quaternion.Euler (str_to_v(xnl [i].Attributes ["localRotation0"].Value));
                 if (xnl[i].Attributes[4].Value.IndexOf(".unity3d") > 0 && xnl[i].Attributes[4].Value.Contains("_prefab.unity3d"))
                 {
                     StartScript.SetMesh(obj, obj.transform);
@@ -326,7 +326,7 @@ public class xml_to_scene : MonoBehaviour {
 			if (File.Exists(filePath))
 			{
 				if (Path.GetExtension (filePath) == ".jpg" || Path.GetExtension (filePath) == ".png") {
-					dirss.Add ("file://" + filePath);
+					dirss.Add ("file://" + dirPath + Path.GetFileName (filePath));
 				}
 			}
 		}
