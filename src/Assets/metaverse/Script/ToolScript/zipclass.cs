@@ -7,6 +7,7 @@ public class zipclass
 {
     private int bufferSize;
     private int level;
+    private string output;
 
     public zipclass() : this(4096, 6)
     {
@@ -24,6 +25,7 @@ public class zipclass
         string top = folder.Replace('\\', '/');
         top = top.Substring(top.LastIndexOf('/') + 1);
         byte[] buffer = new byte[bufferSize];
+        output = Path.GetFileName(zip.Replace('\\', '/'));
         using (ZipOutputStream zipStream = new ZipOutputStream(File.Create(zip)))
         {
             zipStream.SetLevel(level);
@@ -38,6 +40,10 @@ public class zipclass
         zipStream.CloseEntry();
         foreach (string file in Directory.GetFiles(dir))
         {
+            if (Path.GetFileName(file.Replace('\\', '/')) == output)
+            {
+                continue;   // the zip being written may lie inside the folder
+            }
             ZipEntry entry = new ZipEntry(EntryName(file, rootLength, top));
             entry.DateTime = File.GetLastWriteTime(file);
             zipStream.PutNextEntry(entry);
