@@ -118,7 +118,7 @@ public class ARTests
         Press(AR + "BackImage");
         foreach (string k in new[] { "Link", "Video", "Text", "Music" }) Type(Page + "/" + k + "Toggle", (k == kind).ToString());
         Click(Page + "/AddButtonButton");
-        return Find(AR + "Grid").transform.Cast<Transform>().Last().gameObject;
+        return Designer.attributeObjList.Last();
     }
     static GameObject AddContent()
     {
@@ -659,9 +659,8 @@ public class ARTests
         Assert.NotNull(Find("Canvas/ARHelpUI"));
         Click("Canvas/ARHelpUI/CloseButton1");
         Assert.Null(Find("Canvas/ARHelpUI"));
-        cyderel.ARHelp_op.active();
-        cyderel.ARHelp_op.active();
-        Engine.Frames(1);
+        Click("Canvas/SceneUI/ToolbarImage/Mask2/Grid/ARHelp_op");
+        Click("Canvas/SceneUI/ToolbarImage/Mask2/Grid/ARHelp_op");
         Assert.Single(Find("Canvas").transform.Cast<Transform>(), t => t.name == "ARHelpUI");
         Click("Canvas/ARHelpUI/but");
         Assert.Equal("http://forum.example/forum.php?mod=forumdisplay&fid=2", Application.OpenedUrls.Last());

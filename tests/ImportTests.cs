@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Forms = System.Windows.Forms;
 
 // Import and the project's assets panel (scene UI): the panel's groups of files, search, press and delete, the import
 // wizard with its open dialog answered on the display, and the refresh that other panels call.
@@ -249,7 +248,7 @@ public class ImportTests
             // Browse puts the wizard's handler on the dialog's event (a Cancel leaves it there); a second Import ends the
             // wizard and its handler, and opens a fresh one.
             Click(W + "UI1/NextButton");
-            Answer(null, () => Click(W + "UI2/BrowseButton"));
+            World.Answer(null, () => Click(W + "UI2/BrowseButton"));
             Assert.NotNull(typeof(OpenFile).GetField("OpenEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             Click(P + "LocalImage/ImportButton");
             Assert.True(first == null);
@@ -304,7 +303,7 @@ public class ImportTests
                 {
                     string file = Write(w.Temp, "in/" + size + ext + ":" + size);
                     Step2(toggle);
-                    Assert.Equal(new[] { title, filter }, Answer(file, () => Click(W + "UI2/BrowseButton")));
+                    Assert.Equal(new[] { title, filter }, World.Answer(file, () => Click(W + "UI2/BrowseButton")));
                     Assert.Equal(file, Find(W + "UI2/PathInputField/Text").GetComponent<Text>().text);
                     Assert.Equal(size == limit, Button(W + "UI2/NextButton").interactable);
                     if (size == limit || !entries) continue;   // without the entries the error text fails to parse them (left as is)
@@ -332,7 +331,7 @@ public class ImportTests
             foreach (var (toggle, file, group, target) in kinds)
             {
                 Step2(toggle);
-                Answer(file, () => Click(W + "UI2/BrowseButton"));
+                World.Answer(file, () => Click(W + "UI2/BrowseButton"));
                 Click(W + "UI2/NextButton");
                 Assert.True(File.Exists(Path.Combine(Proj, target)), target);
                 Assert.Equal(1, Find(W + "UI3/Slider").GetComponent<Slider>().value);
@@ -377,39 +376,4 @@ public class ImportTests
     }
 
     static ProjectUI Panel { get { return ProjectUI.Instance; } }
-
-    // Answers the open dialog that the action shows, as a user does: types the file's path and presses Open (Cancel when
-    // the file is null). Returns the dialog's title and the file types it offers. Mono's dialog starts in the desktop
-    // folder, which must exist for a typed path to be taken.
-    static string[] Answer(string file, Action action)
-    {
-        string[] seen = null;
-        int ticks = 0;
-        string desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
-        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
-        var timer = new Forms.Timer { Interval = 100 };
-        timer.Tick += (o, e) =>
-        {
-            var f = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault();
-            if (f == null) return;
-            if (seen != null) { if (++ticks > 10) f.Close(); return; }   // a message, or a dialog that did not take the answer
-            try
-            {
-                var boxes = Controls(f).OfType<Forms.ComboBox>().Where(c => c.GetType() == typeof(Forms.ComboBox)).ToList();
-                var types = boxes.First(b => b.DropDownStyle == Forms.ComboBoxStyle.DropDownList);
-                seen = new[] { f.Text, string.Join("|", types.Items.Cast<object>()) };
-                if (file != null) boxes.First(b => b != types).Text = file;
-                f.BeginInvoke(new Action((file == null ? f.CancelButton : f.AcceptButton).PerformClick));
-            }
-            catch (Exception x) { seen = new[] { x.Message }; f.Close(); }
-        };
-        timer.Start();
-        try { action(); } finally { timer.Dispose(); Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop); }
-        return seen;
-    }
-
-    static System.Collections.Generic.IEnumerable<Forms.Control> Controls(Forms.Control c)
-    {
-        foreach (Forms.Control k in c.Controls) { yield return k; foreach (var d in Controls(k)) yield return d; }
-    }
 }

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Forms = System.Windows.Forms;
 
 public class LauncherTests
 {
@@ -84,29 +83,6 @@ public class LauncherTests
         return Path.Combine(folder, name + ".xml");
     }
 
-    // Answers the next file dialog on the display: its file name box gets `file`, then Save or Open.
-    static void Answer(string file)
-    {
-        var timer = new Forms.Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (var f in Forms.Application.OpenForms.Cast<Forms.Form>().ToList())
-            {
-                var box = Controls(f).OfType<Forms.ComboBox>().FirstOrDefault(c => c.GetType() == typeof(Forms.ComboBox) && c.DropDownStyle == Forms.ComboBoxStyle.DropDown);
-                var ok = Controls(f).OfType<Forms.Button>().FirstOrDefault(b => new[] { "Save", "Open" }.Contains(b.Text.Replace("&", "")));
-                if (box == null || ok == null) continue;
-                timer.Dispose();
-                box.Text = file;
-                ok.PerformClick();
-                return;
-            }
-        };
-        timer.Start();
-    }
-    static System.Collections.Generic.IEnumerable<Forms.Control> Controls(Forms.Control c)
-    {
-        foreach (Forms.Control x in c.Controls) { yield return x; foreach (var y in Controls(x)) yield return y; }
-    }
 
     static string NewName(World w, string name)
     {
@@ -198,8 +174,7 @@ public class LauncherTests
         using (var w = new World(copyData: true))
         {
             Start(w);
-            Answer(Path.Combine(w.Temp, "chosen"));
-            Click(NP + "ChangeButton");
+            World.Answer(Path.Combine(w.Temp, "chosen"), () => Click(NP + "ChangeButton"));
             Engine.Frames(2);
             Assert.Equal(new[] { "chosen", w.Temp + "/" }, new[] { Field(NP + "NameInputField"), Field(NP + "PathInputField") });
 
@@ -220,14 +195,12 @@ public class LauncherTests
             Start(w);
             foreach (string bad in new[] { Project(w.Temp, "none", null), Project(w.Temp, "empty", "") })
             {
-                Answer(bad);
-                Click(NP + "OpenButton");
+                World.Answer(bad, () => Click(NP + "OpenButton"));
                 Assert.True(Shown(L + "NewProjectUI"), bad);
             }
             Assert.Equal(2, Debug.Lines.Count(l => l == "Error: 错误的工程文件!"));
             string xml = Project(w.Temp, "ext");
-            Answer(xml);
-            Click(NP + "OpenButton");
+            World.Answer(xml, () => Click(NP + "OpenButton"));
             Assert.EndsWith("/ext/*ext.xml*False*" + Today + "*AR*ann", File.ReadAllText(Config(w)).Trim().Replace('\\', '/'));
             Assert.Equal(xml, EditProjectUI.btn_pathorname);
             Opens();
@@ -357,12 +330,10 @@ public class LauncherTests
             Assert.True(Shown(L + "NewProjectUI") && Shown(L + "EditUI/LogoImage01"));
             Assert.DoesNotContain(new[] { "SelectProjectUI/ARButton", "SelectProjectUI/VRButton", "EditUI/AssetStoreButton", "EditUI/CommunityButton", "EditUI/LogoImage", Content.Substring(L.Length) + "MoreButton" },
                 hidden => Go(L + hidden).activeSelf);
-            Answer(Project(w.Temp, "new"));
-            Click(NP + "OpenButton");
+            World.Answer(Project(w.Temp, "new"), () => Click(NP + "OpenButton"));
             Assert.True(Shown(L + "NewProjectUI"));
             Assert.Single(File.ReadAllLines(Config(w)));
-            Answer(listed);
-            Click(NP + "OpenButton");
+            World.Answer(listed, () => Click(NP + "OpenButton"));
             Opens();
         }
         using (var w = new World(copyData: true))
@@ -495,8 +466,7 @@ public class LauncherTests
             Click(New + "error");
             Assert.False(Shown(New + "error"));
 
-            Answer(Path.Combine(w.Temp, "win"));
-            Click(New + "Button");
+            World.Answer(Path.Combine(w.Temp, "win"), () => Click(New + "Button"));
             Assert.Equal(new[] { "win", Path.Combine(w.Temp, "win") + "\\" }, new[] { Field(New + "NameInputField"), Field(New + "PathInputField") });
             Click(New + "Select_project_window_found");
             string xml = Path.Combine(w.Temp, "win", "win.xml");
@@ -506,8 +476,7 @@ public class LauncherTests
             Reloads();
 
             WindowSignIn();
-            Answer(xml);
-            Click(Tabs + "Select_project_window_Open");
+            World.Answer(xml, () => Click(Tabs + "Select_project_window_Open"));
             Assert.Equal(xml, EditProjectUI.btn_pathorname);
             Assert.EndsWith("/win/*win.xml*False*" + Today + "*AR*ann", File.ReadAllLines(Config(w)).Last().Replace('\\', '/'));
             Reloads();

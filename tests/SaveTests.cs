@@ -11,7 +11,6 @@ using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Zip = ICSharpCode.SharpZipLib.Zip;
-using Forms = System.Windows.Forms;
 
 // Saving the scene to the project XML and loading it back (scene UI), the VR publish, NeedJson's lists, Test_Pon.
 public class SaveTests
@@ -211,32 +210,6 @@ public class SaveTests
         }
     }
 
-    // Answers the next file dialog on the display: its file name box gets `file`, then Save. Mono's dialog opens on the
-    // desktop folder and refuses any name while that folder is missing, so the desktop is one that exists.
-    static void Answer(string file)
-    {
-        System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
-        var timer = new Forms.Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Forms.Form f in Forms.Application.OpenForms.Cast<Forms.Form>().ToList())
-            {
-                var all = Controls(f).ToList();
-                var box = all.OfType<Forms.ComboBox>().FirstOrDefault(c => c.GetType() == typeof(Forms.ComboBox) && c.DropDownStyle == Forms.ComboBoxStyle.DropDown);
-                var button = all.OfType<Forms.Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
-                if (box == null || button == null) continue;
-                timer.Dispose();
-                box.Text = file;
-                button.PerformClick();
-                return;
-            }
-        };
-        timer.Start();
-    }
-    static IEnumerable<Forms.Control> Controls(Forms.Control c)
-    {
-        foreach (Forms.Control x in c.Controls) { yield return x; foreach (var y in Controls(x)) yield return y; }
-    }
 
     [Fact]
     public void Publish_copies_a_VR_project_to_the_chosen_folder_and_shows_its_address()
@@ -252,8 +225,7 @@ public class SaveTests
             Assert.False(Go("Canvas/exportUI/export_VR").GetComponent<Button>().interactable);
 
             string to = Path.Combine(w.Temp, "vr1");
-            Answer(to);
-            Click("Canvas/exportUI/Release");
+            World.Answer(to, () => Click("Canvas/exportUI/Release"));
             Assert.True(File.Exists(Path.Combine(to, "demo.xml")) && File.Exists(Path.Combine(to, "demo.txt")) && Directory.Exists(Path.Combine(to, "Texture")));
             Assert.Equal(to, Application.OpenedUrls.Last());
             Assert.Equal(to, Go("Canvas/vr2UI/url").GetComponent<Text>().text);

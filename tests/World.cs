@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Forms = System.Windows.Forms;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -68,6 +70,34 @@ public sealed class World : IDisposable
         Engine.Reset();
         if (Server != null) Server.Stop();
         try { Directory.Delete(Temp, true); } catch (IOException) { }
+    }
+
+    // Answers the file dialog that the action shows, as a user does: types `file` and presses Open or Save (Cancel when
+    // null). A message the dialog raises over itself is closed and the answer given again; a dialog that still has not
+    // taken it after a few seconds is closed. Gives the dialog's title and the file types it offers.
+    public static string[] Answer(string file, Action action)
+    {
+        string[] seen = null;
+        int ticks = 0;
+        var timer = new Forms.Timer { Interval = 100 };
+        timer.Tick += (o, e) =>
+        {
+            var f = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault();
+            if (f == null) return;
+            var boxes = Controls(f).OfType<Forms.ComboBox>().Where(c => c.GetType() == typeof(Forms.ComboBox)).ToList();
+            var types = boxes.FirstOrDefault(b => b.DropDownStyle == Forms.ComboBoxStyle.DropDownList);
+            if (types == null || ++ticks > 40) { f.Close(); return; }
+            seen = new[] { f.Text, string.Join("|", types.Items.Cast<object>()) };
+            if (file != null) boxes.First(b => b != types).Text = file;
+            f.BeginInvoke(new Action((file == null ? f.CancelButton : f.AcceptButton).PerformClick));
+        };
+        timer.Start();
+        try { action(); } finally { timer.Dispose(); }
+        return seen;
+    }
+    static System.Collections.Generic.IEnumerable<Forms.Control> Controls(Forms.Control c)
+    {
+        foreach (Forms.Control x in c.Controls) { yield return x; foreach (var y in Controls(x)) yield return y; }
     }
 
     static void Copy(string from, string to)

@@ -1,45 +1,25 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>编辑器的帮助面板（cyderel.Help_op 打开）：同 ARHelpUI，关闭走 Help_op</summary>
 public class HelpUI : MonoBehaviour
 {
     public static HelpUI Instance;
-    private GameObject parentGO;
-    private Button closeButton1;
-    private Button closeButton2;
     public Button but;
-    private string url;
 
     private void Awake()
     {
-        parentGO = this.gameObject;
-        Instance = this.GetComponent<HelpUI>();
-        closeButton1 = parentGO.transform.Find("CloseButton1").GetComponent<Button>();
-        closeButton2 = parentGO.transform.Find("CloseButton2").GetComponent<Button>();
-
-        url = "http://forum.example/forum.php?mod=forumdisplay&fid=2";
-    }
-
-    void Start()
-    {
-        closeButton1.onClick.AddListener(delegate ()
+        Instance = GetComponent<HelpUI>();
+        foreach (string close in new[] { "CloseButton1", "CloseButton2" })
         {
-            OnClose();
-        });
-
-        closeButton2.onClick.AddListener(delegate ()
-        {
-            OnClose();
-        });
-
+            transform.Find(close).GetComponent<Button>().onClick.AddListener(delegate ()
+            {
+                test_global._a("cyderel.Help_op", "inactive", null);
+            });
+        }
         but.onClick.AddListener(delegate ()
         {
-            Application.OpenURL(url);
+            Application.OpenURL("http://forum.example/forum.php?mod=forumdisplay&fid=2");
         });
-    }
-
-    void OnClose()
-    {
-        test_global._a("cyderel.Help_op", "inactive", null);
     }
 }
