@@ -12,8 +12,9 @@ public sealed class World : IDisposable
 {
     public static readonly string Root = FindRoot();
 
-    // Mono's file dialogs start in the desktop folder, which a machine without a desktop lacks.
-    static World() { Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath()); }
+    // Mono's file dialogs start in the desktop folder, which a machine without a desktop lacks: one of the tests' own,
+    // which no other run fills or empties while a dialog reads it.
+    static World() { Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "desktop-" + Guid.NewGuid().ToString("N"))).FullName); }
     public readonly string Data;
     public readonly string Temp;
 
@@ -73,28 +74,31 @@ public sealed class World : IDisposable
     }
 
     // Answers the file dialog that the action shows, as a user does: types `file` and presses Open or Save (Cancel when
-    // null). A message the dialog raises over itself is closed and the answer given again; a dialog that still has not
-    // taken it after a few seconds is closed. Gives the dialog's title and the file types it offers.
+    // null), again each second while it stays. A message the dialog raises over itself is closed; all is closed after
+    // 15 s. Gives the dialog's title and the file types it offers.
     public static string[] Answer(string file, Action action)
     {
         string[] seen = null;
-        int ticks = 0;
+        int ticks = 0, up = 0;
         var timer = new Forms.Timer { Interval = 100 };
         timer.Tick += (o, e) =>
         {
-            var f = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault();
-            if (f == null) return;
-            var boxes = Controls(f).OfType<Forms.ComboBox>().Where(c => c.GetType() == typeof(Forms.ComboBox)).ToList();
-            var types = boxes.FirstOrDefault(b => b.DropDownStyle == Forms.ComboBoxStyle.DropDownList);
-            if (types == null || ++ticks > 40) { f.Close(); return; }
-            seen = new[] { f.Text, string.Join("|", types.Items.Cast<object>()) };
-            if (file != null) boxes.First(b => b != types).Text = file;
-            f.BeginInvoke(new Action((file == null ? f.CancelButton : f.AcceptButton).PerformClick));
+            var forms = Forms.Application.OpenForms.Cast<Forms.Form>().Where(f => f.Visible).ToList();
+            var dialog = forms.FirstOrDefault(f => f.AcceptButton != null && Types(f) != null);
+            bool over = ++ticks > 150;
+            foreach (var f in forms.Where(f => over || dialog != null && f != dialog)) f.Close();
+            if (dialog == null || ++up % 10 != 1) return;
+            var types = Types(dialog);
+            seen = new[] { dialog.Text, string.Join("|", types.Items.Cast<object>()) };
+            if (file != null) Controls(dialog).OfType<Forms.ComboBox>().First(b => b.GetType() == typeof(Forms.ComboBox) && b != types).Text = file;
+            dialog.BeginInvoke(new Action((file == null ? dialog.CancelButton : dialog.AcceptButton).PerformClick));
         };
         timer.Start();
         try { action(); } finally { timer.Dispose(); }
         return seen;
     }
+    static Forms.ComboBox Types(Forms.Form f) =>
+        Controls(f).OfType<Forms.ComboBox>().FirstOrDefault(c => c.GetType() == typeof(Forms.ComboBox) && c.DropDownStyle == Forms.ComboBoxStyle.DropDownList);
     static System.Collections.Generic.IEnumerable<Forms.Control> Controls(Forms.Control c)
     {
         foreach (Forms.Control x in c.Controls) { yield return x; foreach (var y in Controls(x)) yield return y; }
