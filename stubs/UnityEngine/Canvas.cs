@@ -8,10 +8,26 @@ namespace UnityEngine
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
     public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-    public sealed class Canvas : Behaviour
+    public sealed class Canvas : Behaviour, IEngineBehaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        RenderMode m_renderMode = RenderMode.ScreenSpaceOverlay;
+        public RenderMode renderMode { get { return m_renderMode; } set { m_renderMode = value; Drive(); } }
         public Camera worldCamera { get; set; }
+
+        // As Unity, a root Screen Space - Overlay canvas covers the screen: its rectangle is the screen's size, its pivot
+        // at the screen's centre (kept so when enabled and each frame, as the screen may change).
+        internal void Drive()
+        {
+            var rt = m_gameObject != null ? transform as RectTransform : null;
+            if (rt == null || rt.m_parent != null || !enabled || m_renderMode != RenderMode.ScreenSpaceOverlay) return;
+            Vector3 s = rt.m_localScale;
+            rt.anchorMin = rt.anchorMax = Vector2.zero;
+            rt.pivot = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(s.x != 0 ? Screen.width / s.x : Screen.width, s.y != 0 ? Screen.height / s.y : Screen.height);
+            rt.m_localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        }
+        void IEngineBehaviour.OnEngineEnable() { Drive(); }
+        void IEngineBehaviour.OnEngineDisable() { }
     }
 
     // Fades and blocks the UI below it: with blocksRaycasts false it takes no clicks, with interactable false its selectables are off.

@@ -151,6 +151,7 @@ namespace UnityEngine
             Action[] posted;
             lock (s_mainThread) { posted = s_mainThread.ToArray(); s_mainThread.Clear(); }
             foreach (var a in posted) Safe(a);
+            foreach (var r in s_roots.ToArray()) (r.GetComponent(typeof(Canvas)) as Canvas)?.Drive();
             RunStarts();
             Triggers2D.Step();
             foreach (var b in s_behaviours.ToArray()) if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Message(b, "Update");

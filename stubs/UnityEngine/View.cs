@@ -94,11 +94,15 @@ namespace UnityEngine
         static Component AddQuiet(GameObject go, Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
-            // As Unity's serialized objects: a script's serialized string fields are "", not null.
+            // As Unity's serialized objects: a script's serialized string fields are "", not null,
             for (Type t = type; c is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.FieldType == typeof(string) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(c) == null)
-                        f.SetValue(c, "");
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(c) == null)
+                    {
+                        if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                        // and its serialized lists start empty
+                        else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                    }
             go.AddExisting(c);
             return c;
         }

@@ -73,12 +73,6 @@ public class TopFrameUI : MonoBehaviour
 
     void Start()
     {
-
-        if (File.Exists(EditProjectUI.btn_path + "data.txt"))
-        {
-            TopFrame.Instance.Load();
-        }
-
         SetControl();
     }
 
