@@ -352,6 +352,15 @@ public class ProcessTests
             Assert.Empty(done.lines);
             Wire(scale, done);
 
+            Press("TopFrame/PublicVariableButton");
+            Press("Panels/PublicVariableManagerPanel/AddButton");
+            Press("Panels/SetVariablePanel/ConfirmButton");
+            UserInput.Hover(Find(N + "ComponentBackImage"));   // the view dragged by (40, 30)
+            Input.Press(KeyCode.Mouse1);
+            Engine.Frames(1);
+            Input.mousePosition += new Vector3(40, 30);
+            Engine.Frames(1);
+            Input.Release(KeyCode.Mouse1);
             UserInput.Key(KeyCode.P, KeyCode.LeftControl);   // saves, then the preview runs the graph: scan → 1 s → scale
             Assert.True(Engine.RunUntil(() => File.Exists(file) && Find("Canvas/ARPlayUI") != null, 100), Log);
             cyderel.ARPlay_op.active();
@@ -361,7 +370,8 @@ public class ProcessTests
             Assert.True(Engine.RunUntil(() => sample.localScale == new Vector3(2, 2, 2), 40));
             string[] saved = File.ReadAllLines(file);
             Assert.Equal(7, saved.Length);
-            Assert.Equal(new[] { "[]", "[]", "0", "0", M.maxID.ToString() }, saved.Skip(2));
+            Assert.Equal(new[] { "[]", "40", "30", M.maxID.ToString() }, new[] { saved[2], saved[4], saved[5], saved[6] });
+            Assert.Equal("Untitled", (string)Newtonsoft.Json.Linq.JArray.Parse(saved[3])[0]["name"]);
             Assert.Equal("保存成功！", Find(N + "Prompt/Text").GetComponent<Text>().text);
             var blocks = Newtonsoft.Json.Linq.JArray.Parse(saved[0]);
             blocks.Single(b => (string)b["graphObjID"] == "示例模型")["graphObjID"] = "gone";   // its object left the scene
@@ -378,6 +388,7 @@ public class ProcessTests
                 var line = M.lineList.Single();
                 Assert.Equal((marker.rightNodeList[0], timer.leftNodeList[0]), (line.node_start, line.node_end));
                 Assert.Equal("加载成功！", Find(N + "Prompt/Text").GetComponent<Text>().text);
+                Assert.Equal((new Vector3(40, 30), "Untitled"), (ComponentContainer.Instance.transform.localPosition, M.publicVariableManagerPanel.dataList.Single().name));
 
                 File.WriteAllText(file, "{");
                 UserInput.Click(Find(N + "TopFrame/SceneButton"));
@@ -430,6 +441,12 @@ public class ProcessTests
             UserInput.Click(g.Container.gameObject);
             UserInput.Click(g.Container.gameObject);
             Assert.True(g.isOpen == 0 && g.icon.gameObject.activeSelf && !g.Container.gameObject.activeSelf);
+            Vector3 before = g.transform.position;
+            var drag = Down(g.icon.gameObject);
+            Move(drag, Input.mousePosition + new Vector3(50, 0));
+            Up(drag);
+            Assert.Equal(before + new Vector3(50, 0), g.transform.position);
+            Assert.Equal(g.transform.localPosition.x, g.data.x, 3);
             UserInput.Click(g.icon.gameObject);
             UserInput.Click(g.icon.gameObject);
             Assert.Equal(1, g.isOpen);
@@ -514,6 +531,31 @@ public class ProcessTests
             Assert.Equal(new[] { -2, -3, -4, -5, -6, -7, -8, -9, -10, -11, -1 }, new[] { "定时执行", "循环执行", "大于某值执行", "小于某值执行", "等于某值执行",
                 "顺序执行", "加计算", "减计算", "乘计算", "除计算", "并行执行" }.Select(n => timer.GetControl("控制：" + n)));
 
+            var add = Drop(Canvas + new Vector3(0, 250), "控制", "计算", "加计算");
+            RowMenu(add, 0, "CompileNode");
+            const string O = "EditorControl/OptionValuesUI/";
+            Assert.Equal("+", Find(N + O + "Text2").GetComponent<Text>().text);
+            UserInput.Type(Find(N + O + "OptionDropdown1"), "变量");
+            UserInput.Type(Find(N + O + "Value1/Value1InputField"), "2");
+            UserInput.Type(Find(N + O + "Value2/Value2InputField"), "3");
+            Press(O + "ConfirmButton");
+            Assert.Equal(items[1].name + "&|u变量0&|nvalue1&|u2&|nvalue2&|u3&|n", add.rightNodeList[0].data.controlValue);
+
+            var order = Drop(Canvas + new Vector3(0, -250), "控制", "流程", "顺序执行");
+            Wire(order.rightNodeList[0], timer.leftNodeList[0]);
+            Wire(order.rightNodeList[0], greater.leftNodeList[0]);
+            Engine.Frames(1);
+            RowMenu(order, 0, "CompileNode");
+            var rows = Find(N + "EditorControl/OrderValuesUI/Scroll View/Viewport/Content").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { "控制：定时执行_定时：5秒", "控制：大于某值执行_大于：3执行" }, rows.Select(r => r.Find("NameText").GetComponent<Text>().text));
+            UserInput.Click(rows[0].gameObject);
+            Press("EditorControl/OrderValuesUI/UpButton");   // the first stays first
+            UserInput.Click(rows[1].gameObject);
+            Press("EditorControl/OrderValuesUI/UpButton");
+            Press("EditorControl/OrderValuesUI/ConfirmButton");
+            string[] lineIds = order.rightNodeList[0].lines.Select(l => l.id).ToArray();
+            Assert.Equal(lineIds[1] + "&|u控制：大于某值执行_大于：3执行&|n" + lineIds[0] + "&|u控制：定时执行_定时：5秒&|n", order.rightNodeList[0].data.controlValue);
+
             UserInput.Key(KeyCode.S, KeyCode.LeftControl);
             Assert.True(Engine.RunUntil(() => cyderel.scene_to_xml_op.cancall == 0, 100));
             var noisy = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(w.Temp, "projects", "pr", "Data", "NoisyData.txt")));
@@ -541,6 +583,14 @@ public class ProcessTests
             Assert.Equal(NodeParentType.Graph, g.leftNodes[0].nodeParentType);
             Wire(a.rightNodeList[0], g.rightNodes[0]);   // inside the graph: a right node goes out through the right dock
             Assert.Single(M.lineList);
+
+            var box = g.Container.GetComponent<RectTransform>();   // resized down to its contents
+            var grip = Down(g.Container.transform.Find("Button_Size").gameObject);
+            Move(grip, box.position + new Vector3(10, -10));
+            Up(grip);
+            Vector3 c = box.position, p = a.transform.position;
+            Assert.Equal(new Vector2(Mathf.Max(100, p.x + 59.5f - c.x + 10), Mathf.Max(50, Mathf.Abs(p.y - a.GetComponent<RectTransform>().sizeDelta.y - c.y) + 10)), box.sizeDelta);
+            Assert.Equal((double)box.sizeDelta.x, g.data.width, 3);
 
             RightClick(g.Container.gameObject);
             Press("Menu/Menu_Graph/VariableButton");
@@ -601,7 +651,7 @@ public class ProcessTests
         using (var w = new World())
         {
             string dir = w.Temp + "/";
-            var objs = new[] { "m", "k", "q" }.ToDictionary(n => n, n => new GameObject(n));
+            var objs = new[] { "m", "k", "q", "n" }.ToDictionary(n => n, n => new GameObject(n));
             CommonComponent.ActionController._FindTargetObjWithUUIDDelegate = id => objs.ContainsKey(id) ? objs[id] : null;
             // scan → wait 1 s → m scales to 2; scan → v = v + 10 → if v ≥ 3 then k turns 90°; scan → if v = 4 then q scales (not taken)
             File.WriteAllLines(dir + "data.txt", Graph(new[]
@@ -620,6 +670,22 @@ public class ProcessTests
             Assert.True(Engine.RunUntil(() => objs["m"].transform.localScale == new Vector3(2, 2, 2), 200));
             Assert.True(Quaternion.Angle(objs["k"].transform.localRotation, Quaternion.identity) > 10);
             Assert.Equal(Vector3.one, objs["q"].transform.localScale);
+
+            // scan → 3 times v = v + 1 → if v = 4 q scales to 3, if v = 5 m does; scan → in the stored order: n, then k scale to 2
+            objs["m"].transform.localScale = Vector3.one;
+            File.WriteAllLines(dir + "data.txt", Graph(new[]
+            {
+                "c1:1:识别图::s/扫描/0/1/0/0", "c2:9::l/循环/-3/3/0/0:l2/结束/-3/1/0/0", "c3:9::p/加计算/-8/1/0/0:p2/结束/-8/v&|nv&|n&|u1&|n/0/0",
+                "c4:9::e/等于/-6/v&|u4/0/0:e2/结束/-6/1/0/0", "c5:1:q:x/缩放/5/1/0/3:", "c6:9::f/等于/-6/v&|u5/0/0:f2/结束/-6/1/0/0", "c7:1:m:y/缩放/5/1/0/3:",
+                "c8:9::o/顺序/-7/1/0/0:o2/结束/-7/o2>u&|u乙&|no2>z&|u甲&|n/0/0", "c9:1:k:z/缩放/5/1/0/2:", "c10:1:n:u/缩放/5/1/0/2:",
+            }, "s>l", "l2>p", "p2>e", "e2>x", "p2>f", "f2>y", "s>o", "o2>z", "o2>u"));
+            ac.InitGlobalData(dir);
+            ac.Check("扫描", "识别图", dir);
+            Engine.Frames(6);
+            Assert.InRange(objs["n"].transform.localScale.x, 1.1f, 1.9f);
+            Assert.Equal(Vector3.one, objs["k"].transform.localScale);
+            Assert.True(Engine.RunUntil(() => objs["k"].transform.localScale == new Vector3(2, 2, 2), 40));
+            Assert.Equal((new Vector3(3, 3, 3), Vector3.one), (objs["q"].transform.localScale, objs["m"].transform.localScale));
         }
     }
 }
