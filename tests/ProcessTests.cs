@@ -564,7 +564,7 @@ public class ProcessTests
     }
 
     [Fact]
-    public void A_sub_graph_gets_docks_and_local_and_public_variables_and_dissolves()
+    public void A_sub_graph_gets_docks_and_local_and_public_variables_is_saved_reloaded_and_dissolved()
     {
         using (var w = Editor())
         {
@@ -622,11 +622,24 @@ public class ProcessTests
             UserInput.Type(Find(N + S + "NameInputField"), "score");
             Press(S + "ConfirmButton");
             Assert.Equal("score", M.publicVariableManagerPanel.dataList.Single().name);
+            UserInput.Key(KeyCode.S, KeyCode.LeftControl);
+            Assert.True(Engine.RunUntil(() => cyderel.scene_to_xml_op.cancall == 0, 100));
 
-            RightClick(g.Container.gameObject);
-            Press("Menu/Menu_Graph/DissolveButton");
-            Assert.Empty(M.graphList);
-            Assert.True(a.graph == null && a.transform.parent == M.components);
+            using (Editor(folder: Path.Combine(w.Temp, "projects", "pr")))
+            {
+                OpenEditor();
+                var h = M.graphList.Single();
+                a = M.componentList.Single();
+                Assert.Equal((g.id, g.data.name, "输入", "输出", 20), (h.id, h.icon.name_text.text, h.leftNodes[0].data.nodeName, h.rightNodes[0].data.nodeName, h.data.variableList.Count));
+                Assert.True(a.graph == h && a.transform.parent == h.Container.transform && h.Container.componentList.Single() == a);
+                Assert.Equal((a.rightNodeList[0], h.rightNodes[0]), (M.lineList.Single().node_start, M.lineList.Single().node_end));
+                Assert.Equal(box.sizeDelta, h.Container.GetComponent<RectTransform>().sizeDelta);
+
+                RightClick(h.Container.gameObject);
+                Press("Menu/Menu_Graph/DissolveButton");
+                Assert.Empty(M.graphList);
+                Assert.True(a.graph == null && a.transform.parent == M.components);
+            }
         }
     }
 
