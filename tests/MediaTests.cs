@@ -501,6 +501,22 @@ public class MediaTests
     }
 
     [Fact]
+    public void A_music_buttons_picture_comes_from_the_picker_and_is_kept_by_its_project_path()
+    {
+        using (Editor(mr: true, user: "ann"))
+        {
+            GameObject button = MusicButton();
+            Click(A + "AddButtonTexturePathButton");
+            var tile = Find("Canvas/SelectSpritetUI/Mask/Grid").transform.Cast<Transform>().Single(t => t.Find("Text")?.GetComponent<Text>().text == "光环4.jpg");
+            UserInput.Click(tile.Find("Button").gameObject);   // (a list without null.png ends in a bare object)
+            Sprite sprite = button.GetComponent<Image>().sprite;
+            Assert.Equal(("光环4.jpg_textured", 16, "光环4.jpg"), (sprite.name, sprite.texture.width, Field(A + "ButtonTextureInputField")));
+            Assert.Equal(("光环4.jpg", "Texture\\光环4.jpg"), (Entry(button).BackName, Entry(button).BackPath));
+            Assert.False(Find("Canvas/SelectSpritetUI").activeSelf);
+        }
+    }
+
+    [Fact]
     public void A_music_button_is_written_to_UICreate_on_save_and_read_back_on_opening()
     {
         using (var w = Editor(mr: true, user: "ann"))

@@ -307,6 +307,130 @@ public class PanelsTests
         }
     }
 
+    // The file picker: its shown tiles by label, and a click on the tile of a label.
+    const string S = "Canvas/SelectSpritetUI/";
+    static Transform[] Tiles { get { return Find(S + "Mask/Grid").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.Find("Text")).ToArray(); } }
+    // (a picture's tile is named by its path, its label cut to the tile's width)
+    static string[] Labels { get { return Tiles.Select(t => t.name.Contains("\\") ? t.name.Split('\\').Last() : t.Find("Text").GetComponent<Text>().text).ToArray(); } }
+    static void Choose(string label) { UserInput.Click(Tiles[Array.IndexOf(Labels, label)].Find("Button").gameObject); Engine.Frames(1); }
+    // Pictures put into the project, then the assets panel's refresh of its pictures (as an import ends).
+    static void Pictures(params string[] files)
+    {
+        foreach (string f in files)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Folder, f)));
+            File.WriteAllBytes(Path.Combine(Folder, f), new Texture2D(4, 4).EncodeToPNG());
+        }
+        ProjectUI.Instance.OnSubEvent("jpg", true);
+    }
+
+    [Fact]
+    public void The_picture_panel_gives_its_object_one_of_the_projects_pictures()
+    {
+        using (Editor(mr: true))
+        {
+            Pictures("Texture/a.png", "Texture/sub/b.jpg");
+            test_global._a("cyderel.Texture_op", "active");
+            var pic = Last("图片1");
+            Engine.Frames(1);
+            Click(Grid + "TextureUI/TextureUI/TextureButton");
+            Assert.Equal(("本地图片", true), (Get<Text>(S + "BackImage/Text").text, Find(S.TrimEnd('/')).activeSelf));
+            Choose("b.jpg");
+            Texture tex = pic.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
+            Assert.Equal(("b.jpg_textured", 4, "b.jpg"), (tex.name, tex.width, Field(Grid + "TextureUI/TextureUI/TextureInputField")));
+            Assert.Equal("Texture\\sub\\b.jpg", NeedJson.pathDic[Marker(pic, "uuid")]);
+            Assert.False(Find(S.TrimEnd('/')).activeSelf);
+            test_global._a("cyderel.Texture_op", "active");
+            Assert.Equal("", Field(Grid + "TextureUI/TextureUI/TextureInputField"));
+            Pick(AttributeUI.Instance.SetTexture, pic);
+            Assert.Equal("b.jpg", Field(Grid + "TextureUI/TextureUI/TextureInputField"));
+        }
+    }
+
+    [Fact]
+    public void The_picker_lists_pictures_with_null_last_copies_them_in_and_offers_the_marker_only_jpg()
+    {
+        using (Editor(mr: true))
+        {
+            Pictures("Texture/null.png", "Texture/a.png", "Texture/sub/b.jpg", "Model/chair/chair.png");
+            test_global._a("cyderel.Texture_op", "active");
+            Engine.Frames(1);
+            Click(Grid + "TextureUI/TextureUI/TextureButton");
+            string[] labels = Labels;
+            Assert.Equal(new[] { "a.png", "b.jpg", "chair.png" }, labels.Take(3).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(("空", 4), (labels.Last(), labels.Length));
+            Assert.True(File.Exists(Path.Combine(Folder, "Texture", "chair.png")));   // a picture from elsewhere is copied in
+
+            // Search by the file's path, in any case; Close hides the picker.
+            UserInput.Type(Find(S + "FindInputField"), ".JPG");
+            Assert.Equal(new[] { "b.jpg" }, Labels);
+            UserInput.Type(Find(S + "FindInputField"), "");
+            Click(S + "CloseButton");
+            Assert.False(Find(S.TrimEnd('/')).activeSelf);
+
+            // The marker takes jpg pictures only.
+            var marker = Build("识别图 tag=Obj layer=8", "  MeshRenderer", "    sharedMaterial = Marker");
+            marker.GetComponent<MeshRenderer>().material.mainTexture = new Texture2D(2, 2) { name = "old.jpg_textured" };
+            Pick(AttributeUI.Instance.SetIdentifyTheFigure, marker);
+            Click(Grid + "IdentifyTheFigureUI/IdentifyTheFigureUI/AddButton");
+            Assert.Equal(new[] { "b.jpg" }, Labels);
+            Choose("b.jpg");
+            Assert.Equal("b.jpg_textured", marker.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
+            Assert.Equal(("Texture\\b.jpg", "b.jpg"), (ARCameraInit.Instance.pathStr, ARCameraInit.Instance.nameStr));
+        }
+    }
+
+    [Fact]
+    public void The_picker_puts_a_chosen_model_in_place_of_the_object()   // (no caller: SetModel)
+    {
+        using (Editor())
+        {
+            var box = Insert("Insert_op", "Cube", "BOX");
+            box.transform.position = new Vector3(2, 0, 3);
+            var picker = Find(S.TrimEnd('/'));
+            if (picker.GetComponent<SelectExchangeObj>() == null) picker.AddComponent<SelectExchangeObj>();
+            SelectSpritetUI.Instance.SetModel(box);
+            Assert.Equal(("本地模型", true), (Get<Text>(S + "BackImage/Text").text, picker.activeSelf));
+            Assert.Contains("BOX.obj", Labels);
+            Choose("qiu.obj");
+            Engine.Frames(3);
+            var ball = Last("qiu.obj");
+            Assert.Equal((new Vector3(2, 0, 3), "qiu.obj", false), (ball.transform.position, Marker(ball, "model"), picker.activeSelf));
+            Assert.True(box == null);
+        }
+    }
+
+    [Fact]
+    public void Layout_buttons_snap_a_page_element_to_its_pages_edges_and_keep_its_place()
+    {
+        using (Editor(true, true, "ar", "场景树/AR模板"))
+        {
+            Assert.True(Engine.RunUntil(() => Find("ParentObj/识别图") != null && cyderel.xml_to_scene_op.cancall == 0, 200));
+            Click("Canvas/InspectorUI/Grid/HierarchyUI/SceneContent/Mask/ParentGrid/AR模板/ExamineButton");
+            Input.Press(KeyCode.Mouse0);   // a press on the page's background: its panel
+            Click("Canvas/ARUI/BackImage");
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Click(Grid + "ARCompileUI/ARCompileUI/AddTextAndTextureButton");
+            Click(Grid + "TextAndTextureUI/TextAndTextureUI/InsertionTextButton");
+            Assert.Equal(new[] { "LayoutUI", "ARTextUI", "Addmodule" }, Shown(Grid));
+            var page = TextEditManager.Instance.opTextContainer;
+            var text = page.container.Cast<Transform>().Last().GetComponent<RectTransform>();
+            var m = text.GetComponent<EditObj>().dataModel;
+            Vector2 size = text.sizeDelta, box = text.parent.GetComponent<RectTransform>().sizeDelta;
+            const string L = Grid + "LayoutUI/LayoutUI/";
+            foreach (var (button, at) in new[] { ("UpButton", new Vector2(text.anchoredPosition.x, -5)), ("LeftButton", new Vector2(-120 - size.x / 100, -5)),
+                ("DownButton", new Vector2(-120 - size.x / 100, -box.y + 5 + size.y)), ("RightButton", new Vector2(120 - size.x / 100 - size.x, -box.y + 5 + size.y)) })
+            {
+                Click(L + button);
+                Assert.Equal(at, text.anchoredPosition);
+                Assert.Equal((text.localPosition.x / page.containerSize.x, text.localPosition.y / page.containerSize.y), ((float)m.pos_x, (float)m.pos_y));
+            }
+            Pick(AttributeUI.Instance.SetARButtonLink, null);   // no button: every section hidden
+            Assert.Equal(new[] { "Addmodule" }, Shown(Grid));
+        }
+    }
+
     [Fact]
     public void Animation_panel_lists_the_Animator_parameters_and_plays_or_pauses_one()
     {

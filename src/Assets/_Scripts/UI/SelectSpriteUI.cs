@@ -132,7 +132,7 @@ public class SelectSpritetUI : MonoBehaviour
             }
         }
 
-        if (ProjectUI.Instance.textureDic.Count != selectScriptObjList.Count)
+        if (ProjectUI.Instance.textureDic.Count != selectScriptObjList.Count || name == "识别图")
         {
             foreach (var item1 in selectDic)
             {
@@ -161,7 +161,7 @@ public class SelectSpritetUI : MonoBehaviour
                     {
                         System.IO.File.Copy(item.Value, EditProjectUI.btn_path + @"/Texture/" + strArr[strArr.Length - 1]);
                     }
-                    gameObj.name = item.Value;
+                    gameObj.name = StartScript.WindowsToIOS(item.Value);
                     gameObj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate ()
                     {
                         if (mat != null && ima == null)
