@@ -122,7 +122,7 @@ public class ImportTests
             Assert.Equal("a.png,b.jpg,chair.png,wood.png", Tiles("图片"));
             Assert.Equal("s.mp3,t.mp3", Tiles("音频"));
             Assert.Equal("Car,Chair,box.obj", Tiles("模型"));
-            Assert.Equal("v.mp4,w.avi", Tiles("视频"));   // (a video tile is named by its path split on '\\': here the whole path)
+            Assert.Equal("v.mp4,w.avi", Tiles("视频"));
             Assert.Equal("Fire", Tiles("特效"));
             Assert.Equal("", Shown("图片") + Shown("模型") + Shown("音频") + Shown("视频") + Shown("特效"));
 
@@ -386,7 +386,9 @@ public class ImportTests
         string[] seen = null;
         int ticks = 0;
         string desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
-        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
+        // A folder of this run's own: the temp folder, where other runs make and delete folders, fails the dialog's listing.
+        string own = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "desktop-" + System.Diagnostics.Process.GetCurrentProcess().Id)).FullName;
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", own);
         var timer = new Forms.Timer { Interval = 100 };
         timer.Tick += (o, e) =>
         {
@@ -404,7 +406,7 @@ public class ImportTests
             catch (Exception x) { seen = new[] { x.Message }; f.Close(); }
         };
         timer.Start();
-        try { action(); } finally { timer.Dispose(); Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop); }
+        try { action(); } finally { timer.Dispose(); Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop); Directory.Delete(own, true); }
         return seen;
     }
 

@@ -18,7 +18,6 @@ public class ObjectsTests
     {
         LoginAccountUI.nickName = LoginAccountUI.userId = null;
         LoginAccountUI.permission = null;
-        ProjectUI.Instance = null;
         MainLightUI.isInput_result = true;
         typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         foreach (var t in new[] { typeof(cyderel.Text_op), typeof(cyderel.MainLight_op), typeof(cyderel.create_obj_op) })
@@ -69,7 +68,8 @@ public class ObjectsTests
     }
 
     static GameObject Find(string path) { return UserInput.Resolve(path); }
-    static void Click(string path) { UserInput.Click(Find(path)); Engine.Frames(1); }
+    static void Click(string path) { Click(Find(path)); }
+    static void Click(GameObject go) { UserInput.Click(go); Engine.Frames(1); }
     static GameObject Placed(string name) { return Find("ParentObj").transform.Cast<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name); }
     static int Count(string parent, string name) { return Find(parent).transform.Cast<Transform>().Count(t => t.name == name); }
     static string Marker(GameObject go, string field)
@@ -224,28 +224,25 @@ public class ObjectsTests
             MainLightUI.isInput_result = false;   // a gizmo drag (PosControl, rotationControl) is under way
             UserInput.Type(panel.Find("IntensitySlider").gameObject, "4");
             Assert.Equal(2.5f, light.intensity);
+            MainLightUI.isInput_result = true;
+
+            // The first light's row in the scene tree binds the panel to it.
+            var rows = HierarchyUI.Instance.onObjList.Single(o => o.PareObj.name == "灯光");
+            Click(rows.ButList[rows.ButObjList.IndexOf(first.transform.parent.gameObject)]);
+            UserInput.Type(panel.Find("IntensitySlider").gameObject, "0.5");
+            Assert.Equal((0.5f, 2.5f), (first.intensity, light.intensity));
         }
     }
 
-    // An asset tile as the assets panel makes it (ProjectUI.set), and a panel to report the pressed tile to.
-    static GameObject Tile(string name, string objName, string objIP, string objTexture = "", Texture texture = null)
+    // The assets panel's tile of a file put into the project: the panel's refresh of that kind (as after an import),
+    // its group unfolded, the tile by its name.
+    static GameObject Tile(string kind, string group, string name)
     {
-        if (ProjectUI.Instance == null)
-        {
-            var panel = new GameObject("ProjectUI");
-            panel.SetActive(false);
-            ProjectUI.Instance = panel.AddComponent<ProjectUI>();
-        }
-        var tile = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button));
-        tile.SetActive(false);
-        var drag = tile.AddComponent<AssetsOnDrag>();
-        drag.objName = objName;
-        drag.objIP = objIP;
-        drag.objTexture = objTexture;
-        drag.texture = texture;
-        tile.transform.SetParent(Find("Canvas").transform);
-        tile.transform.position = new Vector3(100, 300, 0);
-        tile.SetActive(true);
+        ProjectUI.Instance.OnSubEvent(kind, true);
+        Engine.Frames(1);
+        Transform g = Find("Canvas/InspectorUI/Grid/ProjectUI/LocalImage/Mask/ParentGrid/" + group).transform;
+        GameObject tile = g.Cast<Transform>().Single(t => t.GetComponent<AssetsOnDrag>() && Path.GetFileName(t.name) == name).gameObject;
+        if (!tile.activeSelf) Click("Canvas/InspectorUI/Grid/ProjectUI/LocalImage/Mask/ParentGrid/" + group + "/" + group);
         Engine.Frames(1);
         return tile;
     }
@@ -275,7 +272,8 @@ public class ObjectsTests
         {
             w.StartServer();
             string folder = Open(w);
-            GameObject box = Tile("方块", "BOX.obj", folder + "/Model/BOX/BOX.obj");
+            File.WriteAllText(folder + "/Model/BOX/Name.txt", "方块");
+            GameObject box = Tile("obj", "模型", "方块");
             var names = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(folder + "/Data/nameData.txt"));
             Assert.Contains(names, n => (string)n["cnName"] == "方块" && (string)n["objName"] == "BOX");
 
@@ -295,7 +293,8 @@ public class ObjectsTests
             template.transform.SetParent(Find("ParentObjcopy").transform);
             template.objPath = folder + "/Model/qiu/qiu.obj";
             template.go_load(null);
-            DragTile(Tile("球", "qiu.obj", folder + "/Model/qiu/qiu.obj"), new Vector3(-1, 0, 1));
+            File.WriteAllText(folder + "/Model/qiu/Name.txt", "球");
+            DragTile(Tile("obj", "模型", "球"), new Vector3(-1, 0, 1));
             GameObject ball = Placed("球");
             Assert.Equal(("Obj", 8, true, Vector3.one), (ball.tag, ball.layer, ball.GetComponent<MeshRenderer>().enabled, ball.GetComponent<BoxCollider>().size));
             Assert.Equal("qiu.obj,true,false,球", Markers(ball, "model", "needsave", "synchro", "name"));
@@ -312,22 +311,23 @@ public class ObjectsTests
             w.StartServer();
             string folder = Open(w), btn = EditProjectUI.btn_path, icons = Application.dataPath + "/LightPrefabs/";
             foreach (string f in new[] { "Texture/pic.png", "Source/a.mp3", "Avi/v.mp4" }) File.Copy(icons + "Mp4Prefabs/mp4.png", folder + "/" + f);
-            var tex = new Texture2D(1, 1) { name = "pic.png" };
 
-            DragTile(Tile("pic.png", "1x1mian.obj", btn + "Model/Texture/1x1mian.obj", folder + "/Texture/pic.png", tex), new Vector3(2, 0, 2));
+            GameObject tile = Tile("jpg", "图片", "pic.png");
+            Texture tex = tile.GetComponent<AssetsOnDrag>().texture;
+            DragTile(tile, new Vector3(2, 0, 2));
             GameObject picture = Placed("pic.png");
             Assert.NotNull(picture);
             Assert.Equal(("Texture", 8, "pic.png_textured"), (picture.tag, picture.layer, tex.name));
             Assert.Same(tex, picture.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
             Assert.Equal("Texture\\pic.png", NeedJson.pathDic[Marker(picture, "uuid")]);
 
-            DragTile(Tile("a.mp3", "sounds.mp3", btn + "Model/Texture/sounds.mp3.obj", icons + "Mp4Prefabs/mp4.png"), new Vector3(3, 0, 1));
+            DragTile(Tile("mp3", "音频", "a.mp3"), new Vector3(3, 0, 1));
             GameObject sound = Placed("a.mp3");
             Assert.Equal(("mp3", "a.mp3", "sounds.mp3"), (sound.tag, sound.GetComponent<MusicPlayer>().path, Marker(sound, "model")));
             Assert.Equal("Source\\a.mp3", NeedJson.pathDic[Marker(sound, "uuid")]);
 
             new GameObject("识别图").transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-            DragTile(Tile("v.mp4", "VideoObject.avi", btn + "Model/Texture/VideoObject.avi.obj", icons + "AVIPrefabs/avi.png"), new Vector3(-2, 0, 2));
+            DragTile(Tile("avi", "视频", "v.mp4"), new Vector3(-2, 0, 2));
             GameObject video = Placed("v.mp4");
             Assert.Equal(("avi", (btn + "Avi/v.mp4").Replace('\\', '/')), (video.tag, video.GetComponent<VideoModel>().url));
             Assert.Equal((new Vector3(0.2f, 0.2f, 0.2f), new Vector3(0, 0.01f, 0)), (video.transform.localScale, video.transform.localPosition));
@@ -348,8 +348,9 @@ public class ObjectsTests
             File.WriteAllText(fire, "fire\n  ParticleSystem\n");
             Transform copies = Find("ParentObjcopy").transform;
 
-            GameObject tile = Tile("小车", "car_prefab.unity3d", car);
-            tile.GetComponent<AssetsOnDrag>().productId = "P-7";
+            File.WriteAllText(folder + "/ABModel/car/Name.txt", "小车");
+            NeedJson.Instance.SetNoisyPathList("car", "P-7");   // the store's product id, as its download records it
+            GameObject tile = Tile("obj", "模型", "小车");
             DragTile(tile, new Vector3(2, 0, 1));
             Assert.True(Engine.RunUntil(() => Placed("小车") != null, 20), Errors());
             GameObject made = Placed("小车");
@@ -363,7 +364,8 @@ public class ObjectsTests
             DragTile(tile, new Vector3(-2, 0, 1));
             Assert.Equal((1, 2), (Count("ParentObjcopy", "car_prefab.unity3d"), Count("ParentObj", "小车")));
 
-            DragTile(Tile("火焰", "fire_particle.unity3d", fire), new Vector3(3, 0, 3));
+            File.WriteAllText(folder + "/Particle/fire/Name.txt", "火焰");
+            DragTile(Tile("particle", "特效", "火焰"), new Vector3(3, 0, 3));
             Assert.True(Engine.RunUntil(() => Placed("火焰") != null, 20), Errors());
             GameObject effect = Placed("火焰");
             template = copies.Find("fire_particle.unity3d");

@@ -381,12 +381,22 @@ public class PanelsTests
     }
 
     [Fact]
-    public void The_picker_puts_a_chosen_model_in_place_of_the_object()   // (no caller: SetModel)
+    public void The_picker_gives_a_material_a_picture_and_puts_a_chosen_model_in_place_of_the_object()   // (SetModel: no caller)
     {
         using (Editor())
         {
             var box = Insert("Insert_op", "Cube", "BOX");
             box.transform.position = new Vector3(2, 0, 3);
+            Pictures("Texture/a.png");
+            Pick(AttributeUI.Instance.SetObject, box);
+            var list = Find(C + "Mask/Grid").transform;
+            UserInput.Click(list.Cast<Transform>().First(t => t.gameObject.activeSelf).gameObject);   // the box's item, then its material
+            UserInput.Click(list.Find("1").gameObject);
+            Click(C + "MaterialButton");
+            Choose("a.png");
+            Texture tex = box.GetComponent<MeshRenderer>().sharedMaterials[0].mainTexture;
+            Assert.Equal(("a.png_textured", tex), (tex.name, Get<RawImage>(C + "MaterialButton/Image").texture));
+
             var picker = Find(S.TrimEnd('/'));
             if (picker.GetComponent<SelectExchangeObj>() == null) picker.AddComponent<SelectExchangeObj>();
             SelectSpritetUI.Instance.SetModel(box);
@@ -400,19 +410,29 @@ public class PanelsTests
         }
     }
 
+    // The AR page (a signed-in AR project, its tree row's eye) and its panel, as a press on its background opens it.
+    const string T = Grid + "TextAndTextureUI/TextAndTextureUI/";
+    static void Press(string path) { Input.Press(KeyCode.Mouse0); Click(path); Input.Release(KeyCode.Mouse0); Engine.Frames(1); }
+    static void ARPage()
+    {
+        Assert.True(Engine.RunUntil(() => Find("ParentObj/识别图") != null && cyderel.xml_to_scene_op.cancall == 0, 200));
+        Click("Canvas/InspectorUI/Grid/HierarchyUI/SceneContent/Mask/ParentGrid/AR模板/ExamineButton");
+        Press("Canvas/ARUI/BackImage");
+    }
+    static GameObject AddContent()
+    {
+        Click(Grid + "ARCompileUI/ARCompileUI/AddTextAndTextureButton");
+        return Find("Canvas/ARUI").transform.Cast<Transform>().Last(t => t.name.StartsWith("ContentImage")).gameObject;
+    }
+
     [Fact]
     public void Layout_buttons_snap_a_page_element_to_its_pages_edges_and_keep_its_place()
     {
         using (Editor(true, true, "ar", "场景树/AR模板"))
         {
-            Assert.True(Engine.RunUntil(() => Find("ParentObj/识别图") != null && cyderel.xml_to_scene_op.cancall == 0, 200));
-            Click("Canvas/InspectorUI/Grid/HierarchyUI/SceneContent/Mask/ParentGrid/AR模板/ExamineButton");
-            Input.Press(KeyCode.Mouse0);   // a press on the page's background: its panel
-            Click("Canvas/ARUI/BackImage");
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frames(1);
-            Click(Grid + "ARCompileUI/ARCompileUI/AddTextAndTextureButton");
-            Click(Grid + "TextAndTextureUI/TextAndTextureUI/InsertionTextButton");
+            ARPage();
+            AddContent();
+            Click(T + "InsertionTextButton");
             Assert.Equal(new[] { "LayoutUI", "ARTextUI", "Addmodule" }, Shown(Grid));
             var page = TextEditManager.Instance.opTextContainer;
             var text = page.container.Cast<Transform>().Last().GetComponent<RectTransform>();
@@ -428,6 +448,58 @@ public class PanelsTests
             }
             Pick(AttributeUI.Instance.SetARButtonLink, null);   // no button: every section hidden
             Assert.Equal(new[] { "Addmodule" }, Shown(Grid));
+        }
+    }
+
+    [Fact]
+    public void A_link_button_opens_its_address_and_takes_a_picture_of_the_project()
+    {
+        using (Editor(true, true, "ar", "场景树/AR模板"))
+        {
+            Pictures("Texture/a.png");
+            ARPage();
+            Click(Grid + "ARCompileUI/ARCompileUI/AddButtonButton");
+            var button = Find("Canvas/ARUI/Grid").transform.Cast<Transform>().Last().gameObject;
+            const string L = Grid + "LinkUI/LinkUI/";
+            Type(L + "LinkInputField", "http://example.com/b");
+            Click(L + "OpenButton");
+            Assert.Equal("http://example.com/b", Application.OpenedUrls.Last());
+            Click(L + "AddButtonTexturePathButton");
+            Choose("a.png");
+            var entry = ARCompileUI.Instance.linkButDic[button];
+            Assert.Equal(("a.png_textured", "a.png", "a.png", "Texture\\a.png"), (button.GetComponent<Image>().sprite.name, Field(L + "ButtonTextureInputField"), entry.BackName, entry.BackPath));
+        }
+    }
+
+    [Fact]
+    public void A_content_page_keeps_its_web_marker_its_transparency_and_pictures_and_an_unreachable_server_opens_no_panel()
+    {
+        using (var w = Editor(true, true, "ar", "场景树/AR模板"))
+        {
+            Pictures("Texture/a.png");
+            ARPage();
+            var content = AddContent();
+            // The web keeps this content: a pick writes Data/<content> (where absent) and offers the web editor.
+            File.WriteAllText(Path.Combine(w.Server.DataFolder, "materials.json"), "[{\"shopId\":\"" + Marker(content, "uuid") + "\",\"userId\":\"ar\"}]");
+            Pick(AttributeUI.Instance.SetARTextAndTexture, content);
+            Assert.Equal("userId=ar&shopId=" + Marker(content, "uuid"), File.ReadAllText(Path.Combine(Folder, "Data", content.name)));
+            Engine.Frames(25);
+            Click("Canvas/com_messagebox/confirm");
+            Assert.Contains("/arvr-web/f/material/edit?userId=ar&shopId=" + Marker(content, "uuid"), Application.OpenedUrls.Last());
+
+            Type(T + "VolumeSlider", "0.5");
+            Assert.Equal((0.5f, "50%", 0.5f), (content.GetComponent<Image>().color.a, Get<Text>(T + "VolumeText").text, ARCompileUI.Instance.textContentDic[content].Volume));
+            Click(T + "AddBackPathButton");
+            Choose("a.png");
+            Click(T + "InsertionButton");
+            var image = TextEditManager.Instance.opTextContainer.container.Cast<Transform>().Last();
+            Assert.Equal("Texture\\a.png", image.GetComponent<EditObj>().dataModel.imageUrl);
+
+            w.Server.Stop();
+            Debug.Lines.Clear();
+            Pick(AttributeUI.Instance.SetARTextAndTexture, content);
+            Assert.Equal(new[] { "Addmodule" }, Shown(Grid));
+            Assert.Contains(Debug.Lines, l => l.Contains("/arvr-web/f/material/editApp") && l.Contains(",error="));
         }
     }
 

@@ -212,10 +212,12 @@ public class SaveTests
     }
 
     // Answers the next file dialog on the display: its file name box gets `file`, then Save. Mono's dialog opens on the
-    // desktop folder and refuses any name while that folder is missing, so the desktop is one that exists.
+    // desktop folder and refuses any name while that folder is missing, so the desktop is one that exists (and is the
+    // file's own folder: the temp folder, where other runs make and delete folders, fails the dialog's listing).
     static void Answer(string file)
     {
-        System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
+        string desktop = System.Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+        System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetDirectoryName(file));
         var timer = new Forms.Timer { Interval = 100 };
         timer.Tick += (s, e) =>
         {
@@ -228,6 +230,7 @@ public class SaveTests
                 timer.Dispose();
                 box.Text = file;
                 button.PerformClick();
+                System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
                 return;
             }
         };

@@ -14,7 +14,8 @@ public class SelectTests
 {
     const string Grid = "Canvas/SceneUI/TitleImage/Mask/Grid/", H = "Canvas/InspectorUI/Grid/HierarchyUI/";
 
-    static string Open(World w, string user = null, bool mr = false)
+    // ar false: the editor as it is without EditProjectUI.is_ar, which the launcher always sets (no toolbar then).
+    static string Open(World w, string user = null, bool mr = false, bool ar = true)
     {
         LoginAccountUI.nickName = LoginAccountUI.userId = null;
         LoginAccountUI.permission = null;
@@ -46,7 +47,7 @@ public class SelectTests
         string name = Path.GetFileName(folder);
         File.WriteAllText(Path.Combine(folder, name + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><root></root>");
         File.WriteAllText(Path.Combine(folder, name + ".txt"), "AR");
-        EditProjectUI.is_ar = true;
+        EditProjectUI.is_ar = ar;
         EditProjectUI.is_mr = mr;
         EditProjectUI.type = "AR";
         EditProjectUI.btn_path = StartScript.WindowsToIOS(folder) + "\\";
@@ -54,7 +55,7 @@ public class SelectTests
         cyderel.xml_to_scene_op.path = EditProjectUI.btn_pathorname;
         var loading = (GameObject)Object.Instantiate(AssetBundleManager.loadingObj);
         loading.GetComponent<Loading>().SetScene(EditProjectUI.btn_path, EditProjectUI.is_ar);
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "UI" && SceneUI.Instance != null && SceneUI.Instance.createList.Count > 0, 100),
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "UI" && SceneUI.Instance != null && (!ar || SceneUI.Instance.createList.Count > 0), 100),
             string.Join("\n", Debug.Lines));
         Engine.Frames(2);
         Input.mousePosition = new Vector3(960, 500, 0);
@@ -473,6 +474,78 @@ public class SelectTests
             Assert.True(boxes[1] && boxes[8]);
             UserInput.Key(KeyCode.Z, KeyCode.LeftControl);
             Assert.Equal(undo - 1, Undo.Count);
+        }
+    }
+
+    [Fact]
+    public void An_AR_project_lists_its_page_under_AR_template_whose_eye_shows_it_from_the_reset_camera()
+    {
+        using (var w = new World(copyData: true))
+        {
+            w.StartServer();
+            w.AddAccount("ar", "pw", "user", null, "场景树/AR模板");
+            Open(w, "ar", mr: true);
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200));
+            var page = Find("Canvas/ARUI");
+            Assert.Same(page, Tree.onObjList.Single(o => o.PareObj.name == "AR模板").GameObj);
+            Assert.True(Folder("AR模板").GetComponent<Button>().interactable);
+            Assert.True(Row("识别图") && Row("示例模型"));
+            var fc = lightCamera.fc.GetComponent<forwardCamera>();
+            lightCamera.fc.transform.position = new Vector3(9, 9, 9);
+            fc.target.position = new Vector3(1, 2, 3);
+            Click(Folder("AR模板").transform.Find("ExamineButton").gameObject);
+            Assert.True(page.activeSelf && UIScene.Instance.arBackImage.activeSelf);
+            AssertNear(new Vector3(0, 2.532f, -6.279f), lightCamera.fc.transform.position);   // 6.77 from the origin, 21.963° down
+            Assert.Equal((Vector3.zero, 6.77f), (fc.target.position, fc.distance));
+            Click(Folder("AR模板").transform.Find("ExamineButton").gameObject);
+            Assert.False(page.activeSelf || UIScene.Instance.arBackImage.activeSelf);
+
+            Open(w, "ar");   // a VR project: no such row
+            Assert.Null(Folder("AR模板"));
+        }
+    }
+
+    [Fact]
+    public void The_weather_row_of_an_editor_without_is_ar_shows_the_weather_panel()
+    {
+        using (var w = new World(copyData: true))
+        {
+            w.StartServer();
+            Open(w, ar: false);
+            AttributeUI.Instance.SetText(null);   // an object announced to the tree brings the row
+            Engine.Frames(1);
+            var row = Row("晴天");
+            Assert.Same(Folder("天气").transform.parent, row.transform.parent.parent);
+            Assert.False(row.transform.Find("LockButton/Image").gameObject.activeSelf || row.transform.Find("RenameButton").gameObject.activeSelf);
+            Assert.Equal(Vector3.zero, Find("Canvas/weather").transform.localScale);
+            Click(row);
+            Assert.Equal(Vector3.one, Find("Canvas/weather").transform.localScale);
+        }
+    }
+
+    [Fact]
+    public void A_click_during_the_preview_runs_the_click_actions_of_the_graph_instead_of_picking()
+    {
+        using (var w = new World(copyData: true))
+        {
+            w.StartServer();
+            w.AddAccount("ar", "pw", "user", null, "工具栏/预览");
+            string folder = Open(w, "ar");   // VR: the preview keeps the objects shown (AR shows them once the marker is seen)
+            File.WriteAllLines(Path.Combine(folder, "data.txt"), new[] { "[{\"id\":\"c1\",\"type\":1,\"graphObjID\":\"示例模型\",\"rightNodeList\":[{\"id\":\"n1\",\"nodeName\":\"点击\"}]}," +
+                "{\"id\":\"c2\",\"type\":1,\"graphObjID\":\"示例模型\",\"leftNodeList\":[{\"id\":\"n2\",\"nodeValue\":5,\"vectorData\":{\"vector_x_Value\":3,\"vector_y_Value\":3,\"vector_z_Value\":3}}]}]",
+                "[{\"id\":\"l1\",\"nodeStartID\":\"n1\",\"nodeEndID\":\"n2\"}]", "[]" });
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200));
+            var model = Find("ParentObj/示例模型");
+            model.transform.position = new Vector3(-1.5f, 0, 0);   // clear of the gizmo, which starts on the scene's Cube
+            Click(Grid + "Hint_op");   // saves, then previews
+            Assert.True(Engine.RunUntil(() => Find("Canvas/ARPlayUI") != null && Hitinfo.is_Play == PlayType.play, 100));
+            model = Find("ParentObj/示例模型");
+            Tree.lockObj = null;
+            Input.mousePosition = new Vector3(960, 500, 0);
+            Pick(model);
+            Assert.True(Engine.RunUntil(() => model.transform.localScale == 3 * Vector3.one, 20), model.transform.localScale.ToString());
+            Assert.Null(Target);
+            Assert.Null(Tree.lockObj);
         }
     }
 

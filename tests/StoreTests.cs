@@ -385,6 +385,7 @@ public class StoreTests
             Goods("n00");
             Assert.Equal("建筑 古代", Txt(E + "Mask/Grid/LocationPathGrid/Location3/Text") + " " + Labels(T + "TagGrid"));
             Assert.False(Go(T + "TypeBGrid/建筑/Text").GetComponent<Button>().interactable);
+            Assert.True(Go(T + "TypeBGrid/人物/Text").GetComponent<Button>().interactable);   // the type's first, greyed, again on
             Pick("模型", "人物");
             Goods(Persons);
             Assert.Equal("卡通 写实", Labels(T + "TagGrid"));

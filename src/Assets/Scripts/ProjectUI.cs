@@ -687,7 +687,7 @@ public class ProjectUI : MonoBehaviour {
             Dictionary<GameObject, string> _dic = new Dictionary<GameObject, string>();
             foreach (var item in aviList)
             {
-                string[] s = item.Split('\\');
+                string[] s = item.Split('\\', '/');
                 _dic.Add(set(s[s.Length-1], "VideoObject.avi",
                    EditProjectUI.btn_path + "Model/Texture/VideoObject.avi.obj",
                    UnityEngine.Application.dataPath + "/LightPrefabs/AVIPrefabs/avi.png", null),
