@@ -121,7 +121,7 @@ public class ImportTests
             Assert.Equal("a.png,b.jpg,chair.png,wood.png", Tiles("图片"));
             Assert.Equal("s.mp3,t.mp3", Tiles("音频"));
             Assert.Equal("Car,Chair,box.obj", Tiles("模型"));
-            Assert.Equal("v.mp4,w.avi", Tiles("视频"));   // (a video tile is named by its path split on '\\': here the whole path)
+            Assert.Equal("v.mp4,w.avi", Tiles("视频"));
             Assert.Equal("Fire", Tiles("特效"));
             Assert.Equal("", Shown("图片") + Shown("模型") + Shown("音频") + Shown("视频") + Shown("特效"));
 
