@@ -287,6 +287,7 @@ public class ARTests
         AddButton("Video");
         var text = AddButton("Text");
         AddContent();
+        Type(T + "VolumeSlider", "0.5");
         Press(text);
         Click(P + "TextUI/TextUI/AddContentButton");
         Choose();
@@ -308,6 +309,7 @@ public class ARTests
         link = Find(AR + "Grid/LinkButton1");
         Assert.Equal((Entry("link").Element("UUID").Value, "http://example.com/a", 0.5f), (Marker(link, "uuid"), Designer.linkButDic[link].Path, Get<Slider>(Page + "/VolumeSlider").value));
         var content = Find(AR + "ContentImage1.txt");
+        Assert.Equal(0.5f, content.GetComponent<Image>().color.a);
         var textButton = Designer.textButDic[Find(AR + "Grid/TextButton1")];
         Assert.Same(content, textButton.ContentObj);
 
