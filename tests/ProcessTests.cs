@@ -13,7 +13,7 @@ public class ProcessTests
     const string H = "Canvas/InspectorUI/Grid/HierarchyUI/", N = "Canvas/NodesComponent/";
 
     // Signs in with 场景面板/交互逻辑, then opens a new AR project as the launcher does (its templates copied).
-    static World Editor(bool perm = true, string folder = null)
+    static World Editor(bool perm = true, string folder = null, bool mr = true)
     {
         var w = new World(copyData: true);
         w.StartServer();
@@ -28,12 +28,12 @@ public class ProcessTests
         UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
         UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
-        Open(folder ?? Path.Combine(w.Temp, "projects", "pr"));
+        Open(folder ?? Path.Combine(w.Temp, "projects", "pr"), mr);
         return w;
     }
 
     // Opens the project as the launcher does in a new run (a new one gets the template's folders and files), until its scene is in.
-    static void Open(string folder)
+    static void Open(string folder, bool mr)
     {
         foreach (var op in typeof(SceenUIl).Assembly.GetTypes().Where(t => t.Namespace == "cyderel"))
             op.GetField("cancall")?.SetValue(null, 0);
@@ -56,10 +56,10 @@ public class ProcessTests
             File.Copy(tpl + "addData.txt", folder + "/Data/addData.txt");
             File.Copy(tpl + "ControlData.txt", folder + "/Data/ControlData.txt");
             File.WriteAllText(Path.Combine(folder, "pr.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><root></root>");
-            File.WriteAllText(Path.Combine(folder, "pr.txt"), "AR");
+            File.WriteAllText(Path.Combine(folder, "pr.txt"), mr ? "AR" : "VR");
         }
         EditProjectUI.is_ar = true;
-        EditProjectUI.is_mr = true;
+        EditProjectUI.is_mr = mr;
         EditProjectUI.type = "AR";
         EditProjectUI.btn_path = StartScript.WindowsToIOS(folder) + "\\";
         EditProjectUI.btn_pathorname = EditProjectUI.btn_path + "pr.xml";
@@ -68,7 +68,7 @@ public class ProcessTests
         loading.GetComponent<Loading>().SetScene(EditProjectUI.btn_path, EditProjectUI.is_ar);
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "UI" && SceneUI.Instance != null && SceneUI.Instance.createList.Count > 0, 100),
             string.Join("\n", Debug.Lines));
-        Assert.True(Engine.RunUntil(() => Find("ParentObj/识别图") != null && cyderel.xml_to_scene_op.cancall == 0, 200));
+        Assert.True(Engine.RunUntil(() => Find(mr ? "ParentObj/识别图" : "ParentObj/初始点") != null && cyderel.xml_to_scene_op.cancall == 0, 200));
         Engine.Frames(2);
     }
 
@@ -216,7 +216,9 @@ public class ProcessTests
             Assert.Equal(new[] { "扫描" }, Rows(marker));
             Assert.Equal("扫描", marker.rightNodeList.Single().data.nodeName);
             Assert.Empty(marker.leftNodeList);
+            NeedJson.pathDic.Remove("示例模型");
             var model = Drop(Canvas + new Vector3(200, 0), "物体", "示例模型");
+            Assert.Equal(@"Model\IdentifyCube\IdentifyCube.obj", NeedJson.pathDic["示例模型"]);
             Assert.Equal("模型：示例模型", model.transform.Find("Text").GetComponent<Text>().text);
             Assert.Empty(model.nodeButtonList);
             Assert.True(model.transform.Find("HintImage").gameObject.activeSelf);
@@ -228,6 +230,12 @@ public class ProcessTests
             Assert.Equal(("定时：1秒", "结束"), (timer.leftNodeList.Single().data.nodeName, timer.rightNodeList.Single().data.nodeName));
             Engine.Frames(1);
             Assert.Equal(-2, timer.leftNodeList[0].data.nodeValue);
+        }
+        using (var w = Editor(mr: false))   // a VR project: the start point (uuid 识别图) shows its 扫描 row as 初始摄像机
+        {
+            File.WriteAllLines(Path.Combine(w.Temp, "projects", "pr", "data.txt"), Graph(new[] { "c1:1:识别图::s/扫描/0/1/0/0" }));
+            OpenEditor();
+            Assert.Equal(new[] { "初始摄像机" }, Rows(M.componentList.Single()));
         }
     }
 
@@ -307,6 +315,31 @@ public class ProcessTests
             UserInput.Click(Find(N + "Dialogs/RotationNode/CloseButton"));
             Assert.Equal(new[] { "缩放", "坐标", "旋转" }, Rows(model));
             Assert.Equal(90.0, model.leftNodeList.Last().data.vectorData.vector_y_Value);
+
+            // a model with an Animator: hovering 动画 shows its parameters as a sub-list, 8 to a page
+            var robot = View.Build(new[] { "Robot tag=Fbx layer=8", "  Animator", "    m_Parameters = " + string.Join(" | ", Enumerable.Range(1, 9).Select(i => "p" + i)),
+                "Robot/uuid:robot -" }, false, "test")[0];
+            ParentObj.Instance.SetParent(null, robot);
+            UserInput.Click(Find(N + "TopFrame/SceneButton"));
+            OpenEditor();
+            var rb = Drop(Canvas + new Vector3(0, -300), "物体", "Robot");
+            Assert.Contains("动画", AddMenu(rb.gameObject));
+            var anim = M.menu_add.gameObj.transform.Find("动画").gameObject;
+            UserInput.Hover(anim);
+            Engine.Frames(1);
+            var sub = anim.GetComponent<ActionEvent>().game.GetComponent<HandlerUpdate>();
+            string[] Page() => sub.objList.Where(o => o.activeSelf).Select(o => o.transform.Find("Text").GetComponent<Text>().text).ToArray();
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "p" + i), Page());
+            UserInput.Click(sub.downButton.gameObject);
+            Assert.Equal(new[] { "p9" }, Page());
+            Engine.Frames(1);
+            Assert.Equal((true, true, 224f), (sub.upButton.gameObject.activeSelf, sub.downButton.gameObject.activeSelf, sub.GetComponent<RectTransform>().sizeDelta.y));
+            UserInput.Click(sub.upButton.gameObject);
+            Assert.Equal("p1", Page()[0]);
+            UserInput.Click(sub.objList[1]);
+            Engine.Frames(1);
+            Assert.Equal(new[] { "p2" }, Rows(rb));
+            Assert.Equal(("p2", "结束"), (rb.leftNodeList[0].data.nodeName, rb.rightNodeList[0].data.nodeName));
         }
     }
 
@@ -591,6 +624,18 @@ public class ProcessTests
             Vector3 c = box.position, p = a.transform.position;
             Assert.Equal(new Vector2(Mathf.Max(100, p.x + 59.5f - c.x + 10), Mathf.Max(50, Mathf.Abs(p.y - a.GetComponent<RectTransform>().sizeDelta.y - c.y) + 10)), box.sizeDelta);
             Assert.Equal((double)box.sizeDelta.x, g.data.width, 3);
+
+            var t1 = Drop(Canvas + new Vector3(-100, -350), "控制", "流程", "定时执行");   // a second sub-graph deleted with its blocks and line
+            var t2 = Drop(Canvas + new Vector3(100, -350), "控制", "流程", "定时执行");
+            Wire(t1.rightNodeList[0], t2.leftNodeList[0]);
+            Band(t1.transform.position + new Vector3(-150, 60), t2.transform.position + new Vector3(150, -150));
+            RightClick(t1.gameObject);
+            UserInput.Click(Find(Menu + "Merge"));
+            Assert.Equal((2, 2), (M.graphList.Count, M.lineList.Count));
+            RightClick(M.graphList[1].Container.gameObject);
+            Press("Menu/Menu_Graph/DeleteButton");
+            Assert.Equal((g, a, a.rightNodeList[0]), (M.graphList.Single(), M.componentList.Single(), M.lineList.Single().node_start));
+            Assert.True(t1 == null && t2 == null);
 
             RightClick(g.Container.gameObject);
             Press("Menu/Menu_Graph/VariableButton");
