@@ -46,13 +46,8 @@ public class ARTests
         foreach (var (t, f) in new[] { (typeof(UICreateXml), "Instance"), (typeof(ParentObj), "ParentObjEvent") }) t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ParentObj.objList.Clear();
         ParentObj.parentObjList.Clear();
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance?.isBo == true && Token.Instance?.GetToken() != null, 600), Log);
-        Engine.Frames(1);
-        UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), "ann");
-        UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-        UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project" && Find("Canvas/Loading") is GameObject g && !g.activeSelf, 600), Log);
+        World.Launch("ann");
+        Assert.True(Engine.RunUntil(() => Find("Canvas/Loading") is GameObject g && !g.activeSelf, 600), Log);
     }
 
     // ann (with these permissions) in a new project "demo" (AR: mr), with files of the test's own put in first.
@@ -71,10 +66,6 @@ public class ARTests
     static void Open(World w, bool mr = true, string name = "demo")
     {
         SignIn();
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
         Folder = Path.Combine(w.Temp, "projects", name);
         if (!File.Exists(Path.Combine(Folder, name + ".xml")))
         {

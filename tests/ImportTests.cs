@@ -32,21 +32,7 @@ public class ImportTests
         ParentObj.objList.Clear();
         ParentObj.parentObjList.Clear();
         if (user != null) w.AddAccount(user, "pw", "user", null, permissions);
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
-        if (user != null)
-        {
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        World.Launch(user);
         Proj = Path.Combine(w.Temp, "projects", "p");
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Model", "Particle", "Avi", "Data" }) Directory.CreateDirectory(Path.Combine(Proj, d));
         foreach (string f in files) Write(Proj, f);

@@ -60,22 +60,8 @@ public class MediaTests
         cyderel.scene_to_xml_op.cancall = 0;
         scene_to_xml.is_save = false;
         foreach (var t in new[] { typeof(SoundUI), typeof(VideoEditPanel) }) t.GetField("sum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
-        if (user != null)   // signed in with the permission to show the AR page
-        {
-            if (!reopen) w.AddAccount(user, "pw", "user", null, "场景树/AR模板");
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), Log);
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        if (user != null && !reopen) w.AddAccount(user, "pw", "user", null, "场景树/AR模板");   // signed in with the permission to show the AR page
+        World.Launch(user);
         EditProjectUI.is_ar = isAr;
         EditProjectUI.is_mr = mr;
         EditProjectUI.type = mr ? "AR" : "VR";

@@ -28,21 +28,7 @@ public class ObjectsTests
         Patch(w, "Scenes/UI/06-shell", "    forw = @ForwardCamera\n", "    material1 = DirectionalIcon\n    material2 = PointIcon\n    material3 = SpotIcon\n");
         Patch(w, "StreamingAssets/editor_prefab.unity3d", "AttributeUI/Mask/Grid/Container -\n  RectTransform\n",
             "AttributeUI/Mask/Grid/Container/Button\n  Button\nAttributeUI/Mask/Grid/Container/Button/Text\n  Text\nAttributeUI/Mask/Grid/Container/Button/Image\n  Image\n");
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
-        if (user != null)
-        {
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), Errors());
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        World.Launch(user);
         string name = "p" + System.Guid.NewGuid().ToString("N").Substring(0, 6), folder = Path.Combine(w.Temp, name);
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Particle", "Avi", "Data" }.Concat(models ? new[] { "Model" } : new string[0]))
             Directory.CreateDirectory(Path.Combine(folder, d));

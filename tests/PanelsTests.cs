@@ -27,22 +27,9 @@ public class PanelsTests
         foreach (var t in new[] { typeof(cyderel.Color_op), typeof(cyderel.ColorWindow_op), typeof(cyderel.MainLight_op) }) t.GetField("cancall").SetValue(null, 0);
         foreach (var t in new[] { typeof(Text3DUI), typeof(TextureUI) }) t.GetField("sum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
         typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
         if (user != null)
-        {
             w.AddAccount(user, "pw", "user", null, permissions);
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        World.Launch(user);
         Folder = Path.Combine(w.Temp, "projects", "p" + Guid.NewGuid().ToString("N").Substring(0, 6));
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Particle", "Avi", "Data", "Model" })
             Directory.CreateDirectory(Path.Combine(Folder, d));

@@ -20,14 +20,7 @@ public class ProcessTests
         w.AddAccount("pe", "pw", "user", null, perm ? new[] { "场景面板/交互逻辑" } : new string[0]);
         LoginAccountUI.nickName = LoginAccountUI.userId = null;
         LoginAccountUI.permission = null;
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
-        Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-        UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), "pe");
-        UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-        UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
+        World.Launch("pe");
         Open(folder ?? Path.Combine(w.Temp, "projects", "pr"), mr);
         return w;
     }
@@ -42,10 +35,6 @@ public class ProcessTests
         typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ParentObj.objList.Clear();
         ParentObj.parentObjList.Clear();
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
         if (!Directory.Exists(folder))
         {
             foreach (string d in new[] { "Texture", "Source", "ABModel", "Particle", "Avi", "Data", "Model" })

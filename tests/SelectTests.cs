@@ -24,21 +24,7 @@ public class SelectTests
         typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ParentObj.objList.Clear();
         ParentObj.parentObjList.Clear();
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
-        if (user != null)
-        {
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(Find("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(Find("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(Find("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        World.Launch(user);
         EditProjectUI.url_activemq = GetTable.GetGame("url_activemq");
         string folder = Path.Combine(w.Temp, "projects", "p" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Particle", "Avi", "Data", "Model" })

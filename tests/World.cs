@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Forms = System.Windows.Forms;
 
@@ -71,6 +73,27 @@ public sealed class World : IDisposable
         Engine.Reset();
         if (Server != null) Server.Stop();
         try { Directory.Delete(Temp, true); } catch (IOException) { }
+    }
+
+    // Boots the program (scene Login, its bundles loaded) and, given a user, signs in: the launcher comes up. The launcher's
+    // address and token fields are then set, as the launcher sets them before it opens a project.
+    public static void Launch(string user, string password = "pw")
+    {
+        SceneManager.Load("Login");
+        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
+        Engine.Frames(1);
+        if (user != null)
+        {
+            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
+            UserInput.Type(UserInput.Resolve("Canvas/Login/LoginAccount/AccountInputField"), user);
+            UserInput.Type(UserInput.Resolve("Canvas/Login/LoginAccount/PasswordInputField"), password);
+            UserInput.Click(UserInput.Resolve("Canvas/Login/LoginAccount/LoginButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
+        }
+        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
+        EditProjectUI.url_root = GetTable.GetGame("url_root");
+        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
+        EditProjectUI.token = Token.Instance.GetToken();
     }
 
     // Answers the file dialog that the action shows, as a user does: types `file` and presses Open or Save (Cancel when
