@@ -101,6 +101,7 @@ namespace UnityEngine
         // Start afresh: no objects, time 0. Tests call it before each run.
         public static void Reset()
         {
+            WaitForBackground();   // the last run's downloads end, and their callbacks go with it
             foreach (var r in s_roots.ToList()) DestroyNow(r);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear(); s_invokes.Clear();
             lock (s_mainThread) s_mainThread.Clear();
