@@ -349,10 +349,29 @@ public class ARTests
         Save();
         Assert.Equal(new[] { "0.3", "视频1" }, Values(Entry("video"), "volumeValue", "ButtonName"));
         Assert.EndsWith("clip.mp4", Entry("video").Element("Path").Value);
+        Open(w);   // reopened: the video's file is found in the project
+        PagePanel();
+        video = Find(AR + "Grid/VideoButton1");
+        Assert.True(video.transform.Find("AnimatorObj").GetComponent<Media>().is_result, Log);
         Click(A + "DeleteButton");
         Assert.True(Entry("video") == null && !On(A.TrimEnd('/')) && Designer.attributeObjList.Count == 0 && video == null);
         Save();
         Assert.Null(Entry("video"));
+    }
+
+    [Fact]
+    public void A_content_pages_text_comes_back_on_reopening()
+    {
+        using var w = Editor(Tree);
+        Click(Eye);
+        var page = AddContent().GetComponent<TextContainer>();
+        Click(T + "InsertionTextButton");
+        Type(PathOf(Newest(page).transform.Find("Text")), "你好");
+        Save();
+        Open(w);
+        PagePanel();
+        page = Find(AR + "ContentImage1.txt").GetComponent<TextContainer>();
+        Assert.Equal("你好", Newest(page).transform.Find("Text").GetComponent<Text>().text);
     }
 
     // A drag of a page element: pressed where it is, the mouse moves for a frame, then lets go.

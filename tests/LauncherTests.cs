@@ -164,7 +164,7 @@ public class LauncherTests
             var copy = w.Server.Requests.Single(r => r.Path == "/arvr-web/f/material/copy");
             Assert.Equal(new[] { "9001", "5b0c2f7e-1d2a-4c3b-9e4f-000000000001", "ann", shop },
                 new[] { "userId", "shopId", "new_userid", "new_shopid" }.Select(copy.QueryValue));
-            Assert.EndsWith("*t1.xml*False*" + Today + "*AR*ann", File.ReadAllText(Config(w)).Trim());
+            Assert.EndsWith("/t1/*t1.xml*False*" + Today + "*AR*ann", File.ReadAllText(Config(w)).Trim());
         }
     }
 
@@ -238,6 +238,7 @@ public class LauncherTests
             Click(Entries + "mine.xmlanniu/OpenButton");
             Assert.Equal(Path.Combine(w.Temp, "mine") + "/", Path.GetFullPath(EditProjectUI.btn_path.Replace('\\', '/')));
             Opens();
+            Assert.Equal("AR工程: mine", Txt("Canvas/SceneUI/TitleImage/Text/text"));
         }
     }
 

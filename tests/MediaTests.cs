@@ -193,7 +193,7 @@ public class MediaTests
             var player = go.GetComponentInChildren<MediaPlayer>();
             Click(V + "AddVideoButton");
             Choose("本地视频", null);
-            Assert.Equal((Clip, MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, Clip), (Field(V + "PathInputField"), player.m_VideoLocation, player.m_VideoPath.Replace('\\', '/')));
+            Assert.Equal((Clip, MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, Clip), (Field(V + "PathInputField").Replace('\\', '/'), player.m_VideoLocation, player.m_VideoPath.Replace('\\', '/')));
             Assert.True(player.is_result && On(P + "Toggle_Stop"));
             Engine.Frames(3);
             Assert.False(player.Control.IsPlaying());
@@ -523,6 +523,7 @@ public class MediaTests
             var back = ARCompileUI.Instance.musicButDic.First();
             Assert.Equal((e.Type, e.Uuid, "b.mp3", 0.4f, "音频1"), (back.Value.Type, back.Value.Uuid, back.Value.Path, back.Value.Volume, back.Value.BackName));
             Assert.Equal("b", back.Key.GetComponent<AudioSource>().clip.name);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("Access to the path"));   // no picture: none loaded
 
             // A button gone from the page: the next SetData takes its entry out.
             UnityEngine.Object.Destroy(back.Key);

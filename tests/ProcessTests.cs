@@ -539,7 +539,9 @@ public class ProcessTests
             Assert.Equal(new[] { "变量", "变量0" }, items.Select((t, i) => Name(i).text));
             UserInput.Type(Name(1).gameObject, "变量");
             UserInput.Click(Find(N + E + "ValueInputField"));
-            Assert.Equal("变量0", Name(1).text);
+            UserInput.Type(Name(0).gameObject, "hp");   // a name no other has: kept as typed
+            UserInput.Click(Find(N + E + "ValueInputField"));
+            Assert.Equal(new[] { "hp", "变量0" }, items.Select((t, i) => Name(i).text));
             UserInput.Type(Find(N + E + "InputDropdown"), "变量0");
             UserInput.Type(Find(N + E + "ValueInputField"), "3");
             Press(E + "ConfirmButton");

@@ -166,7 +166,7 @@ public class EditorControl : MonoBehaviour {
             }
             name = var;
             sum = 0;
-            while (name_Dic.ContainsValue(name) == true)
+            while (name_Dic.Any(kv => kv.Key != go && kv.Value == name))
             {
                 name = var + sum++;
             }

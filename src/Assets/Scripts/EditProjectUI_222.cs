@@ -780,7 +780,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                 );
                 obj.transform.FindChild("OpenButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                 {
-                    EditProjectUI.btn_path = StartScript.WindowsToIOS(obj.transform.Find("PathText").GetComponent<UnityEngine.UI.Text>().text) + "\\";
+                    EditProjectUI.btn_path = StartScript.WindowsToIOS(obj.transform.Find("PathText").GetComponent<UnityEngine.UI.Text>().text).TrimEnd('\\') + "\\";
                     EditProjectUI.btn_pathorname = EditProjectUI.btn_path + StartScript.WindowsToIOS(obj.transform.Find("NameText").GetComponent<UnityEngine.UI.Text>().text);
 
                     cyderel.xml_to_scene_op.path = EditProjectUI.btn_pathorname;
@@ -887,7 +887,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
     {
         this.StartCoroutine(this.IExmlfile(_fileName));
         EditProjectUI.btn_path = ((UnityEngine.Component)this.newProject_PathInputField).GetComponent<UnityEngine.UI.InputField>().text + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + "/";
-        EditProjectUI.btn_pathorname = EditProjectUI.btn_path + "\\" + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".xml";
+        EditProjectUI.btn_pathorname = EditProjectUI.btn_path + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".xml";
     }
 
     public System.Collections.IEnumerator IExmlfile(string _fileName)

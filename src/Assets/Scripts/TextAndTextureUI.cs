@@ -167,6 +167,7 @@ public class TextAndTextureUI : MonoBehaviour
         uiXmlData.Type = "Contenttext";
         uiXmlData.VolumeValue = key.Volume;
         UICreateXml.CreateInstance().UpdateXml(parentGO.name, uiXmlData, false);
+        TextEditManager.Instance.Save(key.ThisObj.name);
         NeedJson.Instance.SetPathList(key.ThisObj.name, "/Data/" + key.ThisObj.name);
     }
 

@@ -170,7 +170,7 @@ public class AudioUI : MonoBehaviour
         {
             textureObj.GetComponent<MusicPlayer>().load(videoPathInputField.text);
         }
-        if (uiXmlData.ButtonName != string.Empty && uiXmlData.ButtonPath != null)
+        if (uiXmlData.ButtonPath != string.Empty && uiXmlData.ButtonPath != null)
         {
             buttonTextureInputField.transform.Find("Placeholder").GetComponent<Text>().text = uiXmlData.ButtonPath;
             ARUI.Instance.SetImgae(textureObj.GetComponent<Image>(), uiXmlData.ButtonPath);

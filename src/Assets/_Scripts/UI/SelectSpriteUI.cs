@@ -412,7 +412,7 @@ public class SelectSpritetUI : MonoBehaviour
             {
                 GameObject gameObj = UnityEngine.Object.Instantiate(prefabImageObj);
                 string[] _arr = item.Split('\\', '/');
-                string soundName = item;
+                string soundName = StartScript.WindowsToIOS(item);
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().texture = Resources.Load<Texture2D>("Texture/Save/SaveTexture_Avi");
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().SetNativeSize();
                 gameObj.transform.Find("Text").GetComponent<Text>().text = _arr[_arr.Length - 1];
