@@ -276,11 +276,11 @@ public class PanelsTests
     }
 
     [Fact]
-    public void Texture_op_makes_a_new_picture_object_and_shows_it_in_the_picture_panel()
+    public void The_toolbars_picture_item_makes_a_new_picture_object_and_shows_it_in_the_picture_panel()
     {
         using (Editor())
         {
-            test_global._a("cyderel.Texture_op", "active");
+            Click("Canvas/SceneUI/TitleImage/Mask/Grid/Texture_op");
             var pic = Last("图片1");
             Assert.Equal(("Texture", 8), (pic.tag, pic.layer));
             Assert.Equal(new[] { "1x1mian.obj", "true", "图片1", "false" }, new[] { "model", "needsave", "name", "synchro" }.Select(f => Marker(pic, f)));

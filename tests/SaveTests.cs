@@ -466,7 +466,7 @@ public class SaveTests
             t.GetComponent<MusicPlayer>()?.path, t.GetComponent<VideoModel>() is VideoModel v ? v.url + " " + v.shape + " " + v.trigger + " " + v.isLoop : "")).ToArray();
     }
 
-    // A project from the AR template, a sound and a video added, the sample model moved, saved, and opened again from the
+    // A project from the AR template, a sound, a video and a 3D text added, the sample model moved, saved, and opened again from the
     // launcher's list: the same objects come back.
     [Fact]
     public void A_saved_project_opens_again_with_the_same_objects()
@@ -489,6 +489,8 @@ public class SaveTests
             Engine.Frames(1);
             UserInput.Type(Go(Grid + "VideoEditPanel/VideoEditPanel/PathInputField"), "http://v.example/a.mp4");
             UserInput.Type(Go(Grid + "VideoEditPanel/VideoEditPanel/Trigger/Toggle_ToObject"), "true");
+            test_global._a("cyderel.TEXT_bianji_op", "active");
+            Engine.Frames(1);
             VideoModel video = Scene.GetComponentsInChildren<VideoModel>().Single();
             video.shape = VideoShapeType.Sphere;   // (an AR project's panel hides the shape and the loop)
             video.isLoop = true;
@@ -497,6 +499,7 @@ public class SaveTests
             Assert.Equal(new[] { "识别图", "示例模型" }, before.Take(2).Select(x => x.Split(' ')[0]));   // the template's empty scene got the marker
             Assert.Contains(before, x => x.EndsWith(" s.mp3 "));
             Assert.Contains(before, x => x.EndsWith(" http://v.example/a.mp4 Sphere ToObject True"));
+            Assert.Contains(before, x => x.StartsWith("3D文字"));
             Key(KeyCode.S);
             Saves();
             Assert.Contains("Texture", Read(folder, "Data/arData.txt"));

@@ -464,7 +464,7 @@ public class SelectTests
     }
 
     [Fact]
-    public void An_AR_project_lists_its_page_under_AR_template_whose_eye_shows_it_from_the_reset_camera()
+    public void An_AR_project_lists_its_page_under_AR_template_whose_eye_shows_it_from_the_reset_camera_and_its_model_row_picks_it()
     {
         using (var w = new World(copyData: true))
         {
@@ -476,6 +476,8 @@ public class SelectTests
             Assert.Same(page, Tree.onObjList.Single(o => o.PareObj.name == "AR模板").GameObj);
             Assert.True(Folder("AR模板").GetComponent<Button>().interactable);
             Assert.True(Row("识别图") && Row("示例模型"));
+            Click(Row("示例模型"));   // picked, its material in the materials panel
+            Assert.Equal("材质:IdentifyCube (Instance)1", Find("Canvas/AttributeUI/Mask/Grid/CompileUI/CompileUI/Mask/Grid/1/Label").GetComponent<Text>().text);
             var fc = lightCamera.fc.GetComponent<forwardCamera>();
             lightCamera.fc.transform.position = new Vector3(9, 9, 9);
             fc.target.position = new Vector3(1, 2, 3);

@@ -158,7 +158,7 @@ public class ShellTests
             Transform grid = Find(Bar + "Hint_op").transform.parent;
             var names = grid.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
             Assert.Equal(new[] { "backprj_op", "scene_to_xml_op", "ARExport_op", "PartingImage(Clone)", "Move_op", "Rotation_op", "Scale_op",
-                "PartingImage(Clone)", "Light_op", "Insert_op", "TEXT_bianji_op", "Sound_op", "video_op", "PartingImage(Clone)", "Hint_op" }, names);
+                "PartingImage(Clone)", "Light_op", "Insert_op", "TEXT_bianji_op", "Sound_op", "video_op", "Texture_op", "PartingImage(Clone)", "Hint_op" }, names);
 
             var tip = Find("Canvas/SceneUI/ToolbarImage/TitleImage/Text").GetComponent<Text>();
             UserInput.Hover(Find(Bar + "Insert_op"));
