@@ -15,7 +15,8 @@ using Xunit;
 using G = Global.GlobalFunction;
 
 // The asset stores from the program's start: the launcher's templates (AssetStoreUI) and the editor's online store
-// (EnvironmentObjUI), downloads, paying. The goods are in the server's store.json; a test serves its zips and pictures.
+// (EnvironmentObjUI), downloads, paying. The server's store.json ships one template and one item of each type with their
+// files; the tests add the entries of Extra (without files) and serve their own zips and pictures.
 public class StoreTests
 {
     const string L = "Canvas/EditProjectUI/", S = L + "AssetStoreUI/", Pages = S + "AddressUI/PageGrid/", Pay = "Canvas/PayCOnfirmUI/";
@@ -47,6 +48,18 @@ public class StoreTests
     // The page buttons' numbers, "…" for an ellipsis.
     static string Labels(string grid) { return string.Join(" ", Shown(grid).Select(c => c.GetComponent<Text>() != null ? "…" : Txt(c, "Text"))); }
 
+    const string Extra = "{templates:[{categoryId:'1001',sampleName:'AR画册',fileName:'ar-album.zip',image:'{url}/store/ar-album.png',uriPath:'{url}/store/ar-album.zip',url:null},"
+        + "{categoryId:'1001',sampleName:'AR贺卡',fileName:'ar-greeting.zip',image:'{url}/store/ar-greeting.png',uriPath:'{url}/store/ar-greeting.zip',url:null}],goods:["
+        + "{productId:'p1012',categoryId:'101',productName:'女孩',fileName:'girl.zip',enumType:'1',animation:'1',price:10,priceType:'2',rebateActivity:null},"
+        + "{productId:'p1013',categoryId:'101',productName:'老人',fileName:'elder.zip',enumType:'1',animation:'0',price:12,priceType:'3',rebateActivity:null},"
+        + "{productId:'p1014',categoryId:'101',productName:'机器人',fileName:'robot.zip',enumType:'1',animation:'1',price:12,priceType:'3',rebateActivity:{isStart:1,rebate:0.8,isStartvip:1,rebateVip:0.5}},"
+        + "{productId:'p1015',categoryId:'101',productName:'骑士',fileName:'knight.zip',enumType:'1',animation:'0',price:20,priceType:'3',rebateActivity:{isStart:1,rebate:0.9,isStartvip:0,rebateVip:1}},"
+        + "{productId:'p5012',categoryId:'501',productName:'流水',fileName:'water.zip',enumType:'5',animation:'0',price:0,priceType:'1',rebateActivity:null}]}";
+    static void StartServer(World w)
+    {
+        w.StartServer();
+        Data(w, d => { foreach (var p in JObject.Parse(Extra).Properties()) foreach (var e in p.Value) ((JArray)d[p.Name]).Add(e); });
+    }
     static void Data(World w, Action<JObject> edit)
     {
         string file = Path.Combine(w.Server.DataFolder, "store.json");
@@ -79,7 +92,7 @@ public class StoreTests
             f.SetValue(null, null);
         LoginAccountUI.nickName = LoginAccountUI.userId = null;
         LoginAccountUI.permission = null;
-        if (w.Server == null) w.StartServer();
+        if (w.Server == null) StartServer(w);
         w.AddAccount("ann", "pw", role, days, "引导界面/AR工程", "场景面板/在线素材");
         SceneManager.Load("Login");
         Wait(() => GameObject.Find("Canvas/Login/LoginAccount/LoginButton") != null, 600);
@@ -159,7 +172,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             Serve(w, "ar-card.png", Png());
             Store(w);
             var post = Asked(w, "/api/goods/sample").Single();
@@ -188,7 +201,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             Data(w, d => { for (int i = 1; i <= 130; i++) ((JArray)d["templates"]).Add(JObject.Parse("{categoryId:'1001',sampleName:'T" + i + "',fileName:'t" + i + ".zip',image:'{url}/store/t" + i + ".png',uriPath:'{url}/store/t" + i + ".zip',url:null}")); });
             Store(w);   // 133 templates: 9 pages of 15
             int asked = Asked(w, "/api/goods/sample").Count;
@@ -222,9 +235,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
-            Serve(w, "ar-card.png", Png());
-            Template(w, "ar-card");
+            StartServer(w);   // the shipped template and its picture
             Store(w);
             var card = Card("AR名片");
             Click(card, "DownlondButton");
@@ -233,7 +244,7 @@ public class StoreTests
             string folder = Streaming(w, "ar-card"), list = Streaming(w, "down.txt");
             Wait(() => File.Exists(list));
             Assert.Equal("已下载", Down(card));
-            Assert.Equal(Png(), File.ReadAllBytes(Path.Combine(folder, "ar-card.jpg")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(w.Server.DataFolder, "files", "store", "ar-card.png")), File.ReadAllBytes(Path.Combine(folder, "ar-card.jpg")));
             Assert.True(File.Exists(Path.Combine(folder, "ar-card.zip")));
             Assert.Equal(new[] { "ar-card.zip True" }, File.ReadAllLines(list));
             Assert.Equal(1f, Go(S + "DownloadProgressImage/Scrollbar").GetComponent<Scrollbar>().size);
@@ -247,7 +258,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             Data(w, d => d["templates"][2]["fileName"] = "../ar-greeting.zip");
             Directory.CreateDirectory(Streaming(w, "ar-album"));
             File.WriteAllText(Streaming(w, "ar-album", "ar-album.zip"), "");
@@ -268,7 +279,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             Template(w, "ar-card");
             Store(w);
             Click(Card("AR名片"), "DownlondButton");
@@ -291,7 +302,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             Template(w, "ar-card");
             Template(w, "ar-album");
             Global.PlayerPrefsEncrypt.SetString("IfToggle", "true");   // chosen in an earlier run
@@ -319,7 +330,7 @@ public class StoreTests
     {
         using (var w = new World(copyData: true))
         {
-            w.StartServer();
+            StartServer(w);
             w.Server.FailNext("/api/goods/lables");
             Editor(w);
             Assert.Equal("ar_node ar_node ar_model ar_particle ar_texture ar_video ar_sound", string.Join(" ", Asked(w, "/api/goods/types").Select(r => r.FormValue("code"))));
@@ -441,8 +452,7 @@ public class StoreTests
         {
             string project = Editor(w);
             w.Server.MarkPaid("ann", "p1012");   // 女孩: bought
-            foreach (var z in new[] { "p1011 boy boy.obj", "p1012 girl girl.unity3d", "p2011 fire fire.txt", "p3011 sky sky.png", "p4011 promo promo.mp4", "p5011 bird bird.mp3" })
-                Zip(w, z.Split(' ')[0], z.Split(' ')[1], z.Split(' ')[2], "x");
+            Zip(w, "p1012", "girl", "girl.unity3d", "x");   // the others shipped
             Online();
             Press(Item("男孩"));
             Assert.True(Shows(Item("男孩"), "SliderBackImage") && !Shows(Item("男孩"), "DownLoadButton"));
