@@ -98,11 +98,20 @@ namespace UnityEngine.EventSystems
             else ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerExitHandler);
         }
 
-        // Presses on one object, drags to the other and releases there: down, begin drag, drag, enter, up, drop, end drag.
+        // The mouse moved to a point of the screen off the UI (the 3D view): the pointer leaves the object it was on.
+        public static void Move(Vector3 position)
+        {
+            Input.mousePosition = position;
+            MoveHover(null, new PointerEventData(EventSystem.current) { position = position });
+        }
+
+        // Presses the left button on one object, drags to the other and releases there, a frame after the press and after
+        // the move, as a mouse does: down, begin drag, drag, enter, up, drop, end drag.
         public static void Drag(GameObject from, GameObject to)
         {
             if (!Reachable(from, "drag") || !Reachable(to, "drag")) return;
             PointerEventData data = PointAt(from);
+            Input.Press(KeyCode.Mouse0);
             Press(from, data);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(from);
             if (data.pointerDrag != null)
@@ -110,6 +119,7 @@ namespace UnityEngine.EventSystems
                 data.dragging = true;
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
             }
+            Engine.Step();
             Vector3 p = to.transform.position;
             data.delta = p - from.transform.position;
             data.position = p;
@@ -117,6 +127,8 @@ namespace UnityEngine.EventSystems
             Input.Warp(p);
             if (data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
             MoveHover(to, data);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
             if (data.dragging)
             {
@@ -125,7 +137,8 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // The shown hierarchy as text, one object a line indented by depth, with what the UI shows on it.
+        // The shown hierarchy as text, one object a line indented by depth, with what the UI shows on it; outside any Canvas,
+        // the world position and rotation (Euler angles) and the local scale.
         public static string Tree(Transform root = null)
         {
             var sb = new StringBuilder();
@@ -238,6 +251,8 @@ namespace UnityEngine.EventSystems
             GameObject go = t.gameObject;
             sb.Append(' ', depth * 2).Append(go.name);
             if (!go.activeInHierarchy) { sb.Append(" (inactive)\n"); return; }
+            if (go.GetComponentInParent<Canvas>() == null)
+                sb.Append(" (position ").Append(Numbers(t.position)).Append(" rotation ").Append(Numbers(t.eulerAngles)).Append(" scale ").Append(Numbers(t.localScale)).Append(')');
             Describe(sb, go);
             sb.Append('\n');
             foreach (Transform c in t.m_children.ToArray())
@@ -270,5 +285,6 @@ namespace UnityEngine.EventSystems
 
         static string Quote(string s) { return "\"" + (s ?? "").Replace("\n", "\\n") + "\""; }
         static string Number(float v) { return v.ToString("0.###", CultureInfo.InvariantCulture); }
+        static string Numbers(Vector3 v) { return Number(v.x) + "," + Number(v.y) + "," + Number(v.z); }
     }
 }
