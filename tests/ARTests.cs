@@ -40,12 +40,7 @@ public class ARTests
     // Boot (the program's statics afresh, as in a new run) and sign in as ann: the launcher comes up.
     static void SignIn()
     {
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        foreach (var op in typeof(SceenUIl).Assembly.GetTypes().Where(t => t.Namespace == "cyderel")) op.GetField("cancall")?.SetValue(null, 0);
-        foreach (var (t, f) in new[] { (typeof(UICreateXml), "Instance"), (typeof(ParentObj), "ParentObjEvent") }) t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ParentObj.objList.Clear();
-        ParentObj.parentObjList.Clear();
+        World.FreshStatics();
         World.Launch("ann");
         Assert.True(Engine.RunUntil(() => Find("Canvas/Loading") is GameObject g && !g.activeSelf, 600), Log);
     }

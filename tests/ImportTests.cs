@@ -22,15 +22,6 @@ public class ImportTests
     {
         var w = new World(copyData: true);
         w.StartServer();
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        foreach (var op in typeof(SceenUIl).Assembly.GetTypes().Where(t => t.Namespace == "cyderel"))
-            op.GetField("cancall")?.SetValue(null, 0);
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(OpenFile).GetField("OpenEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ParentObj.objList.Clear();
-        ParentObj.parentObjList.Clear();
         if (user != null) w.AddAccount(user, "pw", "user", null, permissions);
         World.Launch(user);
         Proj = Path.Combine(w.Temp, "projects", "p");

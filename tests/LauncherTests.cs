@@ -31,10 +31,7 @@ public class LauncherTests
     // The program's statics start afresh with a fresh engine (its singletons keep the first project's path).
     static void Fresh()
     {
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(CreateXml).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
+        World.FreshStatics();
     }
 
     // From the program's start: boot, sign in as `user` (nickname alike) and wait for the launcher.

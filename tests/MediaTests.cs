@@ -53,13 +53,7 @@ public class MediaTests
                     "<item><lid>13</lid><Iconname>Sound</Iconname><Icontitle>声音</Icontitle><Iconpath>Sound_op</Iconpath><Icontype>插入</Icontype></item>" +
                     "<item><lid>14</lid><Iconname>Video</Iconname><Icontitle>视频</Icontitle><Iconpath>video_op</Iconpath><Icontype>插入</Icontype></item><item><lid>9</lid>"));
         }
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(scene_to_xml).GetField("dones", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        cyderel.scene_to_xml_op.cancall = 0;
-        scene_to_xml.is_save = false;
-        foreach (var t in new[] { typeof(SoundUI), typeof(VideoEditPanel) }) t.GetField("sum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
+        World.FreshStatics();
         if (user != null && !reopen) w.AddAccount(user, "pw", "user", null, "场景树/AR模板");   // signed in with the permission to show the AR page
         World.Launch(user);
         EditProjectUI.is_ar = isAr;

@@ -16,13 +16,7 @@ public class ObjectsTests
     // Boot, sign in, open a new VR project as the launcher does (statics, folders, template models by StartScript.SetCopy).
     static string Open(World w, string user = null, bool models = true)
     {
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        MainLightUI.isInput_result = true;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        foreach (var t in new[] { typeof(cyderel.Text_op), typeof(cyderel.MainLight_op), typeof(cyderel.create_obj_op) })
-            t.GetField("cancall").SetValue(null, 0);
-        typeof(Text3DUI).GetField("sum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
+        World.FreshStatics();
         // Until their parts' views have them: SceenUIl's light icon materials (LightOnDrag.cs:132-134) and the fold
         // button of AttributeUI's section template (AttributeUI.cs:653-657).
         Patch(w, "Scenes/UI/06-shell", "    forw = @ForwardCamera\n", "    material1 = DirectionalIcon\n    material2 = PointIcon\n    material3 = SpotIcon\n");

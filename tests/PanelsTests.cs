@@ -21,12 +21,6 @@ public class PanelsTests
     {
         var w = new World(copyData: true);
         w.StartServer();
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        foreach (var t in new[] { typeof(cyderel.Color_op), typeof(cyderel.ColorWindow_op), typeof(cyderel.MainLight_op) }) t.GetField("cancall").SetValue(null, 0);
-        foreach (var t in new[] { typeof(Text3DUI), typeof(TextureUI) }) t.GetField("sum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
-        typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (user != null)
             w.AddAccount(user, "pw", "user", null, permissions);
         World.Launch(user);

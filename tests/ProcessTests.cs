@@ -18,8 +18,6 @@ public class ProcessTests
         var w = new World(copyData: true);
         w.StartServer();
         w.AddAccount("pe", "pw", "user", null, perm ? new[] { "场景面板/交互逻辑" } : new string[0]);
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
         World.Launch("pe");
         Open(folder ?? Path.Combine(w.Temp, "projects", "pr"), mr);
         return w;
@@ -28,13 +26,6 @@ public class ProcessTests
     // Opens the project as the launcher does in a new run (a new one gets the template's folders and files), until its scene is in.
     static void Open(string folder, bool mr)
     {
-        foreach (var op in typeof(SceenUIl).Assembly.GetTypes().Where(t => t.Namespace == "cyderel"))
-            op.GetField("cancall")?.SetValue(null, 0);
-        typeof(cyderel.Graphical_op).GetField("Obj", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ParentObj.objList.Clear();
-        ParentObj.parentObjList.Clear();
         if (!Directory.Exists(folder))
         {
             foreach (string d in new[] { "Texture", "Source", "ABModel", "Particle", "Avi", "Data", "Model" })

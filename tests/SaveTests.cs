@@ -50,13 +50,7 @@ public class SaveTests
     // A new run of the program: the statics it starts with.
     static void Fresh()
     {
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(scene_to_xml).GetField("dones", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        cyderel.scene_to_xml_op.cancall = cyderel.export_vr_op.cancall = cyderel.ARPlay_op.cancall = 0;
-        scene_to_xml.is_save = EditProjectUI.is_Icon = false;
-        xml_to_scene.dirs.Clear();
+        World.FreshStatics();
     }
 
     // Boot, and sign in as `user` (null: nobody) with the permission `allowed`.

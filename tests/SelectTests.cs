@@ -17,13 +17,7 @@ public class SelectTests
     // ar false: the editor as it is without EditProjectUI.is_ar, which the launcher always sets (no toolbar then).
     static string Open(World w, string user = null, bool mr = false, bool ar = true)
     {
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        action_backup.once = -1;
-        typeof(ParentObj).GetField("ParentObjEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ParentObj.objList.Clear();
-        ParentObj.parentObjList.Clear();
+        World.FreshStatics();
         World.Launch(user);
         EditProjectUI.url_activemq = GetTable.GetGame("url_activemq");
         string folder = Path.Combine(w.Temp, "projects", "p" + System.Guid.NewGuid().ToString("N").Substring(0, 6));

@@ -14,14 +14,7 @@ public class ShellTests
     // (EditProjectUI.SetUrl, create_file), the project folder, and Loading.SetScene.
     static void Open(World w, string user = null, bool mr = true, string name = "demo")
     {
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;   // a new run of the program: nobody signed in yet
-        LoginAccountUI.permission = null;
-        foreach (var op in typeof(SceenUIl).Assembly.GetTypes().Where(t => t.Namespace == "cyderel"))
-            op.GetField("cancall")?.SetValue(null, 0);
-        forwardCamera.fc_test = false;
-        forwardCamera.dianji = true;
-        typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(scene_to_xml).GetField("dones", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        World.FreshStatics();   // a new run of the program: nobody signed in yet
         SceneManager.Load("Login");
         Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
         Engine.Frames(1);   // the sign-in form starts (edition "-1": the launcher opens without it)

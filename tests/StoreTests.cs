@@ -88,10 +88,7 @@ public class StoreTests
     // Boots and signs in as "ann" (AR projects and the online store allowed) and waits for the launcher.
     static void SignIn(World w, string role = "user", int? days = null)
     {
-        foreach (var f in new[] { typeof(UICreateXml).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static), typeof(CreateXml).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static), typeof(scene_to_xml).GetField("dones", BindingFlags.NonPublic | BindingFlags.Static) })
-            f.SetValue(null, null);
-        LoginAccountUI.nickName = LoginAccountUI.userId = null;
-        LoginAccountUI.permission = null;
+        World.FreshStatics();
         if (w.Server == null) StartServer(w);
         w.AddAccount("ann", "pw", role, days, "引导界面/AR工程", "场景面板/在线素材");
         SceneManager.Load("Login");

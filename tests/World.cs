@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -35,7 +36,21 @@ public sealed class World : IDisposable
         Application.persistentDataPath = Path.Combine(Temp, "persistent");
         Directory.CreateDirectory(Application.persistentDataPath);
         Engine.Reset();
+        FreshStatics();
         Debug.Lines.Clear();
+    }
+
+    // The program's statics as in a new run of it: each static field of Assembly-CSharp back to its default, then its
+    // class's initialisers run again. (A handler that an earlier test's panel left on a static event, such as
+    // scene_to_xml.dones, would otherwise act in a later test's world.)
+    public static void FreshStatics()
+    {
+        foreach (Type t in typeof(SceenUIl).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            t.TypeInitializer?.Invoke(null, null);
+        }
     }
 
     public Server.ProductServer Server;

@@ -12,13 +12,11 @@ namespace UnityEngine
         // Set by the player or a test: the data folder holding StreamingAssets and Scenes.
         public static string dataPath { get; set; } = Directory.GetCurrentDirectory();
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
-        // Unset, as Unity's player on Linux: ~/.config/unity3d/<company>/<product> (the project's settings name neither: Unity's defaults).
+        // Unset, as Unity's player on Linux: ~/.config/unity3d/<company>/<product> (no project settings here: Unity's default company).
         static string s_persistent;
-        public static string companyName { get { return "DefaultCompany"; } }
-        public static string productName { get { return "ARVREditor"; } }
         public static string persistentDataPath
         {
-            get { return s_persistent ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", companyName, productName); }
+            get { return s_persistent ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "DefaultCompany", "ARVREditor"); }
             set { s_persistent = value; }
         }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
