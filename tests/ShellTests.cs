@@ -15,22 +15,7 @@ public class ShellTests
     static void Open(World w, string user = null, bool mr = true, string name = "demo")
     {
         World.FreshStatics();   // a new run of the program: nobody signed in yet
-        SceneManager.Load("Login");
-        Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);   // the sign-in form starts (edition "-1": the launcher opens without it)
-        if (GetTable.GetGame("version") == "-1") Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 20));
-        if (user != null)
-        {
-            Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
-            UserInput.Type(UserInput.Resolve("Canvas/Login/LoginAccount/AccountInputField"), user);
-            UserInput.Type(UserInput.Resolve("Canvas/Login/LoginAccount/PasswordInputField"), "pw");
-            UserInput.Click(UserInput.Resolve("Canvas/Login/LoginAccount/LoginButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 600), string.Join("\n", Debug.Lines));
-        }
-        EditProjectUI.url_ip = GetTable.GetGame("url_ip");
-        EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
-        EditProjectUI.token = Token.Instance.GetToken();
+        World.Launch(user);
         string folder = Path.Combine(w.Temp, "projects", name);
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Model", "Particle", "Avi", "Data" })
             Directory.CreateDirectory(Path.Combine(folder, d));

@@ -96,7 +96,8 @@ public sealed class World : IDisposable
     {
         SceneManager.Load("Login");
         Assert.True(Engine.RunUntil(() => AssetBundleManager.Instance != null && AssetBundleManager.Instance.isBo, 600));
-        Engine.Frames(1);
+        Engine.Frames(1);   // the sign-in form starts (edition "-1": the launcher opens without it)
+        if (GetTable.GetGame("version") == "-1") Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 20));
         if (user != null)
         {
             Assert.True(Engine.RunUntil(() => Token.Instance.GetToken() != null, 200));
