@@ -334,6 +334,7 @@ public class PanelsTests
         using (Editor(mr: true))
         {
             Pictures("Texture/null.png", "Texture/a.png", "Texture/sub/b.jpg", "Model/chair/chair.png");
+            Insert("Insert_op", "Cube", "BOX");   // behind the picker's CloseButton
             test_global._a("cyderel.Texture_op", "active");
             Engine.Frames(1);
             Click(Grid + "TextureUI/TextureUI/TextureButton");
@@ -342,12 +343,15 @@ public class PanelsTests
             Assert.Equal(("空", 4), (labels.Last(), labels.Length));
             Assert.True(File.Exists(Path.Combine(Folder, "Texture", "chair.png")));   // a picture from elsewhere is copied in
 
-            // Search by the file's path, in any case; Close hides the picker.
+            // Search by the file's path, in any case; Close hides the picker, and its press picks nothing behind it.
             UserInput.Type(Find(S + "FindInputField"), ".JPG");
             Assert.Equal(new[] { "b.jpg" }, Labels);
             UserInput.Type(Find(S + "FindInputField"), "");
+            Input.Press(KeyCode.Mouse0);
             Click(S + "CloseButton");
+            Input.Release(KeyCode.Mouse0);
             Assert.False(Find(S.TrimEnd('/')).activeSelf);
+            Assert.Equal(new[] { "TransformUI", "TextureUI", "Addmodule" }, Shown(Grid));
 
             // The marker takes jpg pictures only.
             var marker = Build("识别图 tag=Obj layer=8", "  MeshRenderer", "    sharedMaterial = Marker");

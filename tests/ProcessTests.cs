@@ -67,16 +67,15 @@ public class ProcessTests
     static MainManager M => MainManager.Instance;
     static Vector3 Canvas => Find(N + "ComponentBackImage/ComponentContainer").transform.position;
 
-    // The mouse as Unity's input module drives it: a press goes to the nearest handler up the parents (left -1,
-    // right -2; the selection moves to the nearest Selectable), moves send drag and enter/exit, the release goes to
-    // the pressed object; a frame runs after each step.
-    static PointerEventData Down(GameObject go, bool right = false, Vector3? at = null)
+    // A left press as Unity's input module drives it: it goes to the nearest handler up the parents (the selection moves
+    // to the nearest Selectable), moves send drag and enter/exit, the release goes to the pressed object; a frame runs
+    // after each step.
+    static PointerEventData Down(GameObject go, Vector3? at = null)
     {
         if (at == null) UserInput.Hover(go);
         Vector3 p = Input.mousePosition = at ?? go.transform.position;
-        Input.Press(right ? KeyCode.Mouse1 : KeyCode.Mouse0);
-        var d = new PointerEventData(EventSystem.current) { pointerId = right ? -2 : -1, position = p, pressPosition = p, pointerEnter = go,
-            button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
+        Input.Press(KeyCode.Mouse0);
+        var d = new PointerEventData(EventSystem.current) { position = p, pressPosition = p, pointerEnter = go, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
         if (ExecuteEvents.GetEventHandler<ISelectHandler>(go) != EventSystem.current.currentSelectedGameObject) EventSystem.current.SetSelectedGameObject(null, d);
         d.pointerPress = ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
         d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
@@ -96,11 +95,19 @@ public class ProcessTests
     }
     static void Up(PointerEventData d)
     {
-        Input.Release(d.pointerId == -2 ? KeyCode.Mouse1 : KeyCode.Mouse0);
+        Input.Release(KeyCode.Mouse0);
         ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerUpHandler);
         Engine.Frames(1);
     }
-    static void RightClick(GameObject go) { Up(Down(go, true)); }
+    // A right press and release on the object, through the engine's input module as the player sends them.
+    static void RightClick(GameObject go)
+    {
+        UserInput.Hover(go);
+        UserInput.Down(KeyCode.Mouse1);
+        Engine.Frames(1);
+        UserInput.Up(KeyCode.Mouse1);
+        Engine.Frames(1);
+    }
 
     // A palette entry (its group opened) dragged to a point and dropped there: the new block, if any.
     static G_Component Drop(Vector3 at, params string[] path)
@@ -476,18 +483,18 @@ public class ProcessTests
             var view = ComponentContainer.Instance.transform;
             Vector3 at = view.position;
             UserInput.Hover(Find(N + "ComponentBackImage"));
-            Input.Press(KeyCode.Mouse1);
+            UserInput.Down(KeyCode.Mouse1);
             Engine.Frames(1);
-            Input.mousePosition += new Vector3(100, 50);
+            UserInput.Move(Input.mousePosition + new Vector3(100, 50));
             Engine.Frames(1);
             Assert.Equal(at + new Vector3(100, 50), view.position);
-            var left = Down(Find(N + "ComponentBackImage"), at: Input.mousePosition);
-            Up(left);
-            Input.mousePosition += new Vector3(10, 0);
+            UserInput.Down(KeyCode.Mouse0);
+            Engine.Frames(1);
+            UserInput.Up(KeyCode.Mouse0);
+            UserInput.Move(Input.mousePosition + new Vector3(10, 0));
             Engine.Frames(1);
             Assert.Equal(at + new Vector3(110, 50), view.position);   // a left release does not end the drag
-            Input.Release(KeyCode.Mouse1);
-            ExecuteEvents.Execute(Find(N.TrimEnd('/')), new PointerEventData(EventSystem.current) { pointerId = -2 }, ExecuteEvents.pointerUpHandler);
+            UserInput.Up(KeyCode.Mouse1);   // OnPointer takes the right release
             Assert.False(M.GetComponent<MouseManager>().isMouseRightDown);
             Input.mousePosition += new Vector3(10, 0);
             Engine.Frames(1);

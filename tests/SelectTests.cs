@@ -337,9 +337,13 @@ public class SelectTests
             Assert.Equal((Mathf.Round(box.transform.position.x * 100) / 100).ToString(System.Globalization.CultureInfo.InvariantCulture), fx.GetComponent<InputField>().text);
 
             UserInput.Type(fx, "3");
-            UserInput.Type(TransformUI.Instance.transform.Find("ScaleYInputField").gameObject, "2");
             UserInput.Type(TransformUI.Instance.transform.Find("RotationZInputField").gameObject, "abc");
-            Engine.Frames(2);
+            UserInput.Type(TransformUI.Instance.transform.Find("ScaleYInputField").gameObject, "2");   // ended by a press in the 3D view
+            UserInput.Move(Screen(new Vector3(0, 3, 0)));
+            UserInput.Down(KeyCode.Mouse0);
+            Engine.Frames(1);
+            UserInput.Up(KeyCode.Mouse0);
+            Engine.Frames(1);
             Assert.Equal(new Vector3(3, 0, 0), box.transform.position);
             Assert.Equal(new Vector3(1, 2, 1), box.transform.localScale);
             Assert.Equal(Quaternion.identity, box.transform.rotation);

@@ -49,10 +49,11 @@ public class ShellTests
     // Holds the pointer down on a UI object for some frames (as the input module sends it), then lets go.
     static void Hold(GameObject go, int frames)
     {
-        var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        UserInput.Hover(go);
+        UserInput.Down(KeyCode.Mouse0);
         Engine.Frames(frames);
-        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+        UserInput.Up(KeyCode.Mouse0);
+        UserInput.Exit(go);
     }
 
     [Fact]
@@ -239,7 +240,7 @@ public class ShellTests
     }
 
     [Fact]
-    public void F4_goes_full_screen_then_back_to_a_window()
+    public void F4_goes_full_screen_then_to_a_window_and_back_to_the_desktops_size()
     {
         using (var w = new World(copyData: true))
         {
@@ -256,6 +257,8 @@ public class ShellTests
                 Assert.False(Screen.fullScreen);
                 Assert.Equal((int)(h * 0.8f), Screen.height);
                 Assert.Equal((int)(h * 1.92f * 0.8f), Screen.width);
+                UserInput.Key(KeyCode.F4);
+                Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
             }
             finally { Screen.SetResolution(1920, 1080, false); }
         }
@@ -276,6 +279,7 @@ public class ShellTests
             UserInput.Hover(Find("Canvas/AssistUI/AddGrid/ZoomSlider"));
             UserInput.Key(KeyCode.Space);
             Assert.True(fc.target.position.x > 1f);
+            UserInput.Exit(Find("Canvas/AssistUI/AddGrid/ZoomSlider"));
             MouseToView();
             UserInput.Key(KeyCode.Space);
             Assert.Equal(Vector3.zero, fc.target.position);

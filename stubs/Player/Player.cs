@@ -71,8 +71,8 @@ static class Player
                 string[] xy = rest.Split(' ');
                 UserInput.Move(new Vector3(Number(xy[0]), Number(xy[1]), 0));
                 break;
-            case "down": Input.Press(Key(rest)); break;
-            case "up": Input.Release(Key(rest)); break;
+            case "down": UserInput.Down(Key(rest)); break;
+            case "up": UserInput.Up(Key(rest)); break;
             case "wheel": Input.SetAxis("Mouse ScrollWheel", Number(rest)); break;
             case "frames": Engine.Frames(int.Parse(rest)); return;
             case "tree": Console.Write(UserInput.Tree(rest.Length > 0 ? Find(rest).transform : null)); return;

@@ -43,7 +43,7 @@ namespace UnityEngine.EventSystems
             finally { m_SelectionGuard = false; }
         }
 
-        // The pointer is over a UI object when the last object it entered is still shown and the mouse has not moved since.
+        // The pointer is over a UI object as UserInput tells (the object it entered, or the frame of a press on the UI).
         public bool IsPointerOverGameObject() { return UserInput.PointerOverUI(); }
         public bool IsPointerOverGameObject(int pointerId) { return UserInput.PointerOverUI(); }
     }

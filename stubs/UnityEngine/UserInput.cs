@@ -12,11 +12,16 @@ namespace UnityEngine.EventSystems
     {
         static GameObject s_hover;          // the object the pointer entered last
         static Vector3 s_hoverPosition;     // the mouse position then
+        static bool s_stay;                 // put there by Hover: the pointer stays on it while the mouse moves
+        static int s_pressFrame = -1;       // the frame of the last press or click on the UI
+        static readonly PointerEventData[] s_press = new PointerEventData[3];   // the held left, right and middle buttons
 
-        // Over a UI object: the one entered last is still shown and the mouse has not moved since.
+        // Over a UI object: the one entered last is still shown and the mouse has not moved since (or Hover put the pointer
+        // there); and in the frame of a press or click on the UI, as Unity answers from that frame's raycast, whatever
+        // its handlers hid.
         internal static bool PointerOverUI()
         {
-            return s_hover && s_hover.activeInHierarchy && Input.mousePosition == s_hoverPosition;
+            return Time.frameCount <= s_pressFrame || s_hover && s_hover.activeInHierarchy && (s_stay || Input.mousePosition == s_hoverPosition);
         }
 
         // A left click: enter, down (the selection follows, as Unity's input module and Selectable do), up, click. As
@@ -27,6 +32,7 @@ namespace UnityEngine.EventSystems
             if (!Reachable(go, "click")) return;
             PointerEventData data = PointAt(go);
             data.clickCount = 1;
+            s_pressFrame = Time.frameCount + 1;
             Press(go, data);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go))
@@ -83,10 +89,12 @@ namespace UnityEngine.EventSystems
             foreach (KeyCode m in modifiers) Input.Release(m);
         }
 
+        // The pointer onto the object, where it stays until Exit or another Hover, even as the mouse moves (Move).
         public static void Hover(GameObject go)
         {
             if (!Reachable(go, "hover")) return;
             PointAt(go);
+            s_stay = true;
         }
 
         // The pointer leaves the object (and the UI, when the object is under the pointer).
@@ -98,11 +106,75 @@ namespace UnityEngine.EventSystems
             else ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerExitHandler);
         }
 
-        // The mouse moved to a point of the screen off the UI (the 3D view): the pointer leaves the object it was on.
+        // The mouse moved to a point of the screen: off the UI (the 3D view), as the pointer leaves the object it was on,
+        // unless Hover put it there. An object pressed with a button that is held gets its drag.
         public static void Move(Vector3 position)
         {
             Input.mousePosition = position;
-            MoveHover(null, new PointerEventData(EventSystem.current) { position = position });
+            if (!s_stay) MoveHover(null, new PointerEventData(EventSystem.current) { position = position });
+            foreach (PointerEventData d in s_press)
+            {
+                if (d == null || d.pointerDrag == null) continue;
+                d.delta = (Vector2)position - d.position;
+                d.position = position;
+                d.pointerCurrentRaycast = new RaycastResult { gameObject = PointerOverUI() ? s_hover : null, screenPosition = position };
+                if (!d.dragging)
+                {
+                    ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
+                    d.dragging = true;
+                }
+                if (d.pointerPress != d.pointerDrag)
+                {
+                    ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerUpHandler);
+                    d.pointerPress = null;
+                }
+                ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.dragHandler);
+            }
+        }
+
+        // A key goes down; a mouse button (Mouse0..2) where the pointer is, as Unity's input module: on the UI object under
+        // it, the press with that button (pointerId -1, -2, -3); off the UI, the selection is dropped.
+        public static void Down(KeyCode key)
+        {
+            Input.Press(key);
+            int b = key - KeyCode.Mouse0;
+            if (b < 0 || b > 2) return;
+            GameObject over = PointerOverUI() ? s_hover : null;
+            Vector2 p = Input.mousePosition;
+            var data = new PointerEventData(EventSystem.current)
+            {
+                button = (PointerEventData.InputButton)b,
+                pointerId = -1 - b,
+                position = p,
+                pressPosition = p,
+                pointerEnter = over,
+                pointerCurrentRaycast = new RaycastResult { gameObject = over, screenPosition = p },
+            };
+            if (over != null) s_pressFrame = Time.frameCount + 1;
+            Press(over, data);
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
+            s_press[b] = data;
+        }
+
+        // A key goes up; a mouse button's release goes to the object it pressed, then the click if the pointer is still on
+        // that object, else the drop where it is.
+        public static void Up(KeyCode key)
+        {
+            Input.Release(key);
+            int b = key - KeyCode.Mouse0;
+            if (b < 0 || b > 2 || s_press[b] == null) return;
+            PointerEventData data = s_press[b];
+            s_press[b] = null;
+            GameObject over = PointerOverUI() ? s_hover : null;
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(over))
+            {
+                data.clickCount = 1;
+                s_pressFrame = Time.frameCount + 1;
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+            }
+            else if (data.dragging) ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.dropHandler);
+            if (data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
         }
 
         // Presses the left button on one object, drags to the other and releases there, a frame after the press and after
@@ -194,6 +266,7 @@ namespace UnityEngine.EventSystems
         {
             Vector3 p = go.transform.position;
             Input.Warp(p);
+            s_stay = false;
             var data = new PointerEventData(EventSystem.current)
             {
                 button = PointerEventData.InputButton.Left,
