@@ -284,6 +284,39 @@ public class ObjectsTests
     }
 
     [Fact]
+    public void An_inserted_cube_and_a_dragged_in_model_are_back_after_a_preview_picked_and_saved_again()
+    {
+        using (var w = new World(copyData: true))
+        {
+            w.StartServer();
+            string folder = Open(w);
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200));
+            Click(Grid + "Insert_op");
+            Click(Grid + "Insert_op/Image/Cube");
+            File.WriteAllText(folder + "/Model/qiu/Name.txt", "球");
+            DragTile(Tile("obj", "模型", "球"), new Vector3(-2, 0, 1));
+            UserInput.Key(KeyCode.P, KeyCode.LeftControl);
+            Assert.True(Engine.RunUntil(() => Find("Canvas/ARPlayUI") != null, 100), Errors());
+            Engine.Frames(2);
+            Click("Canvas/ARPlayUI/Image/QuitButton");
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200), Errors());
+            GameObject ball = Placed("球");
+            Assert.True(Placed("BOX") && ball, string.Join(",", Find("ParentObj").transform.Cast<Transform>().Select(t => t.name)));
+            Input.mousePosition = lightCamera.fc.GetComponent<Camera>().WorldToScreenPoint(ball.transform.position);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Assert.Same(ball, GameObject.Find("transform").GetComponent<PosControl>().target_obj);
+            string xml = EditProjectUI.btn_pathorname;
+            File.Delete(xml);
+            UserInput.Key(KeyCode.S, KeyCode.LeftControl);
+            Assert.True(Engine.RunUntil(() => File.Exists(xml), 100));
+            Assert.Equal(new[] { "BOX.obj", "qiu.obj" }, System.Xml.Linq.XDocument.Load(xml).Root.Elements("node").Select(n => (string)n.Attribute("model")).Where(m => m == "BOX.obj" || m == "qiu.obj"));
+        }
+    }
+
+    [Fact]
     public void Dragging_a_picture_a_sound_or_a_video_copies_its_template()
     {
         using (var w = new World(copyData: true))
@@ -459,6 +492,7 @@ public class ObjectsTests
             File.Copy(w.Data + "/LightPrefabs/Mp4Prefabs/mp4.png", dir + "m.png");
             File.WriteAllText(file, "mtllib m.mtl\nv 0 0 0\nv 0 0 1\nv 0 1 0\nv 0 1 1\nv 2 0 0\nv 2 0 1\nv 2 1 0\nv 2 1 1\nvt 0 0\no front\nusemtl red\n" +
                 "f 1/1 2/1 4/1 3/1\nf 5 7 8 6\nf -8 -4 -3 -7\no back\nf 3 4 8 7\nf 1 3 7 5\nf 2 6 8 4\n");
+            new GameObject("ParentObjcopy");   // the scene's, where a model built once leaves its template
             var obj = new GameObject("m").AddComponent<OBJ>();
             obj.objPath = file;
             int done = 0;

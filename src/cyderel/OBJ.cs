@@ -23,12 +23,19 @@ public class OBJ : MonoBehaviour
     }
 
     /// <summary>
-    /// 生成可见模型、碰撞盒与标记，下一帧移到tem_position后回调
+    /// 生成可见模型、碰撞盒与标记，下一帧移到tem_position后回调；ParentObjcopy下没有该模型的模板时留一个
     /// </summary>
     public void go_create(Action done)
     {
         if (!Build())
             return;
+        if (GameObject.Find("ParentObjcopy").transform.FindChild(Path.GetFileName(objPath)) == null)
+        {
+            GameObject template = new GameObject(Path.GetFileName(objPath));
+            template.transform.SetParent(GameObject.Find("ParentObjcopy").transform);
+            template.AddComponent<OBJ>().objPath = objPath;
+            template.GetComponent<OBJ>().go_load(null);
+        }
         StartScript.insert_value(gameObject, "model", Path.GetFileName(objPath));
         StartScript.insert_value(gameObject, "uuid", Guid.NewGuid().ToString());
         StartScript.insert_value(gameObject, "needsave", "true");
