@@ -390,7 +390,13 @@ public class ProcessTests
             blocks.Single(b => (string)b["graphObjID"] == "示例模型")["graphObjID"] = "gone";   // its object left the scene
             File.WriteAllLines(file, new[] { blocks.ToString(Newtonsoft.Json.Formatting.None) }.Concat(saved.Skip(1)));
 
-            using (Editor(folder: folder))
+            Engine.Frames(2);
+            UserInput.Click(Find("Canvas/ARPlayUI/Image/QuitButton"));   // out of the preview and the editor; to the launcher, the project again
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200));
+            UserInput.Key(KeyCode.N, KeyCode.LeftControl);
+            UserInput.Click(Find("Canvas/BackprjUI/CancelButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 100));
+            Open(folder, true);
             {
                 OpenEditor();
                 Engine.Frames(1);

@@ -69,7 +69,6 @@ namespace cyderel
                     Obj.GetComponent<RectTransform>().offsetMin = new Vector3(0f, -1f, 0f);
                     Obj.transform.Find("Manager").GetComponent<MouseManager>().isThis = true;
                     Obj.transform.localScale = Vector3.one;
-                    Obj.transform.Find("TopFrame").GetComponent<TopFrameUI>().Init();
                 }
                 Obj.transform.localScale = Vector3.one;
                 Obj.transform.Find("Manager").GetComponent<MouseManager>().isThis = true;
