@@ -148,7 +148,8 @@ public class LauncherTests
     {
         using (var w = new World(copyData: true))
         {
-            Start(w);
+            SignIn(w, "ann", AR, "场景面板/交互逻辑");
+            Click(L + "SelectProjectUI/ARButton");
             Click(Content + "ExampleObj1");
             string p = NewName(w, "t1");
             Click(NP + "FoundButton");
@@ -162,6 +163,13 @@ public class LauncherTests
             Assert.Equal(new[] { "9001", "5b0c2f7e-1d2a-4c3b-9e4f-000000000001", "ann", shop },
                 new[] { "userId", "shopId", "new_userid", "new_shopid" }.Select(copy.QueryValue));
             Assert.EndsWith("/t1/*t1.xml*False*" + Today + "*AR*ann", File.ReadAllText(Config(w)).Trim());
+
+            // The process editor gets its control list from the template's files.
+            Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200), Log);
+            Click("Canvas/InspectorUI/Grid/HierarchyUI/TopFrameButton");
+            Engine.Frames(3);
+            Assert.Contains("定时执行", Go("Canvas/NodesComponent/TopFrame/Mask/Grid").GetComponentsInChildren<Text>(true).Select(t => t.text));
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("FileNotFoundException"));
         }
     }
 

@@ -247,6 +247,7 @@ public class StoreTests
             Assert.Equal(1f, Go(S + "DownloadProgressImage/Scrollbar").GetComponent<Scrollbar>().size);
             Wait(() => Scene() == "UI");
             Assert.Equal("AR", Made(w));
+            Assert.True(File.Exists(EditProjectUI.btn_path + "Data/addData.txt") && File.Exists(EditProjectUI.btn_path + "Data/ControlData.txt"));   // the process editor's lists
         }
     }
 
