@@ -13,8 +13,8 @@ public class ObjectsTests
 {
     const string Grid = "Canvas/SceneUI/TitleImage/Mask/Grid/";
 
-    // Boot, sign in, open a new VR project as the launcher does (statics, folders, template models by StartScript.SetCopy).
-    static string Open(World w, string user = null, bool models = true)
+    // Boot, sign in, open a new VR (AR: mr) project as the launcher does (statics, folders, template models by StartScript.SetCopy).
+    static string Open(World w, string user = null, bool models = true, bool mr = false)
     {
         World.FreshStatics();
         // Until their parts' views have them: SceenUIl's light icon materials (LightOnDrag.cs:132-134) and the fold
@@ -28,10 +28,10 @@ public class ObjectsTests
             Directory.CreateDirectory(Path.Combine(folder, d));
         if (models) StartScript.SetCopy(Application.dataPath + "/LightPrefabs/ModelPrefabs", folder + "/Model", "AR");
         File.WriteAllText(Path.Combine(folder, name + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><root></root>");
-        File.WriteAllText(Path.Combine(folder, name + ".txt"), "VR");
+        File.WriteAllText(Path.Combine(folder, name + ".txt"), mr ? "AR" : "VR");
         EditProjectUI.is_ar = true;
-        EditProjectUI.is_mr = false;
-        EditProjectUI.type = "VR";
+        EditProjectUI.is_mr = mr;
+        EditProjectUI.type = mr ? "AR" : "VR";
         EditProjectUI.btn_path = StartScript.WindowsToIOS(folder) + "\\";
         EditProjectUI.btn_pathorname = cyderel.xml_to_scene_op.path = EditProjectUI.btn_path + name + ".xml";
         ((GameObject)Object.Instantiate(AssetBundleManager.loadingObj)).GetComponent<Loading>().SetScene(EditProjectUI.btn_path, true);
@@ -289,8 +289,9 @@ public class ObjectsTests
         using (var w = new World(copyData: true))
         {
             w.StartServer();
-            string folder = Open(w), btn = EditProjectUI.btn_path, icons = Application.dataPath + "/LightPrefabs/";
+            string folder = Open(w, mr: true), btn = EditProjectUI.btn_path, icons = Application.dataPath + "/LightPrefabs/";
             foreach (string f in new[] { "Texture/pic.png", "Source/a.mp3", "Avi/v.mp4" }) File.Copy(icons + "Mp4Prefabs/mp4.png", folder + "/" + f);
+            Assert.True(Engine.RunUntil(() => GameObject.Find("ParentObj/识别图") != null, 200));   // the AR marker, scale 0.2
 
             GameObject tile = Tile("jpg", "图片", "pic.png");
             Texture tex = tile.GetComponent<AssetsOnDrag>().texture;
@@ -306,7 +307,6 @@ public class ObjectsTests
             Assert.Equal(("mp3", "a.mp3", "sounds.mp3"), (sound.tag, sound.GetComponent<MusicPlayer>().path, Marker(sound, "model")));
             Assert.Equal("Source\\a.mp3", NeedJson.pathDic[Marker(sound, "uuid")]);
 
-            new GameObject("识别图").transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
             DragTile(Tile("avi", "视频", "v.mp4"), new Vector3(-2, 0, 2));
             GameObject video = Placed("v.mp4");
             Assert.Equal(("avi", (btn + "Avi/v.mp4").Replace('\\', '/')), (video.tag, video.GetComponent<VideoModel>().url));

@@ -578,9 +578,9 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             //add setpath
             if (null != ARCameraInit.Instance)
             {
-                if (go.tag == "avi" && null != GameObject.Find("识别图"))
+                if (go.tag == "avi" && null != GameObject.Find("ParentObj/识别图"))
                 {
-                    go.transform.localScale = GameObject.Find("识别图").transform.localScale;
+                    go.transform.localScale = GameObject.Find("ParentObj/识别图").transform.localScale;
                     go.transform.localPosition = new Vector3(0, 0.01f, 0);
                     NeedJson.Instance.SetPathList(uuidStr, "Avi/" + name);
                 }
