@@ -51,17 +51,17 @@ public class ARTests
         var w = new World(copyData: true);
         w.StartServer();
         w.AddAccount("ann", "pw", "user", null, permissions);
-        files?.Invoke(Directory.CreateDirectory(Path.Combine(w.Temp, "projects", "demo")).FullName);
+        files?.Invoke(Directory.CreateDirectory(Path.Combine(w.Temp, "demo")).FullName);
         Open(w, mr);
         return w;
     }
     static World Editor(params string[] permissions) => Editor(null, true, permissions);
 
-    // Opens the project as the launcher does; a new one gets the template's folders and files.
+    // Opens the project as the launcher does; a new one, in the launcher's default folder (the data folder's parent), gets the template's folders and files.
     static void Open(World w, bool mr = true, string name = "demo")
     {
         SignIn();
-        Folder = Path.Combine(w.Temp, "projects", name);
+        Folder = EditProjectUI.filePath + name;
         if (!File.Exists(Path.Combine(Folder, name + ".xml")))
         {
             foreach (string d in new[] { "Texture", "Source", "ABModel", "Model", "Particle", "Avi", "Data" }) Directory.CreateDirectory(Path.Combine(Folder, d));

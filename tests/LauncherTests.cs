@@ -125,6 +125,7 @@ public class LauncherTests
         {
             Start(w);
             Click(Content + "VacancyButton");
+            Assert.Equal(w.Temp + "/", Field(NP + "PathInputField"));   // the default folder: the data folder's parent
             Directory.CreateDirectory(NewName(w, "taken"));
             Click(NP + "FoundButton");
             Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(w.Temp, "taken")));
@@ -458,7 +459,7 @@ public class LauncherTests
             Click(Tabs + "Select_project_window_New");
             Directory.CreateDirectory(Path.Combine(w.Temp, "taken"));
             Type(New + "NameInputField", "taken");
-            Assert.Equal(w.Temp + "//taken/", Field(New + "PathInputField"));
+            Assert.Equal(w.Temp + "/taken/", Field(New + "PathInputField"));
             Click(New + "Select_project_window_found");
             Assert.True(Shown(New + "error"));
             Click(New + "error");

@@ -78,7 +78,7 @@ public class SaveTests
         SignIn(w, user, allowed);
         EditProjectUI.url_ip = GetTable.GetGame("url_ip");
         EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
+        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "") + "/";
         EditProjectUI.token = Token.Instance.GetToken();
         string folder = Path.Combine(w.Temp, dir);
         Put(folder, "demo.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><root>" + nodes + "</root>");

@@ -129,7 +129,7 @@ public class StoreTests
         SignIn(w, role, days);
         EditProjectUI.url_ip = GetTable.GetGame("url_ip");
         EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
+        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "") + "/";
         string folder = Path.Combine(w.Temp, "projects", "demo");
         foreach (string d in new[] { "Texture", "Source", "ABModel", "Model", "Particle", "Avi", "Data" }) Directory.CreateDirectory(Path.Combine(folder, d));
         File.WriteAllText(Path.Combine(folder, "demo.xml"), Xml);

@@ -91,7 +91,8 @@ public sealed class World : IDisposable
     }
 
     // Boots the program (scene Login, its bundles loaded) and, given a user, signs in: the launcher comes up. The launcher's
-    // address and token fields are then set, as the launcher sets them before it opens a project.
+    // address and token fields are then set, as the launcher sets them before it opens a project (its default folder kept
+    // where the launcher came up).
     public static void Launch(string user, string password = "pw")
     {
         SceneManager.Load("Login");
@@ -108,7 +109,7 @@ public sealed class World : IDisposable
         }
         EditProjectUI.url_ip = GetTable.GetGame("url_ip");
         EditProjectUI.url_root = GetTable.GetGame("url_root");
-        EditProjectUI.filePath = Application.dataPath.Replace("/Assets", "/") + "/";
+        EditProjectUI.filePath ??= Application.dataPath.Replace("/Assets", "") + "/";
         EditProjectUI.token = Token.Instance.GetToken();
     }
 

@@ -175,7 +175,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         EditProjectUI.url_root = GetTable.GetGame("url_root");
         EditProjectUI.url_360vrs = GetTable.GetGame("url_360vrs");
         EditProjectUI.url_activemq = GetTable.GetGame("url_activemq");
-        EditProjectUI.filePath = UnityEngine.Application.dataPath.Replace("/Assets", "/") + "/";
+        EditProjectUI.filePath = UnityEngine.Application.dataPath.Replace("/Assets", "") + "/";
         EditProjectUI.url_activemq = GetTable.GetGame("url_activemq");
         this.url = EditProjectUI.url_root + "/api/authorize?format=json&interfaceId=100011&timestamp=20160129134502&appId=YOUR_APP_ID&abilityId=100000&testFlag=0&version=1.0&token=";
         EditProjectUI.tokenUrl = EditProjectUI.url_root + GetTable.GetGame("tokenUrl");

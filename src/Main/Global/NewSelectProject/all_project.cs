@@ -282,7 +282,7 @@ public class all_project : MonoBehaviour
         url_360vrs = GetTable.GetGame("url_360vrs");
         url_activemq = GetTable.GetGame("url_activemq");
 
-        filePath = Application.dataPath.Replace("/Assets", "/") + "/";
+        filePath = Application.dataPath.Replace("/Assets", "") + "/";
 
         url_activemq = GetTable.GetGame("url_activemq");
 
