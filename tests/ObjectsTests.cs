@@ -245,6 +245,17 @@ public class ObjectsTests
         Assert.True(forwardCamera.dianji);
     }
 
+    // A left press in the 3D view on an object's place: what Hitinfo picks there.
+    static GameObject Press(GameObject go)
+    {
+        Input.mousePosition = lightCamera.fc.GetComponent<Camera>().WorldToScreenPoint(go.transform.position);
+        Input.Press(KeyCode.Mouse0);
+        Engine.Frames(1);
+        Input.Release(KeyCode.Mouse0);
+        Engine.Frames(1);
+        return Hitinfo.Instance.tra.GetComponent<PosControl>().target_obj;
+    }
+
     [Fact]
     public void Dragging_a_model_onto_the_floor_builds_or_copies_it_at_the_drop_point()
     {
@@ -301,11 +312,13 @@ public class ObjectsTests
             Assert.Equal(("Texture", 8, "pic.png_textured"), (picture.tag, picture.layer, tex.name));
             Assert.Same(tex, picture.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
             Assert.Equal("Texture\\pic.png", NeedJson.pathDic[Marker(picture, "uuid")]);
+            Assert.Same(picture, Press(picture));
 
             DragTile(Tile("mp3", "音频", "a.mp3"), new Vector3(3, 0, 1));
             GameObject sound = Placed("a.mp3");
             Assert.Equal(("mp3", "a.mp3", "sounds.mp3"), (sound.tag, sound.GetComponent<MusicPlayer>().path, Marker(sound, "model")));
             Assert.Equal("Source\\a.mp3", NeedJson.pathDic[Marker(sound, "uuid")]);
+            Assert.Same(sound, Press(sound));
 
             DragTile(Tile("avi", "视频", "v.mp4"), new Vector3(-2, 0, 2));
             GameObject video = Placed("v.mp4");
@@ -352,6 +365,7 @@ public class ObjectsTests
             Assert.Equal(("particle", false, true), (template.tag, template.gameObject.activeSelf, effect.activeSelf));
             Assert.True(template.Find("particle(Clone)") && effect.transform.Find("particle(Clone)"));
             Assert.Equal((fire, 0.5f, "fire_particle.unity3d"), (effect.GetComponent<fbxObj>().path, effect.transform.position.y, Marker(effect, "model")));
+            Assert.Same(effect, Press(effect));   // through its marker
         }
     }
 

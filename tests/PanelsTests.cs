@@ -535,6 +535,15 @@ public class PanelsTests
             UserInput.Click(items[1].gameObject);
             Assert.False(mat("3").activeSelf);
 
+            // A press on the floor takes the highlight off: the materials keep no emission for the next save.
+            Input.mousePosition = lightCamera.fc.GetComponent<Camera>().WorldToScreenPoint(new Vector3(2, 0, 3));
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Assert.Null(car.GetComponent<ARVRDeveloper.HighLight>());
+            Assert.Equal(Color.black, glass.GetColor("_EmissionColor"));
+
             // The same object again: the list stays as it is.
             AttributeUI.Instance.SetObject(car);
             Assert.Equal(items, list.Cast<Transform>().Where(t => t.gameObject.activeSelf).Take(3));

@@ -89,9 +89,9 @@ public class SelectTests
         Input.Release(KeyCode.Mouse0);
         Engine.Frames(1);
     }
-    // A left click in the 3D view at a world point (the lower left of a cube's front face, clear of the gizmo).
+    // A left click in the 3D view at a world point (the upper left of a cube's front face: above the floor, clear of the gizmo).
     static void Pick(Vector3 world) { Drag(Screen(world)); }
-    static void Pick(GameObject go) { Pick(go.transform.position + new Vector3(-0.3f, -0.3f, -0.5f)); }
+    static void Pick(GameObject go) { Pick(go.transform.position + new Vector3(-0.3f, 0.3f, -0.5f)); }
 
     static void AssertNear(Vector3 expected, Vector3 actual, float d = 0.01f) { Assert.True(Vector3.Distance(expected, actual) < d, expected + " != " + actual); }
 
