@@ -541,6 +541,7 @@ public class PanelsTests
 
             // A press on the floor takes the highlight off: the materials keep no emission for the next save.
             Input.mousePosition = lightCamera.fc.GetComponent<Camera>().WorldToScreenPoint(new Vector3(2, 0, 3));
+            Engine.Frames(1);
             Input.Press(KeyCode.Mouse0);
             Engine.Frames(1);
             Input.Release(KeyCode.Mouse0);
