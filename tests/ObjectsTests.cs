@@ -313,12 +313,7 @@ public class ObjectsTests
             Assert.True(Engine.RunUntil(() => cyderel.xml_to_scene_op.cancall == 0, 200), Errors());
             GameObject ball = Placed("球");
             Assert.True(Placed("BOX") && ball, string.Join(",", Find("ParentObj").transform.Cast<Transform>().Select(t => t.name)));
-            Input.mousePosition = lightCamera.fc.GetComponent<Camera>().WorldToScreenPoint(ball.transform.position);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frames(1);
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frames(1);
-            Assert.Same(ball, GameObject.Find("transform").GetComponent<PosControl>().target_obj);
+            Assert.Same(ball, Press(ball));
             string xml = EditProjectUI.btn_pathorname;
             File.Delete(xml);
             UserInput.Key(KeyCode.S, KeyCode.LeftControl);
