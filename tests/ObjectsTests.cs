@@ -306,6 +306,8 @@ public class ObjectsTests
             Click(Grid + "Insert_op/Image/Cube");
             File.WriteAllText(folder + "/Model/qiu/Name.txt", "球");
             DragTile(Tile("obj", "模型", "球"), new Vector3(-2, 0, 1));
+            File.Copy(Application.dataPath + "/LightPrefabs/Mp4Prefabs/mp4.png", folder + "/Avi/v.mp4");
+            DragTile(Tile("avi", "视频", "v.mp4"), new Vector3(2, 0, 1));
             UserInput.Key(KeyCode.P, KeyCode.LeftControl);
             Assert.True(Engine.RunUntil(() => Find("Canvas/ARPlayUI") != null, 100), Errors());
             Engine.Frames(2);
@@ -314,6 +316,7 @@ public class ObjectsTests
             GameObject ball = Placed("球");
             Assert.True(Placed("BOX") && ball, string.Join(",", Find("ParentObj").transform.Cast<Transform>().Select(t => t.name)));
             Assert.Same(ball, Press(ball));
+            Assert.Same(Placed("v.mp4"), Press(Placed("v.mp4")));   // the load gives it VideoManager's plane again
             string xml = EditProjectUI.btn_pathorname;
             File.Delete(xml);
             UserInput.Key(KeyCode.S, KeyCode.LeftControl);

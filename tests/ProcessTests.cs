@@ -302,6 +302,11 @@ public class ProcessTests
             UserInput.Click(Find(N + "Dialogs/RotationNode/CloseButton"));
             Assert.Equal(new[] { "缩放", "坐标", "旋转" }, Rows(model));
             Assert.Equal(90.0, model.leftNodeList.Last().data.vectorData.vector_y_Value);
+            AddRow(model, "坐标");   // the second type: relative to an object of the list
+            UserInput.Type(Find(N + "Dialogs/PositionNode/PositionTypeDropdown"), "参考物体");
+            Assert.True(Find(N + "Dialogs/PositionNode/PositionObjDropdown").activeSelf);
+            UserInput.Click(Find(N + "Dialogs/PositionNode/CloseButton"));
+            Assert.Equal("2", model.leftNodeList.Last().data.vectorData.rotation_Type);
 
             // a model with an Animator: hovering 动画 shows its parameters as a sub-list, 8 to a page
             var robot = View.Build(new[] { "Robot tag=Fbx layer=8", "  Animator", "    m_Parameters = " + string.Join(" | ", Enumerable.Range(1, 9).Select(i => "p" + i)),
@@ -405,6 +410,8 @@ public class ProcessTests
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Project", 100));
             Open(folder, true);
             {
+                OpenEditor();
+                UserInput.Click(Find(N + "TopFrame/SceneButton"));   // out and in again with no save: the file's graph once, lines too
                 OpenEditor();
                 Engine.Frames(1);
                 Assert.Equal(new[] { "模型：识别图", "控制：定时执行" }, M.componentList.Select(c => c.transform.Find("Text").GetComponent<Text>().text));

@@ -146,6 +146,7 @@ namespace UnityEngine
         public static void Step()
         {
             WaitForBackground();
+            DestroyDue();   // queued between frames by the input's handlers: done before this frame, as at the end of theirs in Unity
             Time.deltaTime = FrameStep;
             Time.time += FrameStep;
             Time.frameCount++;
@@ -161,10 +162,15 @@ namespace UnityEngine
             foreach (var b in s_behaviours.ToArray()) if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Message(b, "LateUpdate");
             RunCoroutines(true);
             EndOfFrame?.Invoke();
-            var due = s_destroy.Where(p => p.Value <= Time.time).ToList();
-            foreach (var p in due) { s_destroy.Remove(p); DestroyNow(p.Key); }
+            DestroyDue();
             SceneManagement.SceneManager.ProcessPending();
             Input.EndFrame();
+        }
+
+        static void DestroyDue()
+        {
+            var due = s_destroy.Where(p => p.Value <= Time.time).ToList();
+            foreach (var p in due) { s_destroy.Remove(p); DestroyNow(p.Key); }
         }
 
         static void RunStarts()
