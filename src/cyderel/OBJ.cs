@@ -29,12 +29,13 @@ public class OBJ : MonoBehaviour
     {
         if (!Build())
             return;
-        if (GameObject.Find("ParentObjcopy").transform.FindChild(Path.GetFileName(objPath)) == null)
+        Transform copies = GameObject.Find("ParentObjcopy").transform;
+        if (copies.FindChild(Path.GetFileName(objPath)) == null)
         {
-            GameObject template = new GameObject(Path.GetFileName(objPath));
-            template.transform.SetParent(GameObject.Find("ParentObjcopy").transform);
-            template.AddComponent<OBJ>().objPath = objPath;
-            template.GetComponent<OBJ>().go_load(null);
+            OBJ template = new GameObject(Path.GetFileName(objPath)).AddComponent<OBJ>();
+            template.transform.SetParent(copies);
+            template.objPath = objPath;
+            template.go_load(null);
         }
         StartScript.insert_value(gameObject, "model", Path.GetFileName(objPath));
         StartScript.insert_value(gameObject, "uuid", Guid.NewGuid().ToString());
