@@ -212,6 +212,7 @@ public class Graph : MonoBehaviour
         if (parent_graph != null)
         {
             parent_graph.child_graph.Remove(this);
+            parent_graph.data.child_graph.Remove(id);
         }
         Destroy(gameObject);
         //然后删除子图
@@ -301,6 +302,7 @@ public class Graph : MonoBehaviour
         if (parent_graph != null)
         {
             parent_graph.child_graph.Remove(this);
+            parent_graph.data.child_graph.Remove(id);
         }
         Destroy(gameObject);
     }
