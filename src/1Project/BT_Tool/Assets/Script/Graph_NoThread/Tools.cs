@@ -75,7 +75,7 @@ public class HandlerUpdate : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         downButton.onClick.AddListener(() => {
 
 
-            if ((sum + 1) * 8 < objList.Count || (sum + 1) * 8 == objList.Count)
+            if ((sum + 1) * 8 < objList.Count)
             {
                 if ((sum + 2) * 8 < objList.Count || (sum + 2) * 8 == objList.Count)
                 {
