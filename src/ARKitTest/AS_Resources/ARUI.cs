@@ -1,5 +1,6 @@
 using RenderHeads.Media.AVProVideo;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,6 +24,8 @@ public class ARUI : MonoBehaviour
     public Button linkButton;
 
     Texture2D txt2d;
+
+    Dictionary<Image, string> pendingImages = new Dictionary<Image, string>();
 
     GameObject parentGO;
 
@@ -142,6 +145,7 @@ public class ARUI : MonoBehaviour
     {
         NeedJson.Instance.SetPathList(_path, _path);
 
+        pendingImages[_ima] = _path;
         StartCoroutine(GetPath(_ima, _path));
     }
 
@@ -162,6 +166,11 @@ public class ARUI : MonoBehaviour
         else
         {
             Debug.Log(www.error);
+        }
+
+        if (pendingImages.ContainsKey(_ima) && pendingImages[_ima] == _path)
+        {
+            pendingImages.Remove(_ima);
         }
 
         yield return null;
@@ -203,6 +212,10 @@ public class ARUI : MonoBehaviour
         if (null != UIScene.Instance && null != UIScene.Instance.arBackImage)
         {
             UIScene.Instance.arBackImage.SetActive(true);
+        }
+        foreach (KeyValuePair<Image, string> item in new List<KeyValuePair<Image, string>>(pendingImages))
+        {
+            StartCoroutine(GetPath(item.Key, item.Value));
         }
     }
 
