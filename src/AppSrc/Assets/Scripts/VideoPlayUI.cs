@@ -110,7 +110,9 @@ public class VideoPlayUI : MonoBehaviour{
 		int seconds = (int)(fMillis % 60);
 		mTimeText.text = string.Format(format, minutes, seconds, totalminutes, totalseconds);
 		float time = mMediaPlayer.Control.GetCurrentTimeMs() / mMediaPlayer.Info.GetDurationMs();
+		mSlider.onValueChanged.RemoveListener(OnVideoSeekSlider);
 		mSlider.value = time;
+		mSlider.onValueChanged.AddListener(OnVideoSeekSlider);
 	}
 
 	protected void OnVideoSeekSlider(float value) {
