@@ -124,7 +124,7 @@ public class Palette : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         ColorWindow.Instance.slider_b.value = v;
         ColorWindow.Instance.slider_s.value = s;
 
-        Color32 c3 = new Color32(byte.Parse((c.r*255f).ToString()), byte.Parse((c.g * 255f).ToString()), byte.Parse((c.b * 255f).ToString()), byte.Parse((image_preview.color.a * 255f).ToString()));
+        Color32 c3 = new Color32((byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(image_preview.color.a) * 255f));
 
         input_R.text = c3.r.ToString();
         input_G.text = c3.g.ToString();
