@@ -465,11 +465,11 @@ public class ARTests
         // The page file: Data/<page>, the elements as a JSON list; loaded back into the page.
         m.Save(page.name);
         var e = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(Folder, "Data", page.name)))[0];
-        Assert.Equal((0, "你好", 24 / 300.0, 1, 1, Tex), ((int)e["type"], (string)e["text"], (double)e["fontSize"], (int)e["fontStyle"], (int)e["textAnchor"], (string)e["imageUrl"]));
+        Assert.Equal((0, "你好", 24.0, 1, 1, Tex), ((int)e["type"], (string)e["text"], (double)e["fontSize"], (int)e["fontStyle"], (int)e["textAnchor"], (string)e["imageUrl"]));
         m.Load(page.name);
         Engine.Frames(2);
         var loaded = Newest(page).transform.Find("Text").GetComponent<Text>();
-        Assert.Equal(("EditObj_Text", "你好", FontStyle.Bold, 1), (Newest(page).name, loaded.text, loaded.fontStyle, page.goList.Count));
+        Assert.Equal(("EditObj_Text", "你好", 24, FontStyle.Bold, 1), (Newest(page).name, loaded.text, loaded.fontSize, loaded.fontStyle, page.goList.Count));
         m.Load("none");
         Assert.True(Debug.Lines.Any(l => l.Contains("读取失败：")) && page.goList.Count == 0);
     }

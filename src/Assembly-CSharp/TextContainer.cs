@@ -105,7 +105,7 @@ public class TextContainer : MonoBehaviour, IPointerDownHandler
             {
                 int fontSize = int.Parse(TextEditManager.Instance.dropdown_FontSize.transform.Find("Label").GetComponent<Text>().text);
                 operationObj.transform.Find("Text").GetComponent<Text>().fontSize = fontSize;
-                operationObj.GetComponent<EditObj>().dataModel.fontSize = (double)fontSize / containerSize.x;
+                operationObj.GetComponent<EditObj>().dataModel.fontSize = fontSize;
             }
         }
     }
