@@ -536,8 +536,11 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             else 
             {
                 BoxCollider collider_obj = trans.gameObject.AddComponent<BoxCollider>();
-                collider_obj.center = trans.gameObject.GetComponent<Renderer>().bounds.center;
-                collider_obj.size = trans.gameObject.GetComponent<Renderer>().bounds.size;
+                if (trans.gameObject.GetComponent<Renderer>() != null)
+                {
+                    collider_obj.center = trans.gameObject.GetComponent<Renderer>().bounds.center;
+                    collider_obj.size = trans.gameObject.GetComponent<Renderer>().bounds.size;
+                }
             }
             #endregion
 
