@@ -133,6 +133,10 @@ public class AudioOnDrag : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
                prefabObj.GetComponent<Button>().onClick.AddListener(delegate () { });
                 mouseMove = new Vector3(-1.1f, -1.1f, -1.1f);
             }
+            else if (prefabObj != this.gameObject)
+            {
+                Destroy(prefabObj);
+            }
         }
     }
 }
