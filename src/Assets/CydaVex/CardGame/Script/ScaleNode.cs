@@ -171,9 +171,9 @@ public class ScaleNode : MonoBehaviour
                     vectorData.rotation_Type = "2";
                     scaleObjDropdown.value = 0;
                     scaleObj = objList[0];
-                    scaleXInputField.text = scaleObj.transform.position.x.ToString();
-                    scaleYInputField.text = scaleObj.transform.position.y.ToString();
-                    scaleZInputField.text = scaleObj.transform.position.z.ToString();
+                    scaleXInputField.text = scaleObj.transform.localScale.x.ToString();
+                    scaleYInputField.text = scaleObj.transform.localScale.y.ToString();
+                    scaleZInputField.text = scaleObj.transform.localScale.z.ToString();
                     
                     scaleXInputField.interactable = false;
                     scaleYInputField.interactable = false;
@@ -194,9 +194,9 @@ public class ScaleNode : MonoBehaviour
                 }
             }
 
-            scaleXInputField.text = scaleObj.transform.position.x.ToString();
-            scaleYInputField.text = scaleObj.transform.position.y.ToString();
-            scaleZInputField.text = scaleObj.transform.position.z.ToString();
+            scaleXInputField.text = scaleObj.transform.localScale.x.ToString();
+            scaleYInputField.text = scaleObj.transform.localScale.y.ToString();
+            scaleZInputField.text = scaleObj.transform.localScale.z.ToString();
             
             scaleXInputField.interactable = false;
             scaleYInputField.interactable = false;
