@@ -354,7 +354,8 @@ public class SaveTests
         {
             string folder = Open(w, One);
             NeedJson n = NeedJson.Instance;
-            n.SetName("木箱", "crate.obj");
+            n.SetName("箱", "crate.obj");
+            n.SetName("木箱", "crate.obj");   // a new name for the same file is written too
             n.SetNoisyPathList("crate", "p1&|np2");
             n.SetNoisyPathList("draft", "p3", false);
             Assert.Equal(new[] { "p1", "p2" }, n.GetNoisyPathList("crate"));

@@ -181,7 +181,7 @@ public class NeedJson : MonoBehaviour
             {
                 nameDataList[i].cnName = name;
                 nameDataList[i].objName = _name;
-                return;
+                break;
             }
         }
         if (i == nameDataList.Count)
