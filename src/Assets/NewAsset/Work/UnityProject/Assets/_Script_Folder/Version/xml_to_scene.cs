@@ -834,9 +834,9 @@ public class xml_to_scene : MonoBehaviour {
 		for (int i=0;i<dirss.Count;i++){
 			WWW www = new WWW (dirss[i]);
 			while (!www.isDone) {
-				dirs.Add (new texture_struct(dirss[i], www.texture));
-				done++;
 			}
+			dirs.Add (new texture_struct(dirss[i], www.texture));
+			done++;
 		}
 	}
 	private IEnumerator DestroyIE(){
