@@ -63,7 +63,7 @@ public class EditorControl : MonoBehaviour {
         string[] globalDates = NeedJson.Instance.GetNoisyPathList("globalDate");
         for (int i = 0; i < globalDates.Length; i++)
         {
-            string[] c = globalDates[i].Split(new string[] { "&|u" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] c = globalDates[i].Split(new string[] { "&|u" }, StringSplitOptions.None);
             InstantiateGlobal(c[0], c[1], c[2]);
         }
 
@@ -310,7 +310,7 @@ public class EditorControl : MonoBehaviour {
                 List<GameObject> globalGO_List = new List<GameObject>(name_Dic.Keys);
                 _text.text = text1.text + "：" + valueInputField.text  + text2.text;
                 g_com.GetComponent<Node>().data.nodeName= _text.text;
-                g_com.GetComponent<Node>().data.controlValue = globalGO_List[inputDropdown.value].name + "&|u" + valueInputField.text;
+                g_com.GetComponent<Node>().data.controlValue = (globalGO_List.Count > 0 ? globalGO_List[inputDropdown.value].name : string.Empty) + "&|u" + valueInputField.text;
 
 
             }
@@ -470,7 +470,7 @@ public class EditorControl : MonoBehaviour {
                 else if (resultDropdown.gameObject.activeSelf)
                 {
                     str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + globalGO_List[resultDropdown.value].name + "&|u" + resultDropdown.captionText.text + "&|n";
+                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[resultDropdown.value].name : string.Empty) + "&|u" + resultDropdown.captionText.text + "&|n";
                 }
                 
                 if (value1InputField.gameObject.activeSelf)
@@ -480,7 +480,7 @@ public class EditorControl : MonoBehaviour {
                 else if (value1Dropdown.gameObject.activeSelf)
                 {
                     str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + globalGO_List[value1Dropdown.value].name + "&|u" + value1Dropdown.captionText.text + "&|n";
+                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[value1Dropdown.value].name : string.Empty) + "&|u" + value1Dropdown.captionText.text + "&|n";
                 }
 
                 if (value2InputField.gameObject.activeSelf)
@@ -490,7 +490,7 @@ public class EditorControl : MonoBehaviour {
                 else if (value2Dropdown.gameObject.activeSelf)
                 {
                     str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + globalGO_List[value2Dropdown.value].name + "&|u" + value2Dropdown.captionText.text + "&|n";
+                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[value2Dropdown.value].name : string.Empty) + "&|u" + value2Dropdown.captionText.text + "&|n";
                 }
                 g_nodeData.controlValue = str_Con;
 
@@ -531,6 +531,7 @@ public class EditorControl : MonoBehaviour {
             else if (strs[i].Split(new string[] { "&|u" }, StringSplitOptions.RemoveEmptyEntries).Length > 1 && str_Dic.ContainsKey(strs[i].Split(new string[] { "&|u" }, StringSplitOptions.RemoveEmptyEntries)[0]))
             {
                 string key = strs[i].Split(new string[] { "&|u" }, StringSplitOptions.RemoveEmptyEntries)[0];
+                while (str_Dic.ContainsKey(key + "$#$")) key += "$#$";
                 str_Dic.Add(key +"$#$", strs[i].Split(new string[] { "&|u" }, StringSplitOptions.RemoveEmptyEntries)[1]);
             }
         }
