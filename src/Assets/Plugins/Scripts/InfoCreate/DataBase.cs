@@ -154,8 +154,14 @@ public class DataBase : MonoBehaviour
         form.AddField("end", endInt - 1);
         WWW www = new WWW(dataUrl + token, form);
         while (!www.isDone) { yield return 1; }
+        if (www.error != null)
+        {
+            Debug.Log(www.url + "," + www.error);
+            yield break;
+        }
         strInit = www.text;
         JsonData dataJD = JsonMapper.ToObject(strInit);
+        if (!dataJD.IsObject || !((IDictionary)dataJD).Contains("data") || dataJD["data"] == null) yield break;
         JsonData data = dataJD["data"];
         for (int i = 0; i < data.Count; i++)
         {
