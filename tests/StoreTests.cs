@@ -483,10 +483,15 @@ public class StoreTests
             Data(w, d => d["goods"][0]["fileName"] = "../boy.zip");
             Zip(w, "p1011", "boy", "boy.obj", "x");
             w.Server.MarkPaid("ann", "p1013");   // 老人: bought, but the server has no zip for it
+            w.Server.MarkPaid("ann", "p1012");   // 女孩: bought, but what comes is no zip
+            Serve(w, "p1012.zip", System.Text.Encoding.UTF8.GetBytes("not a zip"));
             Online();
             Press(Item("老人"));
             Wait(() => Debug.Lines.Contains("出错了！url = " + w.Server.Url + "/store/p1013.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1013"));
+            Press(Item("女孩"));
+            Wait(() => Debug.Lines.Any(l => l.StartsWith("unzip failed:")));
+            Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1012"));
             Press(Item("男孩"));
             Wait(() => Debug.Lines.Contains("invalid file name:../boy.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1011"));

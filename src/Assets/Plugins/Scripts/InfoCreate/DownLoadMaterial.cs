@@ -176,15 +176,24 @@ public class DownLoadMaterial : MonoBehaviour
             return;
         }
 
-        File.WriteAllBytes(filePath, args.bytes);
+        try
+        {
+            File.WriteAllBytes(filePath, args.bytes);
 
-        Debug.Log("name = " + args.loadInfo.szFileName.ToLower().Replace(".zip", string.Empty));
-        Debug.Log("ID = " + args.loadInfo.szProductId);
-        NeedJson.Instance.SetNoisyPathList(args.loadInfo.szFileName.ToLower().Replace(".zip", string.Empty), args.loadInfo.szProductId, true);
+            Debug.Log("name = " + args.loadInfo.szFileName.ToLower().Replace(".zip", string.Empty));
+            Debug.Log("ID = " + args.loadInfo.szProductId);
+            NeedJson.Instance.SetNoisyPathList(args.loadInfo.szFileName.ToLower().Replace(".zip", string.Empty), args.loadInfo.szProductId, true);
 
-        UnZipClass unZip = new UnZipClass();
-        unZip.UnZipDirectory(filePath, fileDir, 1);
-        File.Delete(filePath);
+            UnZipClass unZip = new UnZipClass();
+            unZip.UnZipDirectory(filePath, fileDir, 1);
+            File.Delete(filePath);
+        }
+        catch (Exception e)
+        {
+            Debug.Log("unzip failed:" + args.loadInfo.szZipName + " " + e.Message);
+            RemoveLoadInfo(args.loadInfo.szCategoryId, args.loadInfo.szProductId);
+            return;
+        }
 
         if (args.loadInfo.szEnumType == "1"|| args.loadInfo.szEnumType == "2")
         {
