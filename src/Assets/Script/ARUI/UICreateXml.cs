@@ -592,10 +592,10 @@ public class UICreateXml
                         _xmlData.ChildCount = varInt;
                     break;
                 case "size":
-                    if (int.TryParse(xml1.GetAttribute("width"), out varInt))
-                        _xmlData.Size = new Vector2(varInt, 0);
-                    if (int.TryParse(xml1.GetAttribute("height"), out varInt))
-                        _xmlData.Size = new Vector2(_xmlData.Size.x, varInt);
+                    if (float.TryParse(xml1.GetAttribute("width"), out varFloat))
+                        _xmlData.Size = new Vector2(varFloat, 0);
+                    if (float.TryParse(xml1.GetAttribute("height"), out varFloat))
+                        _xmlData.Size = new Vector2(_xmlData.Size.x, varFloat);
                     break;
                 case "type":
                     _xmlData.Type = xml1.InnerText;
