@@ -966,7 +966,7 @@ public class HierarchyUI : MonoBehaviour
             {
 
                 //若删除物体没有物体
-                if (deleteObj != null && deleteObj.GetComponent<MeshCollider>() != null && (_positionObj.GetComponent<VideoModel>() == null && (Instance.lockObj.GetComponent<fbxObj>() == null)))
+                if (deleteObj != null && deleteObj.GetComponent<MeshCollider>() != null && (_positionObj.GetComponent<VideoModel>() == null && ((Instance.lockObj != null ? Instance.lockObj : deleteObj).GetComponent<fbxObj>() == null)))
                 {
                     deleteObj.layer = 0;
                     deleteObj.tag = "Untagged";
