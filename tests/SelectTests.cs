@@ -252,7 +252,15 @@ public class SelectTests
             Engine.Frames(1);
             Vector3 c = Screen(box), h = Screen(Find("transform/rotation/rot_y"));
             float r = (h - c).magnitude;
-            Drag(h, c + new Vector3(0, r, 0));
+            Input.mousePosition = h;   // a drag let go over a panel
+            Engine.Frames(1);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Input.mousePosition = c + new Vector3(0, r, 0);
+            Engine.Frames(1);
+            UserInput.Hover(Find("Canvas/InspectorUI"));
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frames(1);
             Assert.Equal(90f, box.transform.eulerAngles.y, 0);
             Assert.Equal(0f, box.transform.eulerAngles.x, 0);
             Assert.Equal(box.transform.rotation, Gizmo.transform.rotation);

@@ -42,7 +42,7 @@ public class rotationControl : MonoBehaviour
     void Update()
     {
         //如果已点击到UI，则返回
-        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() == true)
+        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() == true && !(Input.GetMouseButtonUp(0) && (is_rot_x || is_rot_y || is_rot_z)))
         {
             return;
         }
