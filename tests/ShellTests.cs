@@ -116,7 +116,9 @@ public class ShellTests
             Assert.Equal(1f, text.GetComponent<Text>().color.a, 2);
             Click("Canvas/SceneUI/ToolbarImage/Mask/Announcement/AnnouncementText");
             Assert.Equal("http://portal.example/web/notice", Application.OpenedUrls.Last());
-            Assert.True(Engine.RunUntil(() => !text.activeSelf, 80));
+            Engine.Frames(100);
+            Assert.True(text.activeSelf);   // shown for its minute
+            Assert.True(Engine.RunUntil(() => !text.activeSelf, 1200));
 
             // The server fails: nothing is shown, and it is asked again a second later.
             w.Server.Map("POST", "/api/announcement", r => Server.Reply.Text(500, "down"));

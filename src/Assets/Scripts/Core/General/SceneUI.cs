@@ -360,7 +360,7 @@ public class SceneUI : MonoBehaviour
                 {
                     announcementText.GetComponent<RectTransform>().sizeDelta = new Vector2(announcementText.GetComponent<Text>().preferredWidth, 116);
                     announcementText.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
-                    yield return new WaitForSeconds(int.Parse(jsd[i]["minute"].ToString())/60f);
+                    yield return new WaitForSeconds(int.Parse(jsd[i]["minute"].ToString())*60f);
                     announcementText.GetComponent<Text>().DOColor(new Color(announcementText.GetComponent<Text>().color.r, announcementText.GetComponent<Text>().color.g, announcementText.GetComponent<Text>().color.b, 0), 1f);
                     yield return new WaitForSeconds(1f);
                     announcementText.gameObject.SetActive(false);
