@@ -220,9 +220,9 @@ public class StoreTests
             Assert.Equal(asked, Asked(w, "/api/goods/sample").Count);
             Click(Pages + "PageUpButton");
             Loaded();
-            Click(Pages + "Grid/PageButton2");   // its number when the store opened
+            Click(Pages + "Grid/PageButton2");   // the number on its label
             Loaded();
-            Assert.Equal("9 8 2", string.Join(" ", Asked(w, "/api/goods/sample").Skip(asked - 1).Select(r => r.FormValue("currentPage"))));
+            Assert.Equal("9 8 4", string.Join(" ", Asked(w, "/api/goods/sample").Skip(asked - 1).Select(r => r.FormValue("currentPage"))));
             Assert.Equal("1 2 3 4 5 6 … 9", Labels(Pages + "Grid"));
         }
     }

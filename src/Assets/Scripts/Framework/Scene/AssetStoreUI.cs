@@ -545,7 +545,7 @@ public class AssetStoreUI : MonoBehaviour
                 File.WriteAllText(Application.streamingAssetsPath + "/down.txt", string.Empty, System.Text.Encoding.UTF8);
                 wirteFile(Application.streamingAssetsPath + "/down.txt", name + " " + EditProjectUI.is_mr);
             }
-            if (downTypeDic.ContainsKey(info.url) && _downTypeDic[downTypeDic[info.url]] == info.url)
+            if (downTypeDic.ContainsKey(info.url) && _downTypeDic.ContainsKey(downTypeDic[info.url]) && _downTypeDic[downTypeDic[info.url]] == info.url)
             {
                 SetDownlondType(downTypeDic[info.url], DownlondType.completed);
             }
@@ -652,10 +652,11 @@ public class AssetStoreUI : MonoBehaviour
         foreach (GameObject obj in totalPageObjList)
         {
             Button but = obj.GetComponent<Button>();
-            int value = int.Parse(obj.transform.Find("Text").GetComponent<Text>().text);
+            Text valueText = obj.transform.Find("Text").GetComponent<Text>();
             but.onClick.RemoveAllListeners();
             but.onClick.AddListener(() =>
             {
+                int value = int.Parse(valueText.text);
                 foreach (GameObject _obj in totalPageObjList)
                 {
                     _obj.GetComponent<Button>().interactable = true;
