@@ -74,15 +74,28 @@ public class Token : MonoBehaviour {
 		WWW tokenWWW = new WWW(m_szTokenUrl);
 		yield return tokenWWW;
 		if(string.IsNullOrEmpty(tokenWWW.error)) {
-			JsonData json = JsonMapper.ToObject(tokenWWW.text);
-			if(json["response"]["message"]["code"].ToString() == "00000") {
+			string code = null;
+			string token = null;
+			long expIn = 0;
+			try {
+				JsonData json = JsonMapper.ToObject(tokenWWW.text);
+				code = json["response"]["message"]["code"].ToString();
+				if(code == "00000") {
+					token = json["response"]["content"]["token"].ToString();
+					expIn = long.Parse(json["response"]["content"]["expireIn"].ToString());
+				}
+			} catch(System.Exception e) {
+				Debug.Log("get token parse error,error = " + e.Message);
+				code = null;
+			}
+			if(code == "00000") {
 				m_nErrorRequest = _MAXERRORCOUNT;
 				m_stGetTime = System.DateTime.Now;
-				m_szToken = json["response"]["content"]["token"].ToString();
-				m_lExpIn = long.Parse(json["response"]["content"]["expireIn"].ToString());
+				m_szToken = token;
+				m_lExpIn = expIn;
 				Debug.Log("get token succeed...");
 			}else {
-				Debug.Log("get token failed... error code = " + json["response"]["message"]["code"].ToString());
+				Debug.Log("get token failed... error code = " + code);
 
 				if(--m_nErrorRequest >= 0) {
 					Debug.Log("get token failed... continue try get..");
