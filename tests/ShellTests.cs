@@ -480,9 +480,8 @@ public class ShellTests
             Click(Yj + "HintImage/Button");
             UserInput.Type(Find(Yj + "yijian/lianxi_InputField"), "13800138000");
             Click(Yj + "yijian/SendButton");
-            Engine.Frames(3);
-            Assert.False(File.Exists(account));
-            Assert.DoesNotContain(w.Server.Requests, r => r.Path.EndsWith("/api/feedback"));
+            Assert.True(Engine.RunUntil(() => Find("Canvas/yijianUI") == null, 20));   // sent with a new token
+            Assert.True(w.Server.IsValidToken(w.Server.Requests.Single(r => r.Path.EndsWith("/api/feedback")).QueryValue("token")));
 
             Open(w);
             Click(Bar3 + "yijian_op");
