@@ -422,11 +422,10 @@ public class StoreTests
             var input = Go(EP + "GoToImage/GoToInputField").GetComponent<InputField>();
             Goods(Page(1));
             Assert.Equal("共8页，跳转至: 1 2 3 4 5 … 8", Txt(EP + "GoToImage/Text") + " " + Labels(EP + "Grid"));
-            // "8": its first PageButton (made for page 6, with no category: the form refuses the null, logged), then its second loads.
             Number("8");
             Goods(Page(8));
             Assert.Equal("102 8", Last());
-            Assert.Contains(Debug.Lines, l => l.StartsWith("Exception: System.ArgumentNullException"));
+            Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception: System.ArgumentNullException"));   // one PageButton, with its category
             Assert.Equal("1 … 4 5 6 7 8", Labels(EP + "Grid"));
             Click(EP + "PageUpButton");
             Goods(Page(7));

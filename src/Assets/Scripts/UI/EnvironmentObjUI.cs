@@ -589,7 +589,7 @@ public class EnvironmentObjUI : MonoBehaviour
 					goObj2.transform.localScale = Vector3.one;
 					goObj2.transform.Find("Text").GetComponent<Text>().text = (i + 1).ToString();
 					goObj2.AddComponent<PageButton>().currentPage = i + 1;
-					goObj2.AddComponent<PageButton>().categoryId = _categoryId;
+					goObj2.GetComponent<PageButton>().categoryId = _categoryId;
 					goObj2.GetComponent<PageButton>().gotoInputField = this.gotoInputField;
 					goObj2.GetComponent<PageButton>().totalPageObjList = this.totalPageObjList;
 					goObj2.GetComponent<PageButton>().totalPage = this.maxCategoryInt;
