@@ -217,6 +217,9 @@ public class ProcessTests
             Assert.Equal(("定时：1秒", "结束"), (timer.leftNodeList.Single().data.nodeName, timer.rightNodeList.Single().data.nodeName));
             Engine.Frames(1);
             Assert.Equal(-2, timer.leftNodeList[0].data.nodeValue);
+            int blocks = M.componentList.Count;   // a press on the entry without a drag adds nothing
+            Up(Down(Find(N + "TopFrame/Mask/Grid").GetComponentsInChildren<NodesOnDrag>().First(e => e.transform.Find("Text").GetComponent<Text>().text == "定时执行").gameObject));
+            Assert.Equal(blocks, M.componentList.Count);
         }
         using (var w = Editor(mr: false))   // a VR project: the start point (uuid 识别图) shows its 扫描 row as 初始摄像机
         {

@@ -73,6 +73,7 @@ public class NodesOnDrag : MonoBehaviour, IDragHandler,IPointerDownHandler,IPoin
     public void OnPointerDown(PointerEventData eventData)
     {
         is_eventBo = (-1) * 1;
+        isBo = false;
         if(null == prefab.transform.Find("New Game Object"))
         {
             switch (type)
