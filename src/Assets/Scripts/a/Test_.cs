@@ -120,6 +120,8 @@ public class Test_ : MonoBehaviour
     public void preview()
     {
         a += 1;
+        if (obj.transform.DOKill() > 0)
+            obj.transform.position = restore;
         restore = obj.transform.position;
 
 
@@ -192,14 +194,11 @@ public class Test_ : MonoBehaviour
 
     void pianyi()
     {
-        if (input_x.text != string.Empty)
-            temp_x = float.Parse(input_x.text);
+        temp_x = input_x.text != string.Empty ? float.Parse(input_x.text) : 0;
 
-        if (input_y.text != string.Empty)
-            temp_y = float.Parse(input_y.text);
+        temp_y = input_y.text != string.Empty ? float.Parse(input_y.text) : 0;
 
-        if (input_z.text != string.Empty)
-            temp_z = float.Parse(input_z.text);
+        temp_z = input_z.text != string.Empty ? float.Parse(input_z.text) : 0;
 
         if (input_x.text == string.Empty)   //  x 为空
         {
