@@ -48,9 +48,9 @@ public class scaleControl : MonoBehaviour
 
     void Update()
     {
-        if (EventSystem.current.IsPointerOverGameObject())
+        if (EventSystem.current.IsPointerOverGameObject() && !(Input.GetMouseButtonUp(0) && (is_scale_x || is_scale_y || is_scale_z || is_scale_center)))
             return;
-        if(Input.GetKey(KeyCode.Escape)&&target_obj!=null)
+        if(Input.GetKeyDown(KeyCode.Escape)&&target_obj!=null)
         {
             action_backup.rollback_action();
             transform.position = target_obj.transform.position;
