@@ -26,6 +26,7 @@ public class SelectSpritetUI : MonoBehaviour
     private static Image ima;
     private static Material mat;
     private static InputField tex;
+    private static GameObject matObj;
 
     private static InputField aviText;
     private static InputField soundText;
@@ -98,6 +99,7 @@ public class SelectSpritetUI : MonoBehaviour
             mat = _mat.GetComponent<MeshRenderer>().materials[0];
         }
         tex = _tex;
+        matObj = _mat;
         if (_tex != null)
         {
             Pltext = _tex.transform.Find("Placeholder").GetComponent<Text>();
@@ -188,7 +190,7 @@ public class SelectSpritetUI : MonoBehaviour
                             }
                             if (null != ARCameraInit.Instance)
                             {
-                                NeedJson.Instance.SetPathList(StartScript.GetUUID(_mat), gameObj.name);
+                                NeedJson.Instance.SetPathList(StartScript.GetUUID(matObj), gameObj.name);
                             }
                         }
                         else if (ima != null)
