@@ -189,9 +189,10 @@ public class scene_to_xml : MonoBehaviour {
                 }
                 else
                 {
-                    UnityEngine.Debug.Log(source.clip.name);
-                    nodexml.SetAttribute("clip.name" + i, source.clip.name);
-                    nodexml.SetAttribute("clip.channels" + i, source.clip.channels.ToString());
+                    if (source.clip != null)
+                        UnityEngine.Debug.Log(source.clip.name);
+                    nodexml.SetAttribute("clip.name" + i, source.clip != null ? source.clip.name : string.Empty);
+                    nodexml.SetAttribute("clip.channels" + i, source.clip != null ? source.clip.channels.ToString() : "0");
                     nodexml.SetAttribute("mute" + i, source.mute.ToString());
                     nodexml.SetAttribute("spread" + i, source.spread.ToString("#0.000000"));
                     nodexml.SetAttribute("time" + i, source.time.ToString("#0.000000"));
