@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
 using System;
+using System.Globalization;
 
 public class ColorUI : MonoBehaviour {
 	public static ColorUI Instance;
@@ -516,12 +517,12 @@ public class ColorUI : MonoBehaviour {
 			for (int i = 0; i < s.Length - 1; i++) {
 				if (s [i].IndexOf ("Kd ") >= 0) 
 				{
-					s [i] = s [i].Substring (0, s [i].IndexOf ("Kd ") + 3) + ima.color.r.ToString ("#0.0000") + " " + ima.color.g.ToString ("#0.0000") + " " + ima.color.b.ToString ("#0.0000");
+					s [i] = s [i].Substring (0, s [i].IndexOf ("Kd ") + 3) + ima.color.r.ToString ("#0.0000", CultureInfo.InvariantCulture) + " " + ima.color.g.ToString ("#0.0000", CultureInfo.InvariantCulture) + " " + ima.color.b.ToString ("#0.0000", CultureInfo.InvariantCulture);
 				}
 					
 				if (s [i].IndexOf ("Tr ") >= 0) 
 				{
-					s [i] = s [i].Substring (0, s [i].IndexOf ("Tr ") + 3) + ((float)1 - aima.fillAmount).ToString ("#0.0000");
+					s [i] = s [i].Substring (0, s [i].IndexOf ("Tr ") + 3) + ((float)1 - aima.fillAmount).ToString ("#0.0000", CultureInfo.InvariantCulture);
 				}
 			}
 
