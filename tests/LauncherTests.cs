@@ -552,10 +552,10 @@ public class LauncherTests
             Assert.Equal("xxxxxxxx...", text.text);
 
             string model = Path.Combine(w.Temp, "model"), dest = Path.Combine(w.Temp, "dest");
-            Write(model, "wood.png", "skip.png", "map/m.png", "map/Materials.png");
-            File.WriteAllText(Path.Combine(model, "m.mtl"), "newmtl a\r\n    map_Kd C:\\max\\wood.png\r\nmap_Ka C:\\max\\skip.png\r\n");
+            Write(model, "wood.png", "stone.png", "map/m.png", "map/Materials.png");
+            File.WriteAllText(Path.Combine(model, "m.mtl"), "newmtl a\r\n    map_Kd C:\\max\\wood.png\r\nmap_Ka C:\\max\\stone.png\r\n");
             Assert.Equal(1, StartScript.GetRest(dest, model, "m"));
-            Assert.Equal(new[] { "m.mtl", "map/m.png", "map/wood.png" }, Files(Path.Combine(dest, "m")));
+            Assert.Equal(new[] { "m.mtl", "map/m.png", "map/stone.png", "map/wood.png" }, Files(Path.Combine(dest, "m")));
 
             Assert.Equal(new[] { "\\a\\b", "http://h\\p" }, new[] { StartScript.WindowsToIOS("/a/b"), StartScript.WindowsToIOS("http://h/p") });
 

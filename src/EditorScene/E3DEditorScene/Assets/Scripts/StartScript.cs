@@ -95,6 +95,7 @@ public class StartScript{
 		DirectoryInfo[] Directors = info.GetDirectories();
 		foreach (var item in Directors)
 		{
+			file = _goldPath + "/" +item.Name+"/";
 			if (!Directory.Exists(_goldPath+"/"+item.Name))
 			{
 				if (_type=="AR"&&item.Name=="Zshinei")
@@ -117,6 +118,12 @@ public class StartScript{
 			FileSystemInfo[] fileInfoo = item.GetFileSystemInfos();
 			foreach (var it in fileInfoo)
 			{
+				if (it is DirectoryInfo)
+				{
+					Directory.CreateDirectory(file + it.Name);
+					SetCopy(it.FullName, file + it.Name, _type);
+					continue;
+				}
 				Debug.Log(it.FullName);
 				Debug.Log(file + it.Name);
 				SetByte(it.FullName,file + it.Name);
@@ -339,7 +346,7 @@ public class StartScript{
 				}
 				for (int i = 0; i < strArrayMtl.Length; i++)
 				{
-					if (strArrayMtl[i].IndexOf("map_Ka ") >0 || strArrayMtl[i].IndexOf("map_Kd ") > 0)
+					if (strArrayMtl[i].IndexOf("map_Ka ") >=0 || strArrayMtl[i].IndexOf("map_Kd ") >= 0)
 					{
 						string[] str = strArrayMtl[i].Split('\\');
 						string strKa;
@@ -403,6 +410,8 @@ public class StartScript{
 						GameObject.Destroy(HierarchyUI.Instance.onObjList[i].ButList[a]);
 						HierarchyUI.Instance.onObjList[i].ButList.RemoveAt(a);
 						HierarchyUI.Instance.onObjList[i].ButObjList.RemoveAt(a);
+						a--;
+						continue;
 					}
 					if (copyObj==HierarchyUI.Instance.onObjList[i].ButObjList[a])
 					{
