@@ -464,7 +464,7 @@ public class LoginAccountUI : MonoBehaviour
                 hintObj.SetActive(true);
             }
         }
-        catch (UnityException e)
+        catch (Exception e)
         {
             Debug.Log("SendLoginMsg catch ....");
             contentText.text = "错误原因：" + e;
