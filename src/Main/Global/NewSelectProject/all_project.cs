@@ -858,7 +858,7 @@ public class all_project : MonoBehaviour
                 s = File.ReadAllLines(path.Replace(".xml", ".txt"));
             }
 
-            if (s.Length > 0)
+            if (s != null && s.Length > 0)
             {
                 //获取当前日期
                 string year = System.DateTime.Now.Year.ToString();
@@ -886,11 +886,11 @@ public class all_project : MonoBehaviour
                 LoginUI.loginUI.SetScene(type, btn_path, isBo);
 
                 inputMessage.mypro_path = btn_path;
+                this.gameObject.SetActive(false);
             }
         }
         catch (Exception)
         { }
-        this.gameObject.SetActive(false);
     }
 
     private void CreateFile(string path, string name, string info)
