@@ -150,6 +150,11 @@ public class SelectTests
             Drag(new Vector3(900, 1000, 0));   // the sky
             Assert.Null(Target);
             Assert.Equal(Vector3.zero, Gizmo.transform.localScale);
+            box.tag = "Fbx";   // a model with no Animator to move is no pick, and no fault
+            Pick(box);
+            box.tag = "Obj";
+            Assert.Null(Target);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("NullReferenceException"));
 
             // The edition without editing ("version" -1) picks nothing.
             var table = (System.Collections.Generic.Dictionary<string, string>)typeof(GetTable).GetField("gameStrDic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

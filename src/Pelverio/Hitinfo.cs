@@ -553,11 +553,11 @@ public class Hitinfo : MonoBehaviour
         {
             result = gameObj.transform.parent.gameObject;
         }
-        else if (gameObj.transform.parent.parent.GetComponent<Animator>() != null)
+        else if (gameObj.transform.parent.parent != null && gameObj.transform.parent.parent.GetComponent<Animator>() != null)
         {
             result = gameObj.transform.parent.parent.gameObject;
         }
-        else if (gameObj.transform.parent.parent.parent.GetComponent<Animator>() != null)
+        else if (gameObj.transform.parent.parent != null && gameObj.transform.parent.parent.parent != null && gameObj.transform.parent.parent.parent.GetComponent<Animator>() != null)
         {
             result = gameObj.transform.parent.parent.parent.gameObject;
         }
@@ -591,7 +591,8 @@ public class Hitinfo : MonoBehaviour
         tra.GetComponent<scaleControl>().target_obj = result;
         tra.GetComponent<PosControl>().target_obj = result;
         tra.GetComponent<rotationControl>().target_obj = result;
-        tra.transform.position = result.transform.position;
+        if (result != null)
+            tra.transform.position = result.transform.position;
     }
 
     public void GetParticle(GameObject gameObj, bool isBool)
