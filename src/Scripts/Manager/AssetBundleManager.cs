@@ -128,14 +128,14 @@ public class AssetBundleManager : MonoBehaviour
         //获取所有资源包
         for (int i = 0; i < assetNameList.Count; i++)
         {
-            StartCoroutine(GetAssetBundleIE(assetNameList[i]));
+            yield return StartCoroutine(GetAssetBundleIE(assetNameList[i]));
             yield return 1;
             uiObj.GetComponent<Loading>().SetProgress(((i * 1f) / assetNameList.Count));
         }
         //获取所有预制体
         for (int i = 0; i < prefabNameList.Count; i++)
         {
-            StartCoroutine(GetAssetBundleIE(prefabNameList[i]));
+            yield return StartCoroutine(GetAssetBundleIE(prefabNameList[i]));
             yield return 1;
             uiObj.GetComponent<Loading>().SetProgress(((i * 1f) / prefabNameList.Count));
         }
