@@ -608,6 +608,7 @@ public class ProcessTests
         {
             OpenEditor();
             var a = Drop(Canvas, "物体", "识别图");
+            RightClick(a.gameObject);   // nothing chosen yet: its merge is dimmed until a later opening with a choice
             Band(a.transform.position + new Vector3(-150, 60), a.transform.position + new Vector3(150, -200));
             RightClick(a.gameObject);
             UserInput.Click(Find(Menu + "Merge"));

@@ -57,6 +57,7 @@ public class Menu_Component : MonoBehaviour
         if (SelectFrame.Instance.selectGameObjectList.Count > 0)
         {
             SetButtonActive(button_deleteAllSel.GetComponent<CanvasGroup>(), true);
+            SetButtonActive(button_mergeComponent.GetComponent<CanvasGroup>(), true);
         }
         else
         {
@@ -322,9 +323,9 @@ public class Menu_Component : MonoBehaviour
             {
                 right_x = goRT.anchoredPosition.x + goRT.sizeDelta.x / 2;
             }
-            if (goRT.anchoredPosition.y - rt.sizeDelta.y < down_y)
+            if (goRT.anchoredPosition.y - goRT.sizeDelta.y < down_y)
             {
-                down_y = goRT.anchoredPosition.y - rt.sizeDelta.y;
+                down_y = goRT.anchoredPosition.y - goRT.sizeDelta.y;
             }
             if (goRT.anchoredPosition.y > up_y)
             {
