@@ -31,6 +31,7 @@ public class Menu_Graph : MonoBehaviour
         {
             go.transform.SetParent(graph.icon.leftNodes);
         }
+        go.transform.localScale = Vector3.one;
 
         go.GetComponent<Node>().SetNodeParentType();
 
