@@ -124,7 +124,8 @@ public class ColorWindow : MonoBehaviour
             if (arg0 == 1)
                 arg0 -= 0.001f;
             slider_blue.transform.Find("v1").GetComponent<InputField>().text = arg0.ToString("f3");
-            mat.SetColor("_EmissionColor", new Color(mat.GetColor("_EmissionColor").r, mat.GetColor("_EmissionColor").g, arg0));
+            if (mat != null)
+                mat.SetColor("_EmissionColor", new Color(mat.GetColor("_EmissionColor").r, mat.GetColor("_EmissionColor").g, arg0));
         });
         (slider_blue.transform.Find("v1").GetComponent<InputField>()).onEndEdit.AddListener((arg0) =>
         {
@@ -142,7 +143,8 @@ public class ColorWindow : MonoBehaviour
             if (arg0 == 1)
                 arg0 -= 0.001f;
             slider_green.transform.Find("v1").GetComponent<InputField>().text = arg0.ToString("f3");
-            mat.SetColor("_EmissionColor", new Color(mat.GetColor("_EmissionColor").r, arg0, mat.GetColor("_EmissionColor").b));
+            if (mat != null)
+                mat.SetColor("_EmissionColor", new Color(mat.GetColor("_EmissionColor").r, arg0, mat.GetColor("_EmissionColor").b));
 
         });
         (slider_green.transform.Find("v1").GetComponent<InputField>()).onEndEdit.AddListener((arg0) =>
@@ -315,6 +317,9 @@ public class ColorWindow : MonoBehaviour
 
     private void update_real()
     {
+        int parsed;
+        if (!int.TryParse(input_R.text, out parsed) || !int.TryParse(input_G.text, out parsed) || !int.TryParse(input_B.text, out parsed) || !int.TryParse(input_A.text, out parsed))
+            return;
         if (ima != null)
         {
             ima.color = new Color(int.Parse(input_R.text) / 255f, int.Parse(input_G.text) / 255f, int.Parse(input_B.text) / 255f, int.Parse(input_A.text) / 255f);
