@@ -340,7 +340,7 @@ public class ar_post : MonoBehaviour {
             {
                 string doneUrl = GetTable.GetGame("url_ip") + "/api/album?";
                 doneUrl += "interfaceId=120003&timestamp=" + GetTimeStamp(false) + "&appId=100000&abilityId=100000&testFlag=0&version=1.0&token=";
-                doneUrl += "validtoken";
+                doneUrl += Token.Instance.GetToken();
                 //fold name 
                 string szTmpPath = "album/" + LoginAccountUI.GetRealUserId() + "/" + station_id;
                 WWWForm wwwform = new WWWForm();
