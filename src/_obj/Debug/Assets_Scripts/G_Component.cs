@@ -560,7 +560,7 @@ public class G_Component : MonoBehaviour, IEventSystemHandler, IPointerDownHandl
 
                             foreach (var _item in MainManager.Instance.lineList)
                             {
-                                if (!str_Dic.ContainsKey(_item.id))
+                                if ((_item.node_end == item.transform.Find("NodeButton(Clone)/RightButton").GetComponent<Node>() || _item.node_start == item.transform.Find("NodeButton(Clone)/RightButton").GetComponent<Node>()) && !str_Dic.ContainsKey(_item.id))
                                 {
                                     str_Dic.Clear();
                                     break;
