@@ -201,6 +201,8 @@ public class OBJ : MonoBehaviour
             triangles.Add(index);
         }
         Mesh mesh = new Mesh();
+        if (vertices.Count > 65535)
+            mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         mesh.vertices = vertices.ToArray();
         mesh.uv = uv.ToArray();
         mesh.triangles = triangles.ToArray();
