@@ -73,7 +73,7 @@ public class PosControl : MonoBehaviour
             mainCamera = lightCamera.fc.GetComponent<Camera>();
         }
         //如果已点击到UI，则返回
-        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() == true)
+        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() == true && !(Input.GetMouseButtonUp(0) && (is_pos_x || is_pos_y || is_pos_z || is_pos_center || is_xy || is_yz || is_xz)))
         {
             return;
         }
