@@ -217,6 +217,9 @@ public class ProcessTests
             Assert.Equal(("定时：1秒", "结束"), (timer.leftNodeList.Single().data.nodeName, timer.rightNodeList.Single().data.nodeName));
             Engine.Frames(1);
             Assert.Equal(-2, timer.leftNodeList[0].data.nodeValue);
+            int blocks = M.componentList.Count;   // a press on the entry without a drag adds nothing
+            Up(Down(Find(N + "TopFrame/Mask/Grid").GetComponentsInChildren<NodesOnDrag>().First(e => e.transform.Find("Text").GetComponent<Text>().text == "定时执行").gameObject));
+            Assert.Equal(blocks, M.componentList.Count);
         }
         using (var w = Editor(mr: false))   // a VR project: the start point (uuid 识别图) shows its 扫描 row as 初始摄像机
         {
@@ -605,6 +608,7 @@ public class ProcessTests
         {
             OpenEditor();
             var a = Drop(Canvas, "物体", "识别图");
+            RightClick(a.gameObject);   // nothing chosen yet: its merge is dimmed until a later opening with a choice
             Band(a.transform.position + new Vector3(-150, 60), a.transform.position + new Vector3(150, -200));
             RightClick(a.gameObject);
             UserInput.Click(Find(Menu + "Merge"));

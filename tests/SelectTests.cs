@@ -150,6 +150,11 @@ public class SelectTests
             Drag(new Vector3(900, 1000, 0));   // the sky
             Assert.Null(Target);
             Assert.Equal(Vector3.zero, Gizmo.transform.localScale);
+            box.tag = "Fbx";   // a model with no Animator to move is no pick, and no fault
+            Pick(box);
+            box.tag = "Obj";
+            Assert.Null(Target);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("NullReferenceException"));
 
             // The edition without editing ("version" -1) picks nothing.
             var table = (System.Collections.Generic.Dictionary<string, string>)typeof(GetTable).GetField("gameStrDic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -252,7 +257,15 @@ public class SelectTests
             Engine.Frames(1);
             Vector3 c = Screen(box), h = Screen(Find("transform/rotation/rot_y"));
             float r = (h - c).magnitude;
-            Drag(h, c + new Vector3(0, r, 0));
+            Input.mousePosition = h;   // a drag let go over a panel
+            Engine.Frames(1);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frames(1);
+            Input.mousePosition = c + new Vector3(0, r, 0);
+            Engine.Frames(1);
+            UserInput.Hover(Find("Canvas/InspectorUI"));
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frames(1);
             Assert.Equal(90f, box.transform.eulerAngles.y, 0);
             Assert.Equal(0f, box.transform.eulerAngles.x, 0);
             Assert.Equal(box.transform.rotation, Gizmo.transform.rotation);

@@ -116,7 +116,9 @@ public class ShellTests
             Assert.Equal(1f, text.GetComponent<Text>().color.a, 2);
             Click("Canvas/SceneUI/ToolbarImage/Mask/Announcement/AnnouncementText");
             Assert.Equal("http://portal.example/web/notice", Application.OpenedUrls.Last());
-            Assert.True(Engine.RunUntil(() => !text.activeSelf, 80));
+            Engine.Frames(100);
+            Assert.True(text.activeSelf);   // shown for its minute
+            Assert.True(Engine.RunUntil(() => !text.activeSelf, 1200));
 
             // The server fails: nothing is shown, and it is asked again a second later.
             w.Server.Map("POST", "/api/announcement", r => Server.Reply.Text(500, "down"));
@@ -478,9 +480,8 @@ public class ShellTests
             Click(Yj + "HintImage/Button");
             UserInput.Type(Find(Yj + "yijian/lianxi_InputField"), "13800138000");
             Click(Yj + "yijian/SendButton");
-            Engine.Frames(3);
-            Assert.False(File.Exists(account));
-            Assert.DoesNotContain(w.Server.Requests, r => r.Path.EndsWith("/api/feedback"));
+            Assert.True(Engine.RunUntil(() => Find("Canvas/yijianUI") == null, 20));   // sent with a new token
+            Assert.True(w.Server.IsValidToken(w.Server.Requests.Single(r => r.Path.EndsWith("/api/feedback")).QueryValue("token")));
 
             Open(w);
             Click(Bar3 + "yijian_op");

@@ -220,9 +220,9 @@ public class StoreTests
             Assert.Equal(asked, Asked(w, "/api/goods/sample").Count);
             Click(Pages + "PageUpButton");
             Loaded();
-            Click(Pages + "Grid/PageButton2");   // its number when the store opened
+            Click(Pages + "Grid/PageButton2");   // the number on its label
             Loaded();
-            Assert.Equal("9 8 2", string.Join(" ", Asked(w, "/api/goods/sample").Skip(asked - 1).Select(r => r.FormValue("currentPage"))));
+            Assert.Equal("9 8 4", string.Join(" ", Asked(w, "/api/goods/sample").Skip(asked - 1).Select(r => r.FormValue("currentPage"))));
             Assert.Equal("1 2 3 4 5 6 … 9", Labels(Pages + "Grid"));
         }
     }
@@ -422,11 +422,10 @@ public class StoreTests
             var input = Go(EP + "GoToImage/GoToInputField").GetComponent<InputField>();
             Goods(Page(1));
             Assert.Equal("共8页，跳转至: 1 2 3 4 5 … 8", Txt(EP + "GoToImage/Text") + " " + Labels(EP + "Grid"));
-            // "8": its first PageButton (made for page 6, with no category: the form refuses the null, logged), then its second loads.
             Number("8");
             Goods(Page(8));
             Assert.Equal("102 8", Last());
-            Assert.Contains(Debug.Lines, l => l.StartsWith("Exception: System.ArgumentNullException"));
+            Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception: System.ArgumentNullException"));   // one PageButton, with its category
             Assert.Equal("1 … 4 5 6 7 8", Labels(EP + "Grid"));
             Click(EP + "PageUpButton");
             Goods(Page(7));
@@ -483,10 +482,15 @@ public class StoreTests
             Data(w, d => d["goods"][0]["fileName"] = "../boy.zip");
             Zip(w, "p1011", "boy", "boy.obj", "x");
             w.Server.MarkPaid("ann", "p1013");   // 老人: bought, but the server has no zip for it
+            w.Server.MarkPaid("ann", "p1012");   // 女孩: bought, but what comes is no zip
+            Serve(w, "p1012.zip", System.Text.Encoding.UTF8.GetBytes("not a zip"));
             Online();
             Press(Item("老人"));
             Wait(() => Debug.Lines.Contains("出错了！url = " + w.Server.Url + "/store/p1013.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1013"));
+            Press(Item("女孩"));
+            Wait(() => Debug.Lines.Any(l => l.StartsWith("unzip failed:")));
+            Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1012"));
             Press(Item("男孩"));
             Wait(() => Debug.Lines.Contains("invalid file name:../boy.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1011"));
