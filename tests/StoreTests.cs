@@ -489,8 +489,7 @@ public class StoreTests
             Wait(() => Debug.Lines.Contains("出错了！url = " + w.Server.Url + "/store/p1013.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1013"));
             Press(Item("女孩"));
-            Wait(() => Debug.Lines.Any(l => l.StartsWith("unzip failed:")));
-            Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1012"));
+            Wait(() => Debug.Lines.Any(l => l.StartsWith("unzip failed:")) && DownLoadMaterial.Instance.GetLoadInfo("101", "p1012") == null);   // unzipped on a worker thread
             Press(Item("男孩"));
             Wait(() => Debug.Lines.Contains("invalid file name:../boy.zip"));
             Assert.Null(DownLoadMaterial.Instance.GetLoadInfo("101", "p1011"));
