@@ -24,7 +24,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
     private UnZipClass unzip;
     private string[] str_s;
     private string url;
-    private string dd = string.Empty;
+    private string projectKind = string.Empty;
     private System.Collections.Generic.List<string> arrlist = new System.Collections.Generic.List<string>();
     private System.Collections.Generic.List<LitJson.JsonData> jsonData_List = new System.Collections.Generic.List<LitJson.JsonData>();
     private System.Collections.Generic.Dictionary<int, string> ar_List = new System.Collections.Generic.Dictionary<int, string>();
@@ -100,7 +100,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         this.newProject_PathInputField = this.parentGO.transform.Find("NewProjectUI/PathInputField").GetComponent<UnityEngine.UI.InputField>();
         this.arButton = this.parentGO.transform.Find("SelectProjectUI/ARButton").GetComponent<UnityEngine.UI.Button>();
         this.vrButton = this.parentGO.transform.Find("SelectProjectUI/VRButton").GetComponent<UnityEngine.UI.Button>();
-        ((UnityEngine.Component)this.vrButton).gameObject.SetActive(false);
+        this.vrButton.gameObject.SetActive(false);
         this.newProject_NameInputField.text = System.DateTime.Now.Ticks.ToString();
         this.StartCoroutine(this.GetLoading());
         this.GetConfig();
@@ -114,8 +114,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         {
             while (enumerator.MoveNext())
             {
-                object current = enumerator.Current;
-                string file = (string)current;
+                string file = (string)enumerator.Current;
                 if (System.IO.Path.GetExtension(file) == ".xml" && false == file.Contains("UICreate.xml"))
                 {
                     return file;
@@ -189,7 +188,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         this.nameText.text = LoginAccountUI.nickName;
         if (LoginAccountUI.avatar != null)
         {
-            ((UnityEngine.Component)this.avatarImage).gameObject.SetActive(true);
+            this.avatarImage.gameObject.SetActive(true);
             this.avatarImage.sprite = UnityEngine.Sprite.Create(LoginAccountUI.avatar, new UnityEngine.Rect(0, 0, 100, 100), UnityEngine.Vector2.zero);
         }
         StartScript.TextSize(this.nameText, 230f);
@@ -208,13 +207,13 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         this.moreButton.onClick.AddListener(this.OnClickAssetStore);
         if ("1" == GetTable.GetGame("version"))
         {
-            ((UnityEngine.Component)this.vrButton).gameObject.SetActive(false);
-            ((UnityEngine.Component)this.arButton).gameObject.SetActive(false);
-            ((UnityEngine.Component)this.communityButton).gameObject.SetActive(false);
-            ((UnityEngine.Component)this.assetStoreButton).gameObject.SetActive(false);
-            ((UnityEngine.Component)((UnityEngine.Component)this.communityButton).transform.parent.Find("LogoImage01")).gameObject.SetActive(true);
-            ((UnityEngine.Component)((UnityEngine.Component)this.communityButton).transform.parent.Find("LogoImage")).gameObject.SetActive(false);
-            ((UnityEngine.Component)this.moreButton).gameObject.SetActive(false);
+            this.vrButton.gameObject.SetActive(false);
+            this.arButton.gameObject.SetActive(false);
+            this.communityButton.gameObject.SetActive(false);
+            this.assetStoreButton.gameObject.SetActive(false);
+            this.communityButton.transform.parent.Find("LogoImage01").gameObject.SetActive(true);
+            this.communityButton.transform.parent.Find("LogoImage").gameObject.SetActive(false);
+            this.moreButton.gameObject.SetActive(false);
             EditProjectUI.is_ar = true;
             this.OnClickNewProject();
         }
@@ -273,14 +272,14 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         {
             this.GetConfig();
             this.newProjectButton.interactable = false;
-            ((UnityEngine.Component)this.newProjectButton.transform.Find("Image")).gameObject.SetActive(false);
+            this.newProjectButton.transform.Find("Image").gameObject.SetActive(false);
             this.openProjectButton.interactable = false;
-            ((UnityEngine.Component)this.openProjectButton.transform.Find("Image")).gameObject.SetActive(false);
+            this.openProjectButton.transform.Find("Image").gameObject.SetActive(false);
             this.assetStoreButton.interactable = false;
-            ((UnityEngine.Component)this.assetStoreButton.transform.Find("Image")).gameObject.SetActive(false);
+            this.assetStoreButton.transform.Find("Image").gameObject.SetActive(false);
             this.communityButton.interactable = false;
-            ((UnityEngine.Component)this.communityButton.transform.Find("Image")).gameObject.SetActive(false);
-            ((UnityEngine.Component)this.profilesButton.transform.Find("Image")).gameObject.SetActive(false);
+            this.communityButton.transform.Find("Image").gameObject.SetActive(false);
+            this.profilesButton.transform.Find("Image").gameObject.SetActive(false);
             this.selectProjectObj.SetActive(true);
             this.newProjectObj.SetActive(false);
             return;
@@ -332,8 +331,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             string[] array = text;
             for (int i = 0; i < array.Length; i++)
             {
-                string s = array[i];
-                if (s.IndexOf(fileName) >= 0)
+                if (array[i].IndexOf(fileName) >= 0)
                 {
                     flag = true;
                     break;
@@ -341,23 +339,23 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             }
             if (!flag)
             {
-                string text2 = System.DateTime.Now.Year.ToString();
-                string text3 = System.DateTime.Now.Month.ToString();
-                string text4 = System.DateTime.Now.Day.ToString();
+                string year = System.DateTime.Now.Year.ToString();
+                string month = System.DateTime.Now.Month.ToString();
+                string day = System.DateTime.Now.Day.ToString();
                 type = this.str_s[0];
                 this.str_s = StartScript.WindowsToIOS(filePaths).Split(new char[]
                 {
                     '\\'
                 });
-                string text5 = string.Empty;
+                string record = string.Empty;
                 for (int j = 0; j < this.str_s.Length - 2; j++)
                 {
-                    text5 = text5 + this.str_s[j] + "/";
+                    record = record + this.str_s[j] + "/";
                 }
-                text5 = text5 + this.str_s[this.str_s.Length - 2] + "/*" + this.str_s[this.str_s.Length - 1] + "*";
+                record = record + this.str_s[this.str_s.Length - 2] + "/*" + this.str_s[this.str_s.Length - 1] + "*";
                 if ("VR" == EditProjectUI.type)
                 {
-                    text5 += "True*";
+                    record += "True*";
                     if (!LoginAccountUI.active_permission("引导界面", "VR工程", ((UnityEngine.Component)this.vrButton).gameObject, true, false))
                     {
                         return;
@@ -365,27 +363,27 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    text5 += "False*";
+                    record += "False*";
                     if (!LoginAccountUI.active_permission("引导界面", "AR工程", ((UnityEngine.Component)this.arButton).gameObject, true, false))
                     {
                         return;
                     }
                 }
-                text5 = string.Concat(new string[]
+                record = string.Concat(new string[]
                 {
-                    text5,
-                    text2,
+                    record,
+                    year,
                     "-",
-                    text3,
+                    month,
                     "-",
-                    text4,
+                    day,
                     "*",
                     EditProjectUI.type,
                     "*",
                     LoginAccountUI.nickName
                 });
-                UnityEngine.Debug.Log(text5);
-                this.wirteFile(UnityEngine.Application.dataPath + "/Resources/select_window/config.txt", text5);
+                UnityEngine.Debug.Log(record);
+                this.wirteFile(UnityEngine.Application.dataPath + "/Resources/select_window/config.txt", record);
             }
             this.loadingObj.GetComponent<Loading>().SetScene(EditProjectUI.btn_path, EditProjectUI.is_ar);
             inputMessage.mypro_path = EditProjectUI.btn_path;
@@ -412,7 +410,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         this.newProject_NameInputField.text = _fileName;
         string projectPath = _file.Replace("\\", "/") + "/";
         projectPath = projectPath.Replace(_fileName + "/", string.Empty);
-        ((UnityEngine.Component)this.newProject_PathInputField).GetComponent<UnityEngine.UI.InputField>().text = projectPath;
+        this.newProject_PathInputField.GetComponent<UnityEngine.UI.InputField>().text = projectPath;
         EditProjectUI.filePath = projectPath;
         yield break;
     }
@@ -485,14 +483,14 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
     {
         this.Init();
         this.newProjectButton.interactable = false;
-        ((UnityEngine.Component)this.newProjectButton.transform.Find("Image")).gameObject.SetActive(false);
+        this.newProjectButton.transform.Find("Image").gameObject.SetActive(false);
         this.openProjectButton.interactable = false;
-        ((UnityEngine.Component)this.openProjectButton.transform.Find("Image")).gameObject.SetActive(false);
+        this.openProjectButton.transform.Find("Image").gameObject.SetActive(false);
         this.assetStoreButton.interactable = false;
-        ((UnityEngine.Component)this.assetStoreButton.transform.Find("Image")).gameObject.SetActive(false);
+        this.assetStoreButton.transform.Find("Image").gameObject.SetActive(false);
         this.communityButton.interactable = false;
-        ((UnityEngine.Component)this.communityButton.transform.Find("Image")).gameObject.SetActive(false);
-        ((UnityEngine.Component)this.profilesButton.transform.Find("Image")).gameObject.SetActive(false);
+        this.communityButton.transform.Find("Image").gameObject.SetActive(false);
+        this.profilesButton.transform.Find("Image").gameObject.SetActive(false);
         this.selectProjectObj.SetActive(true);
         this.arButton.onClick.AddListener(() =>
         {
@@ -519,11 +517,11 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             UnityEngine.Object.Destroy(keyValuePair.Value);
         }
         this.newProjectDic.Clear();
-        ((UnityEngine.Component)this.newProjectButton.transform.Find("Image")).gameObject.SetActive(true);
-        ((UnityEngine.Component)this.openProjectButton.transform.Find("Image")).gameObject.SetActive(true);
-        ((UnityEngine.Component)this.assetStoreButton.transform.Find("Image")).gameObject.SetActive(true);
-        ((UnityEngine.Component)this.communityButton.transform.Find("Image")).gameObject.SetActive(true);
-        ((UnityEngine.Component)this.profilesButton.transform.Find("Image")).gameObject.SetActive(true);
+        this.newProjectButton.transform.Find("Image").gameObject.SetActive(true);
+        this.openProjectButton.transform.Find("Image").gameObject.SetActive(true);
+        this.assetStoreButton.transform.Find("Image").gameObject.SetActive(true);
+        this.communityButton.transform.Find("Image").gameObject.SetActive(true);
+        this.profilesButton.transform.Find("Image").gameObject.SetActive(true);
         this.profilesButton.enabled = false;
         this.profilesButton.enabled = true;
         this.Init();
@@ -542,7 +540,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         {
             this.GetLoadImage(this.exampleObj1Button.transform.Find("ContentImage").GetComponent<UnityEngine.UI.Image>(), UnityEngine.Application.streamingAssetsPath + "/AR名片图文/AR名片图文.jpg");
             this.exampleObj1Button.transform.Find("NameText").GetComponent<UnityEngine.UI.Text>().text = "AR名片图文";
-            ((UnityEngine.Component)this.exampleObj1Button).gameObject.SetActive(true);
+            this.exampleObj1Button.gameObject.SetActive(true);
             this.exampleObj1Button.onClick.AddListener(() =>
             {
                 this.OnClickVacancy("AR名片图文");
@@ -552,13 +550,13 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         }
         else
         {
-            ((UnityEngine.Component)this.exampleObj1Button).gameObject.SetActive(false);
+            this.exampleObj1Button.gameObject.SetActive(false);
         }
         if (System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "/AR名片视频"))
         {
             this.GetLoadImage(this.exampleObj2Button.transform.Find("ContentImage").GetComponent<UnityEngine.UI.Image>(), UnityEngine.Application.streamingAssetsPath + "/AR名片视频/AR名片视频.jpg");
             this.exampleObj2Button.transform.Find("NameText").GetComponent<UnityEngine.UI.Text>().text = "AR名片视频";
-            ((UnityEngine.Component)this.exampleObj2Button).gameObject.SetActive(true);
+            this.exampleObj2Button.gameObject.SetActive(true);
             this.exampleObj2Button.onClick.AddListener(() =>
             {
                 this.OnClickVacancy("AR名片视频");
@@ -568,13 +566,13 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         }
         else
         {
-            ((UnityEngine.Component)this.exampleObj2Button).gameObject.SetActive(false);
+            this.exampleObj2Button.gameObject.SetActive(false);
         }
         if (System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "/AR名片图文2"))
         {
             this.GetLoadImage(this.exampleObj3Button.transform.Find("ContentImage").GetComponent<UnityEngine.UI.Image>(), UnityEngine.Application.streamingAssetsPath + "/AR名片图文2/AR名片图文2.jpg");
             this.exampleObj3Button.transform.Find("NameText").GetComponent<UnityEngine.UI.Text>().text = "AR名片图文2";
-            ((UnityEngine.Component)this.exampleObj3Button).gameObject.SetActive(true);
+            this.exampleObj3Button.gameObject.SetActive(true);
             this.exampleObj3Button.onClick.AddListener(() =>
             {
                 this.OnClickVacancy("AR名片图文2");
@@ -584,7 +582,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         }
         else
         {
-            ((UnityEngine.Component)this.exampleObj3Button).gameObject.SetActive(false);
+            this.exampleObj3Button.gameObject.SetActive(false);
         }
         string[] array = new string[0];
         if (System.IO.File.Exists(UnityEngine.Application.streamingAssetsPath + "/down.txt"))
@@ -593,8 +591,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             string[] array2 = array;
             for (int i = 0; i < array2.Length; i++)
             {
-                string pro_name = array2[i];
-                string[] texts = pro_name.Split(new char[]
+                string[] texts = array2[i].Split(new char[]
                 {
                     ' '
                 });
@@ -646,8 +643,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
 
         UnityEngine.Debug.Log(this.url);
         System.IO.File.WriteAllText(UnityEngine.Application.dataPath + "/1.txt", station_id);
-        byte[] bbq = System.IO.File.ReadAllBytes(UnityEngine.Application.dataPath + "/1.txt");
-        station_id = System.Text.Encoding.UTF8.GetString(bbq);
+        station_id = System.Text.Encoding.UTF8.GetString(System.IO.File.ReadAllBytes(UnityEngine.Application.dataPath + "/1.txt"));
         UnityEngine.MonoBehaviour.print("LoginAccountUI.userId=" + LoginAccountUI.userId + "   " + station_id);
 
         string tokenStr;
@@ -773,8 +769,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                     {
                         System.IO.File.Delete(path_Value);
                     }
-                    string str_url = EditProjectUI.url_root + "/arvr-web" + GetTable.GetGame("ardelete");
-                    this.StartCoroutine(this.go_delete(str_url, _text));
+                    this.StartCoroutine(this.go_delete(EditProjectUI.url_root + "/arvr-web" + GetTable.GetGame("ardelete"), _text));
                     return;
                 }
                 );
@@ -860,7 +855,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             {
                 onTrigger.go = null;
             }
-            ((UnityEngine.Component)this.vacancyButton).GetComponent<OnTrigger>().go = ((UnityEngine.Component)this.vacancyButton).gameObject;
+            this.vacancyButton.GetComponent<OnTrigger>().go = this.vacancyButton.gameObject;
             this.newProject_FoundButton.onClick.AddListener(() =>
             {
                 this.create_file();
@@ -886,21 +881,21 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
     public void create_xmlfile(string _fileName)
     {
         this.StartCoroutine(this.IExmlfile(_fileName));
-        EditProjectUI.btn_path = ((UnityEngine.Component)this.newProject_PathInputField).GetComponent<UnityEngine.UI.InputField>().text + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + "/";
-        EditProjectUI.btn_pathorname = EditProjectUI.btn_path + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".xml";
+        EditProjectUI.btn_path = this.newProject_PathInputField.GetComponent<UnityEngine.UI.InputField>().text + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + "/";
+        EditProjectUI.btn_pathorname = EditProjectUI.btn_path + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + ".xml";
     }
 
     public System.Collections.IEnumerator IExmlfile(string _fileName)
     {
         if (!EditProjectUI.is_mr)
         {
-            this.dd = "VR";
+            this.projectKind = "VR";
         }
         else
         {
-            this.dd = "AR";
+            this.projectKind = "AR";
         }
-        string path = ((UnityEngine.Component)this.newProject_PathInputField).GetComponent<UnityEngine.UI.InputField>().text;
+        string path = this.newProject_PathInputField.GetComponent<UnityEngine.UI.InputField>().text;
         this.unzip.UnZipDirectory(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".zip", path, 0);
         yield return 1;
         string _btn_path = EditProjectUI.btn_path.Substring(0, EditProjectUI.btn_path.Length - 1);
@@ -913,35 +908,35 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         if (System.IO.File.Exists(_btn_path + "/" + _fileName + ".xml") == true)
         {
             System.IO.FileInfo folder = new System.IO.FileInfo(_btn_path + "/" + _fileName + ".xml");
-            folder.MoveTo(_btn_path + "/" + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".xml");
+            folder.MoveTo(_btn_path + "/" + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + ".xml");
         }
         yield return 1;
         if (System.IO.File.Exists(_btn_path + "/" + _fileName + ".txt") == true)
         {
             System.IO.FileInfo folder = new System.IO.FileInfo(_btn_path + "/" + _fileName + ".txt");
-            folder.MoveTo(_btn_path + "/" + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".txt");
+            folder.MoveTo(_btn_path + "/" + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + ".txt");
         }
         yield return 1;
         if (System.IO.Directory.Exists(EditProjectUI.btn_path + "Texture") == false)
         {
             System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Texture");
             yield return 1;
-            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ImagePrefabs", EditProjectUI.btn_path + "Texture", this.dd);
+            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ImagePrefabs", EditProjectUI.btn_path + "Texture", this.projectKind);
             yield return 1;
         }
         if (System.IO.File.Exists(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".jpg") == true)
         {
-            StartScript.SetByte(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".jpg", _btn_path + "/" + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".jpg");
+            StartScript.SetByte(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".jpg", _btn_path + "/" + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + ".jpg");
         }
         else if (System.IO.File.Exists(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".png") == true)
         {
-            StartScript.SetByte(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".png", _btn_path + "/" + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text + ".png");
+            StartScript.SetByte(UnityEngine.Application.streamingAssetsPath + "/" + _fileName + "/" + _fileName + ".png", _btn_path + "/" + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text + ".png");
         }
         if (System.IO.Directory.Exists(EditProjectUI.btn_path + "Source") == false)
         {
             System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Source");
             yield return 1;
-            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/Mp4Prefabs", EditProjectUI.btn_path + "Source", this.dd);
+            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/Mp4Prefabs", EditProjectUI.btn_path + "Source", this.projectKind);
             yield return 1;
         }
         if (System.IO.Directory.Exists(EditProjectUI.btn_path + "Particle") == false)
@@ -959,14 +954,14 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
         {
             System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Model");
             yield return 1;
-            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ModelPrefabs", EditProjectUI.btn_path + "Model", this.dd);
+            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ModelPrefabs", EditProjectUI.btn_path + "Model", this.projectKind);
             yield return 1;
         }
         if (System.IO.Directory.Exists(EditProjectUI.btn_path + "Avi") == false)
         {
             System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Avi");
             yield return 1;
-            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/AVIPrefabs", EditProjectUI.btn_path + "Avi", this.dd);
+            StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/AVIPrefabs", EditProjectUI.btn_path + "Avi", this.projectKind);
             yield return 1;
         }
         if (System.IO.Directory.Exists(EditProjectUI.btn_path + "Data") == false)
@@ -993,17 +988,16 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                 {
                     string ss = files[i].FullName.Replace("\\", "/");
                     UnityEngine.MonoBehaviour.print(ss);
-                    string t_s = System.IO.File.ReadAllText(ss);
-                    string[] sp = t_s.Split('&');
+                    string[] sp = System.IO.File.ReadAllText(ss).Split('&');
                     if (sp.Length > 1)
                     {
                         tem_userId.Add(sp[0].Replace("userId=", ""));
                         tem_shopId.Add(sp[1].Replace("shopId=", ""));
 
                     }
-                    string sss = System.Guid.NewGuid().ToString();
-                    tem_new_shopId.Add(sss);
-                    System.IO.File.WriteAllText(files[i].FullName.Replace("\\", "/"), "userId=" + LoginAccountUI.GetRealUserId() + "&shopId=" + sss);
+                    string newShopId = System.Guid.NewGuid().ToString();
+                    tem_new_shopId.Add(newShopId);
+                    System.IO.File.WriteAllText(files[i].FullName.Replace("\\", "/"), "userId=" + LoginAccountUI.GetRealUserId() + "&shopId=" + newShopId);
                 }
             }
 
@@ -1034,44 +1028,44 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
 
     public void create_file()
     {
-        string text = System.DateTime.Now.Year.ToString();
-        string text2 = System.DateTime.Now.Month.ToString();
-        string text3 = System.DateTime.Now.Day.ToString();
-        string text4 = ((UnityEngine.Component)this.newProject_PathInputField).GetComponent<UnityEngine.UI.InputField>().text.ToString() + ((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text.ToString();
-        if (!System.IO.Directory.Exists(text4))
+        string year = System.DateTime.Now.Year.ToString();
+        string month = System.DateTime.Now.Month.ToString();
+        string day = System.DateTime.Now.Day.ToString();
+        string projectDir = this.newProject_PathInputField.GetComponent<UnityEngine.UI.InputField>().text.ToString() + this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text.ToString();
+        if (!System.IO.Directory.Exists(projectDir))
         {
             if (!EditProjectUI.is_mr)
             {
-                this.dd = "VR";
+                this.projectKind = "VR";
             }
             else
             {
-                this.dd = "AR";
+                this.projectKind = "AR";
             }
-            System.IO.Directory.CreateDirectory(StartScript.WindowsToIOS(text4));
-            this.CreateFile(StartScript.WindowsToIOS(text4 + "/"), StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".xml", string.Empty);
-            this.CreateFile(StartScript.WindowsToIOS(text4 + "/"), StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".txt", string.Empty);
-            this.wirteFile(UnityEngine.Application.dataPath + "/Resources/select_window/config.txt", StartScript.WindowsToIOS(text4) + "*" + StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".xml*" + !EditProjectUI.is_ar + "*" + text + "-" + text2 + "-" + text3 + "*" + this.dd + "*" + LoginAccountUI.nickName);
-            string text5 = "<?xml version=\"1.0\" encoding=\"utf-8\"?><root></root>";
-            string path = StartScript.WindowsToIOS(text4) + "\\" + StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".xml";
-            string path2 = StartScript.WindowsToIOS(text4) + "\\" + StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".txt";
-            EditProjectUI.type = this.dd;
-            this.wirteFile(path, text5);
-            this.wirteFile(path2, this.dd);
-            EditProjectUI.btn_path = StartScript.WindowsToIOS(text4.Replace(".xml", "/")) + "\\";
-            EditProjectUI.btn_pathorname = EditProjectUI.btn_path + StartScript.WindowsToIOS(((UnityEngine.Component)this.newProject_NameInputField).GetComponent<UnityEngine.UI.InputField>().text) + ".xml";
+            System.IO.Directory.CreateDirectory(StartScript.WindowsToIOS(projectDir));
+            this.CreateFile(StartScript.WindowsToIOS(projectDir + "/"), StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".xml", string.Empty);
+            this.CreateFile(StartScript.WindowsToIOS(projectDir + "/"), StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".txt", string.Empty);
+            this.wirteFile(UnityEngine.Application.dataPath + "/Resources/select_window/config.txt", StartScript.WindowsToIOS(projectDir) + "*" + StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".xml*" + !EditProjectUI.is_ar + "*" + year + "-" + month + "-" + day + "*" + this.projectKind + "*" + LoginAccountUI.nickName);
+            string xmlContent = "<?xml version=\"1.0\" encoding=\"utf-8\"?><root></root>";
+            string path = StartScript.WindowsToIOS(projectDir) + "\\" + StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".xml";
+            string path2 = StartScript.WindowsToIOS(projectDir) + "\\" + StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".txt";
+            EditProjectUI.type = this.projectKind;
+            this.wirteFile(path, xmlContent);
+            this.wirteFile(path2, this.projectKind);
+            EditProjectUI.btn_path = StartScript.WindowsToIOS(projectDir.Replace(".xml", "/")) + "\\";
+            EditProjectUI.btn_pathorname = EditProjectUI.btn_path + StartScript.WindowsToIOS(this.newProject_NameInputField.GetComponent<UnityEngine.UI.InputField>().text) + ".xml";
 
             cyderel.xml_to_scene_op.path = EditProjectUI.btn_pathorname;
 
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Texture"))
             {
                 System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Texture");
-                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ImagePrefabs", EditProjectUI.btn_path + "Texture", this.dd);
+                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ImagePrefabs", EditProjectUI.btn_path + "Texture", this.projectKind);
             }
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Source"))
             {
                 System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Source");
-                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/Mp4Prefabs", EditProjectUI.btn_path + "Source", this.dd);
+                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/Mp4Prefabs", EditProjectUI.btn_path + "Source", this.projectKind);
             }
 
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "ABModel"))
@@ -1082,7 +1076,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Model"))
             {
                 System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Model");
-                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ModelPrefabs", EditProjectUI.btn_path + "Model", this.dd);
+                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/ModelPrefabs", EditProjectUI.btn_path + "Model", this.projectKind);
             }
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Particle"))
             {
@@ -1091,7 +1085,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Avi"))
             {
                 System.IO.Directory.CreateDirectory(EditProjectUI.btn_path + "Avi");
-                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/AVIPrefabs", EditProjectUI.btn_path + "Avi", this.dd);
+                StartScript.SetCopy(UnityEngine.Application.dataPath + "/LightPrefabs/AVIPrefabs", EditProjectUI.btn_path + "Avi", this.projectKind);
             }
             if (!System.IO.Directory.Exists(EditProjectUI.btn_path + "Data"))
             {
@@ -1119,36 +1113,36 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             }
             if (this.str_s.Length > 0)
             {
-                string text = System.DateTime.Now.Year.ToString();
-                string text2 = System.DateTime.Now.Month.ToString();
-                string text3 = System.DateTime.Now.Day.ToString();
+                string year = System.DateTime.Now.Year.ToString();
+                string month = System.DateTime.Now.Month.ToString();
+                string day = System.DateTime.Now.Day.ToString();
                 EditProjectUI.type = this.str_s[0];
                 this.str_s = StartScript.WindowsToIOS(filePath).Split(new char[]
                 {
                     '\\'
                 });
-                string text4 = string.Empty;
+                string record = string.Empty;
                 for (int i = 0; i < this.str_s.Length - 2; i++)
                 {
-                    text4 = text4 + this.str_s[i] + "/";
+                    record = record + this.str_s[i] + "/";
                 }
-                text4 = text4 + this.str_s[this.str_s.Length - 2] + "/*" + this.str_s[this.str_s.Length - 1] + "*";
+                record = record + this.str_s[this.str_s.Length - 2] + "/*" + this.str_s[this.str_s.Length - 1] + "*";
                 if ("VR" == EditProjectUI.type)
                 {
-                    text4 += "True*";
+                    record += "True*";
                 }
                 else
                 {
-                    text4 += "False*";
+                    record += "False*";
                 }
                 this.wirteFile(UnityEngine.Application.dataPath + "/Resources/select_window/config.txt", string.Concat(new string[]
                 {
-                    text4,
-                    text,
+                    record,
+                    year,
                     "-",
-                    text2,
+                    month,
                     "-",
-                    text3,
+                    day,
                     "*",
                     EditProjectUI.type,
                     "*",
@@ -1158,10 +1152,10 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                 inputMessage.mypro_path = EditProjectUI.btn_path;
             }
         }
-        catch (System.Exception i)
+        catch (System.Exception ex)
         {
             UnityEngine.Debug.Log("出錯了！");
-            UnityEngine.Debug.Log(i);
+            UnityEngine.Debug.Log(ex);
         }
         this.gameObject.SetActive(false);
     }
