@@ -46,8 +46,8 @@ public class Test_ : MonoBehaviour
     private bool Isrun;
 
     private Vector3 restore;
-    private int a;
-    private int a1;
+    private int previewCount;
+    private int emptyInputCount;
 
     private float distance_x;
     private float distance_y;
@@ -119,7 +119,7 @@ public class Test_ : MonoBehaviour
 
     public void preview()
     {
-        a += 1;
+        previewCount += 1;
         if (obj.transform.DOKill() > 0)
             obj.transform.position = restore;
         restore = obj.transform.position;
@@ -135,19 +135,19 @@ public class Test_ : MonoBehaviour
 
         if (input_x.transform.Find("Text").gameObject.transform.GetComponent<Text>().text == string.Empty)
         {
-            a1 = a1 + 1;
+            emptyInputCount = emptyInputCount + 1;
         }
         if (input_y.transform.Find("Text").gameObject.transform.GetComponent<Text>().text == string.Empty)
         {
-            a1 = a1 + 1;
+            emptyInputCount = emptyInputCount + 1;
         }
         if (input_z.transform.Find("Text").gameObject.transform.GetComponent<Text>().text == string.Empty)
         {
-            a1 = a1 + 1;
+            emptyInputCount = emptyInputCount + 1;
         }
 
 
-        if (a1 == 1)
+        if (emptyInputCount == 1)
         {
             if (obj.transform.GetComponent<DOTweenAnimation>() == null)
             {
@@ -157,7 +157,7 @@ public class Test_ : MonoBehaviour
             loops();
 
         }
-        a1 = 0;
+        emptyInputCount = 0;
     }
 
 
@@ -203,59 +203,59 @@ public class Test_ : MonoBehaviour
         if (input_x.text == string.Empty)   //  x 为空
         {
             if (Toggle_X.GetComponent<Toggle>().isOn)
-                distance_x = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text);
+                distance_x = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text);
             else
-                distance_x = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text) * -1;
+                distance_x = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text) * -1;
 
             if (Toggle_Y.GetComponent<Toggle>().isOn)
-                distance_y = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_y) / 180));
+                distance_y = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_y) / 180));
             else
-                distance_y = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_y) / 180)) * -1;
+                distance_y = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_y) / 180)) * -1;
 
             if (Toggle_Z.GetComponent<Toggle>().isOn)
-                distance_z = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_z) / 180));
+                distance_z = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_z) / 180));
             else
-                distance_z = (Mathf.Cos((3.1415927f * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_z) / 180)) * -1;
+                distance_z = (Mathf.Cos((Mathf.PI * temp_x) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_z) / 180)) * -1;
         }
 
 
         if (input_y.text == string.Empty)   //   y 为空
         {
             if (Toggle_Y.GetComponent<Toggle>().isOn)
-                distance_y = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text);
+                distance_y = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text);
             else
-                distance_y = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text) * -1;
+                distance_y = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text) * -1;
 
             if (Toggle_Z.GetComponent<Toggle>().isOn)
-                distance_z = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_z) / 180));
+                distance_z = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_z) / 180));
             else
-                distance_z = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_z) / 180)) * -1;
+                distance_z = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_z) / 180)) * -1;
 
             if (Toggle_X.GetComponent<Toggle>().isOn)
-                distance_x = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_x) / 180));
+                distance_x = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_x) / 180));
             else
-                distance_x = (Mathf.Cos((3.1415927f * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_x) / 180)) * -1;
+                distance_x = (Mathf.Cos((Mathf.PI * temp_y) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_x) / 180)) * -1;
         }
 
 
         if (input_z.text == string.Empty)   //   z 为空
         {
             if (Toggle_Z.GetComponent<Toggle>().isOn)
-                distance_z = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text);
+                distance_z = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text);
             else
-                distance_z = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text) * -1;
+                distance_z = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text) * -1;
 
 
             if (Toggle_X.GetComponent<Toggle>().isOn)
-                distance_x = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_x) / 180));
+                distance_x = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_x) / 180));
             else
-                distance_x = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_x) / 180)) * -1;
+                distance_x = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_x) / 180)) * -1;
 
 
             if (Toggle_Y.GetComponent<Toggle>().isOn)
-                distance_y = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_y) / 180));
+                distance_y = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_y) / 180));
             else
-                distance_y = (Mathf.Cos((3.1415927f * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((3.1415927f * temp_y) / 180)) * -1;
+                distance_y = (Mathf.Cos((Mathf.PI * temp_z) / 180)) * float.Parse(input_distance.text) * (Mathf.Sin((Mathf.PI * temp_y) / 180)) * -1;
 
 
 
@@ -275,7 +275,7 @@ public class Test_ : MonoBehaviour
 
     public void Restore()
     {
-        if (a == 0)
+        if (previewCount == 0)
         {
             return;
         }
