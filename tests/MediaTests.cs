@@ -338,7 +338,7 @@ public class MediaTests
             Assert.True(model.applyToMesh_Target._mesh == null && player.m_VideoPath == null && !player.gameObject.activeSelf);
 
             // A copy of the template with a box collider: on Start the box makes way for a mesh collider.
-            var copy = (GameObject)UnityEngine.Object.Instantiate(Find("ParentObjcopy/VideoObject.avi"));
+            var copy = UnityEngine.Object.Instantiate(Find("ParentObjcopy/VideoObject.avi"));
             copy.AddComponent<BoxCollider>();
             Engine.Frames(1);
             Assert.True(copy.GetComponent<BoxCollider>() == null && copy.GetComponent<MeshCollider>() != null);

@@ -270,18 +270,18 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             }
             go1.name = objName;
             go1.tag = "particle";
-            go1.layer = 8;
+            go1.layer = (int)EnumObjLayer.transform;
             isBo = true;
             go1.transform.SetParent(GameObject.Find("ParentObjcopy").transform, false);
             {
-                GameObject goObj = Instantiate(Resources.Load<GameObject>("particle/particle")) as GameObject;
+                GameObject goObj = Instantiate(Resources.Load<GameObject>("particle/particle"));
                 goObj.transform.parent = go1.transform;
                 goObj.transform.localPosition = Vector3.zero;
                 goObj.transform.localScale = new Vector3(1, 1, 0.01f);
             }
             go1.SetActive(false);
         }
-        go = Instantiate(go1) as GameObject;
+        go = Instantiate(go1);
         go.name = name;
 
         if (go.GetComponent<fbxObj>() == null)
@@ -342,13 +342,13 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             go1 = Instantiate(www.assetBundle.LoadAsset(objName.Replace("_prefab.unity3d", string.Empty))) as GameObject;
             go1.name = objName;
             go1.tag = "Fbx";
-            go1.layer = 8;
+            go1.layer = (int)EnumObjLayer.transform;
             isBo = true;
             go1.transform.SetParent(GameObject.Find("ParentObjcopy").transform, false);
             go1.transform.localScale = Vector3.zero;
             www.Dispose();
         }       
-        GameObject go= Instantiate(go1) as GameObject;
+        GameObject go= Instantiate(go1);
         go.name = name;
 
         if (go.GetComponent<fbxObj>() == null)
@@ -428,7 +428,7 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             {
                 gameObj.tag = "Texture";
             }
-            gameObj.layer = 8;
+            gameObj.layer = (int)EnumObjLayer.transform;
             ParentObj.Instance.SetParent(null, gameObj);
             gameObj.transform.rotation = Quaternion.Euler(Vector3.zero);
             gameObj.AddComponent<OBJ>().objPath = objIP;
@@ -463,7 +463,7 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
         }
         else
         {
-            GameObject go = Instantiate(gameObj) as GameObject;
+            GameObject go = Instantiate(gameObj);
             go.name = name;
             if (texture == null)
             {
@@ -496,7 +496,7 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             #region 计算包围盒大小
             Vector3 Position = trans.position;
             Quaternion Rotation = trans.rotation;
-            Vector3 Scalptr = trans.localScale;
+            Vector3 Scale = trans.localScale;
             trans.position = Vector3.zero;
             trans.localScale = Vector3.one;
             Collider[] collider = trans.GetComponentsInChildren<Collider>();
@@ -546,35 +546,34 @@ public class AssetsOnDrag : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
 
             trans.position = Position;
             trans.rotation = Rotation;
-            trans.localScale = Scalptr;
+            trans.localScale = Scale;
 
-            var tempGuid = Guid.NewGuid();
-            string uuidStr = tempGuid.ToString();
+            string uuidStr = Guid.NewGuid().ToString();
             StartScript.insert_value(go, "needsave", "true");
             StartScript.insert_value(go, "model", objName);
             StartScript.insert_value(go, "uuid", uuidStr);
             StartScript.insert_value(go, "synchro", "false");
 
-			bool boolean = false;
+			bool hasNameTag = false;
 			foreach (Transform tran in go.transform)
 			{
 				if (tran.name.Contains ("name:")) 
 				{
-					boolean = true;
+					hasNameTag = true;
 					tran.transform.SetSiblingIndex(go.transform.childCount);
 					break;
 				}
 			}
-			if (boolean == false) 
+			if (hasNameTag == false) 
 			{
-				GameObject qwe = new GameObject();
-				qwe.name = "name:" + name;
-				qwe.transform.SetParent (go.transform);
-				qwe.transform.SetSiblingIndex(go.transform.childCount);
+				GameObject nameTag = new GameObject();
+				nameTag.name = "name:" + name;
+				nameTag.transform.SetParent (go.transform);
+				nameTag.transform.SetSiblingIndex(go.transform.childCount);
 
-				qwe.SetActive (false);
+				nameTag.SetActive (false);
 			}
-            go.layer = 8;
+            go.layer = (int)EnumObjLayer.transform;
             ParentObj.Instance.SetParent(null, go);
 
 

@@ -522,7 +522,7 @@ public class ColorUI : MonoBehaviour {
 					
 				if (s [i].IndexOf ("Tr ") >= 0) 
 				{
-					s [i] = s [i].Substring (0, s [i].IndexOf ("Tr ") + 3) + ((float)1 - aima.fillAmount).ToString ("#0.0000", CultureInfo.InvariantCulture);
+					s [i] = s [i].Substring (0, s [i].IndexOf ("Tr ") + 3) + (1f - aima.fillAmount).ToString ("#0.0000", CultureInfo.InvariantCulture);
 				}
 			}
 

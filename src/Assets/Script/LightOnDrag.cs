@@ -127,7 +127,7 @@ public class LightOnDrag : MonoBehaviour,IPointerDownHandler
             modelLightObj.GetComponent<OBJ>().go_load(null);
         }
 
-        prefabLightObj = Instantiate(panelLightObj) as GameObject;
+        prefabLightObj = Instantiate(panelLightObj);
         prefabLightObj.SetActive(true);
         prefabLightObj.transform.Find("DirectionalLight").GetComponent<MeshRenderer>().materials = SceenUIl.Instance.material1;
         prefabLightObj.transform.Find("PointLight").GetComponent<MeshRenderer>().materials = SceenUIl.Instance.material2;

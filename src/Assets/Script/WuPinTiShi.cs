@@ -31,7 +31,7 @@ public class WuPinTiShi : MonoBehaviour
         }
 
         // 克隆一个物体，让这个物体变成透明的材质
-        copyTarget = (GameObject)(Instantiate(target, target.transform.position, target.transform.rotation));
+        copyTarget = Instantiate(target, target.transform.position, target.transform.rotation);
         copyTarget.tag = "copyTarget";
         copyTarget.transform.parent = target.transform;
         Material setMaterial = this.GetComponent<MeshRenderer>().material;

@@ -61,7 +61,7 @@ public class PublicVariableManagerPanel : MonoBehaviour
 
         foreach (var data in dataList)
         {
-            GameObject go = UnityEngine.Object.Instantiate(variablePrefab) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(variablePrefab);
             go.transform.SetParent(container);
             go.GetComponent<Toggle>().group = container.GetComponent<ToggleGroup>();
             go.GetComponent<PublicVariableGo>().variableData = data;
@@ -115,7 +115,7 @@ public class PublicVariableManagerPanel : MonoBehaviour
     //实例化变量项
     private PublicVariableGo InstantiateVariableGo()
     {
-        GameObject go = UnityEngine.Object.Instantiate(variablePrefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(variablePrefab);
 
         go.transform.SetParent(container);
 
@@ -145,7 +145,7 @@ public class SetVariablePanel : MonoBehaviour
         data = variableGo.variableData;
 
         input_name.text = data.name;
-        SetInputValueContent((VariableType)data.type);
+        SetInputValueContent(data.type);
         dropdown_type.value = (int)data.type;
         input_value.text = data.value.ToString();
 
@@ -263,7 +263,7 @@ public class VariableManagerPanel : MonoBehaviour
     //实例化变量项
     private LocalVariableGo InstanceVarGo(VariableData data = null)
     {
-        GameObject go = UnityEngine.Object.Instantiate(variablePrefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(variablePrefab);
         go.transform.SetParent(variableContainer);
         go.GetComponent<Toggle>().group = variableContainer.GetComponent<ToggleGroup>();
 

@@ -488,7 +488,7 @@ public class xml_to_scene : MonoBehaviour {
 
 							for (int j = 0; j < arry_len; j++) {
 								int det = 0;
-								Material material = ((MeshRenderer)obj.transform.GetComponent<MeshRenderer> ()).materials [j];
+								Material material = obj.transform.GetComponent<MeshRenderer> ().materials [j];
 								material.SetColor ("_EmissionColor", new Color (str_to_rgb (node.Attributes [i + 3 + (j * 6) + det].Value).r, str_to_rgb (node.Attributes [i + 3 + (j * 6) + det].Value).g, str_to_rgb (node.Attributes [i + 3 + (j * 6) + det].Value).b));	
 								material.EnableKeyword ("_EMISSION");
 								det++;
