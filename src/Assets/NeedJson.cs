@@ -250,7 +250,7 @@ public class NeedJson : MonoBehaviour
 
     }
 
-    public void SetNoisyPathList(string _type, string _value, bool is_bo = true)
+    public void SetNoisyPathList(string _type, string _value, bool save = true)
     {
         if (noisyPathDic.ContainsKey(_type))
         {
@@ -260,7 +260,7 @@ public class NeedJson : MonoBehaviour
         {
             noisyPathDic.Add(_type, _value);
         }
-        if (is_bo)
+        if (save)
         {
             SetNoisyJson();
         }
@@ -270,8 +270,7 @@ public class NeedJson : MonoBehaviour
     {
         if (noisyPathDic.ContainsKey(_type))
         {
-            string[] s = noisyPathDic[_type].Split(new string[] { "&|n" }, StringSplitOptions.RemoveEmptyEntries);
-            return s;
+            return noisyPathDic[_type].Split(new string[] { "&|n" }, StringSplitOptions.RemoveEmptyEntries);
         }
         return new string[0];
     }

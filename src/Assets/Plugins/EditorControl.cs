@@ -462,15 +462,13 @@ public class EditorControl : MonoBehaviour {
             confirmButton.onClick.AddListener(delegate () {
 
                 List<GameObject> globalGO_List = new List<GameObject>(name_Dic.Keys);
-                string str_OriginalCon;
                 if (resultInputField.gameObject.activeSelf)
                 {
                     str_Con = str_Con + "result&|u" + resultInputField.text + "&|n";
                 }
                 else if (resultDropdown.gameObject.activeSelf)
                 {
-                    str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[resultDropdown.value].name : string.Empty) + "&|u" + resultDropdown.captionText.text + "&|n";
+                    str_Con = str_Con + (globalGO_List.Count > 0 ? globalGO_List[resultDropdown.value].name : string.Empty) + "&|u" + resultDropdown.captionText.text + "&|n";
                 }
                 
                 if (value1InputField.gameObject.activeSelf)
@@ -479,8 +477,7 @@ public class EditorControl : MonoBehaviour {
                 }
                 else if (value1Dropdown.gameObject.activeSelf)
                 {
-                    str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[value1Dropdown.value].name : string.Empty) + "&|u" + value1Dropdown.captionText.text + "&|n";
+                    str_Con = str_Con + (globalGO_List.Count > 0 ? globalGO_List[value1Dropdown.value].name : string.Empty) + "&|u" + value1Dropdown.captionText.text + "&|n";
                 }
 
                 if (value2InputField.gameObject.activeSelf)
@@ -489,8 +486,7 @@ public class EditorControl : MonoBehaviour {
                 }
                 else if (value2Dropdown.gameObject.activeSelf)
                 {
-                    str_OriginalCon = str_Con;
-                    str_Con = str_OriginalCon + (globalGO_List.Count > 0 ? globalGO_List[value2Dropdown.value].name : string.Empty) + "&|u" + value2Dropdown.captionText.text + "&|n";
+                    str_Con = str_Con + (globalGO_List.Count > 0 ? globalGO_List[value2Dropdown.value].name : string.Empty) + "&|u" + value2Dropdown.captionText.text + "&|n";
                 }
                 g_nodeData.controlValue = str_Con;
 

@@ -158,8 +158,7 @@ public class AttributeUI : MonoBehaviour {
         //点击打开addmodule按钮功能列表
         addmodule.onClick.AddListener(delegate ()
         {
-            RectTransform rect = ima.rectTransform;//记录模块的本地坐标位置
-            Vector3 vec = rect.localPosition;
+            Vector3 vec = ima.rectTransform.localPosition;//记录模块的本地坐标位置
             ima.rectTransform.anchorMax = new Vector2(0.5f, 0);//修改锚点
             ima.rectTransform.anchorMin = new Vector2(0.5f, 0);//修改锚点
             ima.rectTransform.localPosition = vec;//切换后还原其位置

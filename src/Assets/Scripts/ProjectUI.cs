@@ -116,12 +116,12 @@ public class ProjectUI : MonoBehaviour {
         GetSource();
         GetAvi();
         GetParticle();
-        foreach (var tda in titleList)
+        foreach (var titleData in titleList)
         {
-            tda.TitleObj.transform.Find("Button/Image").transform.localEulerAngles=new Vector3(0,0,90);
-            foreach (var ada in tda.TitleObjList)
+            titleData.TitleObj.transform.Find("Button/Image").transform.localEulerAngles=new Vector3(0,0,90);
+            foreach (var entry in titleData.TitleObjList)
             {
-                ada.Key.SetActive(false);
+                entry.Key.SetActive(false);
             }
         }
         parentGrid.GetComponent<Image>().rectTransform.anchoredPosition = new Vector2(-6.473984F, 0);
@@ -167,22 +167,22 @@ public class ProjectUI : MonoBehaviour {
         {
             if (deleteObj != null)
             {
-                foreach (var ada in titleList)
+                foreach (var titleData in titleList)
                 {
-                    foreach (var ada1 in ada.TitleObjList)
+                    foreach (var entry in titleData.TitleObjList)
                     {
-                        if (deleteObj == ada1.Key)
+                        if (deleteObj == entry.Key)
                         {
-                            if (ada.ContainerObj.name == "图片")
+                            if (titleData.ContainerObj.name == "图片")
                             {
                                 deleteObj = null;
-                                DeleteHintUI.Instance.Init(ada1.Value, ada1.Key.name, "图片");
+                                DeleteHintUI.Instance.Init(entry.Value, entry.Key.name, "图片");
                                 return;
                             }
-                            else if (ada.ContainerObj.name == "模型")
+                            else if (titleData.ContainerObj.name == "模型")
                             {
                                 deleteObj = null;
-                                DeleteHintUI.Instance.Init(ada1.Value, ada1.Key.name, "模型");
+                                DeleteHintUI.Instance.Init(entry.Value, entry.Key.name, "模型");
                                 return;
                             }
                             else
@@ -199,8 +199,7 @@ public class ProjectUI : MonoBehaviour {
             {
                 foreach (var i in item.TitleObjList)
                 {
-                    string a = i.Key.name.ToLower();
-                    if (a.IndexOf(findInputField.text.ToLower())>=0)
+                    if (i.Key.name.ToLower().IndexOf(findInputField.text.ToLower())>=0)
                     {
                         i.Key.SetActive(true);
                     }
@@ -267,10 +266,10 @@ public class ProjectUI : MonoBehaviour {
                         if (fileinfo[i].Extension.ToLower() == ".png" || fileinfo[i].Extension.ToLower() == ".jpg")// 用尾部识别.gif .jpg .doc .Xml 等等你想要的文件类型
                         {
                             strExtension = fileinfo[i].Extension;
-                            Texture2D defaultMaya = new Texture2D(1, 1);
-                            defaultMaya.LoadImage(ReadPng(fileinfo[i].FullName));
-                            defaultMaya.name = fileinfo[i].Name;
-                            textureDic.Add(defaultMaya, fileinfo[i].FullName);
+                            Texture2D texture = new Texture2D(1, 1);
+                            texture.LoadImage(ReadPng(fileinfo[i].FullName));
+                            texture.name = fileinfo[i].Name;
+                            textureDic.Add(texture, fileinfo[i].FullName);
                         }
                     }
                 }
@@ -283,10 +282,10 @@ public class ProjectUI : MonoBehaviour {
                 if (fileinfo1[i].Extension.ToLower() == ".png" || fileinfo1[i].Extension.ToLower() == ".jpg")// 用尾部识别.gif .jpg .doc .Xml 等等你想要的文件类型
                 {
                     strExtension = fileinfo1[i].Extension;
-                    Texture2D defaultMaya = new Texture2D(1, 1);
-                    defaultMaya.LoadImage(ReadPng(fileinfo1[i].FullName));
-                    defaultMaya.name = fileinfo1[i].Name;
-                    textureDic.Add(defaultMaya, fileinfo1[i].FullName);
+                    Texture2D texture = new Texture2D(1, 1);
+                    texture.LoadImage(ReadPng(fileinfo1[i].FullName));
+                    texture.name = fileinfo1[i].Name;
+                    textureDic.Add(texture, fileinfo1[i].FullName);
                 }
             }
         }
@@ -315,10 +314,10 @@ public class ProjectUI : MonoBehaviour {
             {
 
                 strExtension = fileindent[i2].Extension;
-                Texture2D defaultMaya = new Texture2D(1, 1);
-                defaultMaya.LoadImage(ReadPng(fileindent[i2].FullName));
-                defaultMaya.name = fileindent[i2].Name;
-                textureDic.Add(defaultMaya, fileindent[i2].FullName);
+                Texture2D texture = new Texture2D(1, 1);
+                texture.LoadImage(ReadPng(fileindent[i2].FullName));
+                texture.name = fileindent[i2].Name;
+                textureDic.Add(texture, fileindent[i2].FullName);
             }
         }
 
@@ -634,10 +633,9 @@ public class ProjectUI : MonoBehaviour {
             {
                 if (item.Key.name != "null.png")
                 {
-                    Texture2D tex = item.Key;
                     _dic.Add(set(item.Key.name, "1x1mian.obj",
                         EditProjectUI.btn_path + "Model/Texture/1x1mian.obj", item.Value,
-                        tex),
+                        item.Key),
                         item.Value
                     );
                 }
@@ -785,12 +783,12 @@ public class ProjectUI : MonoBehaviour {
     public void SetDeleteObj(GameObject go)
     {
         deleteObj = go;
-        foreach (var ada in titleList)
+        foreach (var titleData in titleList)
         {
-            foreach (var ada1 in ada.TitleObjList)
+            foreach (var entry in titleData.TitleObjList)
             {
                 
-                ada1.Key.GetComponent<Button>().interactable = true;
+                entry.Key.GetComponent<Button>().interactable = true;
                 
             }
         }

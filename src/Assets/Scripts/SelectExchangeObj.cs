@@ -309,8 +309,7 @@ public class SelectExchangeObj : MonoBehaviour
                 model.rotation = rotation;
                 model.localScale = scale;
             }
-            System.Guid g = System.Guid.NewGuid();
-            string uuidStr = g.ToString();
+            string uuidStr = System.Guid.NewGuid().ToString();
             StartScript.insert_value(gameObj2, "needsave", "true");
             StartScript.insert_value(gameObj2, "model", objName);
             StartScript.insert_value(gameObj2, "uuid", uuidStr);

@@ -15,7 +15,7 @@ public class SoundUI : MonoBehaviour
     private Text volumeText;//音量大小
     private GameObject sourceObj;//要显示属性的物体
     private GameObject createObj;//克隆体
-    private GameObject gooo;//克隆体2
+    private GameObject createdObj;//克隆体2
 
     private static int sum = 1;
     private void Awake()
@@ -116,7 +116,7 @@ public class SoundUI : MonoBehaviour
     {
         GameObject go = Instantiate(createObj);
         go.name = GetTable.GetAttribute("sounds") + sum++;
-        gooo = go;
+        createdObj = go;
         go.GetComponent<MusicPlayer>().path = string.Empty;
         if (go.GetComponent<MusicPlayer>().is_onplay)
         {
@@ -182,8 +182,7 @@ public class SoundUI : MonoBehaviour
     public string StringToUTF8(string s)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(s);
-        string hexString = Encoding.UTF8.GetString(bytes);
-        return hexString;
+        return Encoding.UTF8.GetString(bytes);
     }
 
     #region 将汉字转化为Unicode格式的字符串

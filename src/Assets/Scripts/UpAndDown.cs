@@ -29,7 +29,7 @@ public class UpAndDown : MonoBehaviour
     {
 			
     }
-		GameObject ca;
+		GameObject cameraObj;
     void Update ()
     {
 
@@ -40,11 +40,11 @@ public class UpAndDown : MonoBehaviour
           
         if (lightCamera.IsTopCamera)
         {
-            ca = lightCamera.tc;
+            cameraObj = lightCamera.tc;
         }
         else
         {
-            ca = lightCamera.fc;
+            cameraObj = lightCamera.fc;
         }
        
         Vector3 ds ;
@@ -95,8 +95,7 @@ public class UpAndDown : MonoBehaviour
                 time = 0;
             }
             transform.FindChild("NUM_text").gameObject.SetActive(true);
-            float c = AR_manyou.obj.transform.parent.position.y;
-            string str = c.ToString();
+            string str = AR_manyou.obj.transform.parent.position.y.ToString();
             int index = str.IndexOf(".");
             if (index > -1)
             {
@@ -117,7 +116,7 @@ public class UpAndDown : MonoBehaviour
         else if (rotation_state)
         {
             transform.FindChild("NUM_text").gameObject.SetActive(true);
-            Ray ray = ca.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+            Ray ray = cameraObj.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, 1000, mask.value))
             {
@@ -125,8 +124,8 @@ public class UpAndDown : MonoBehaviour
                 if (manyouKame != null)
                 {
 
-                    Vector3 manyouPos = Input.mousePosition;
-                    Vector3 v1 = manyouPos - GameObject.Find("AR_manyou_edit").transform.position;
+                    Vector3 mousePos = Input.mousePosition;
+                    Vector3 v1 = mousePos - GameObject.Find("AR_manyou_edit").transform.position;
                     Vector3 v2 = new Vector3(0.01f, 0, 0);
 
                     float angle = 0;
@@ -143,11 +142,11 @@ public class UpAndDown : MonoBehaviour
                     GameObject.Find("AR_manyou_edit").transform.rotation = Quaternion.Euler(
                      s
                     );
-                    GameObject oo = AR_manyou.obj;
-                    oo.transform.rotation = Quaternion.Euler(
-                            oo.transform.rotation.eulerAngles.x,
+                    GameObject manyouObj = AR_manyou.obj;
+                    manyouObj.transform.rotation = Quaternion.Euler(
+                            manyouObj.transform.rotation.eulerAngles.x,
                             angle - 90,
-                            oo.transform.rotation.eulerAngles.z);
+                            manyouObj.transform.rotation.eulerAngles.z);
                     time1 = 0;
                 } 
             }

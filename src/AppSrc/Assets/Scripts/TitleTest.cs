@@ -10,14 +10,14 @@ public class TitleTest : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 
 	public GameObject titleObj;
 
-	bool isbo =false;
+	bool isSharedTitle =false;
 
 	public string titleName;
 	
 	void Awake(){
 		if (titleObj == null) {
 			titleObj = GameObject.Find ("SceneUI/ToolbarImage/TitleImage").gameObject;
-			isbo = true;
+			isSharedTitle = true;
 		}
 	}
 	public void OnPointerEnter(PointerEventData data){
@@ -34,7 +34,7 @@ public class TitleTest : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 		if (_isActive) {
 			time += Time.deltaTime;
 			if (time > 1) {
-				if (isbo) {
+				if (isSharedTitle) {
 					titleObj.transform.Find("Text").GetComponent<Text>().text = titleName;
 					titleObj.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(titleObj.transform.Find("Text").GetComponent<Text>().preferredWidth+7, titleObj.GetComponent<Image>().rectTransform.sizeDelta.y);
 					titleObj.transform.position = new Vector3(this.transform.position.x+4,this.transform.position.y-40,0);

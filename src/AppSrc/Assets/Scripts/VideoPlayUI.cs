@@ -102,12 +102,12 @@ public class VideoPlayUI : MonoBehaviour{
 
 	protected void UpdateVideoInfo() {
 		string format = "{0:D2}:{1:D2} / {2:D2}:{3:D2}";
-		float fDurationMillis = mMediaPlayer.Info.GetDurationMs() / 1000f;
-		int totalminutes = (int)(fDurationMillis / 60);
-		int totalseconds = (int)(fDurationMillis % 60);
-		float fMillis = mMediaPlayer.Control.GetCurrentTimeMs() / 1000f;
-		int minutes = (int)(fMillis / 60);
-		int seconds = (int)(fMillis % 60);
+		float durationSeconds = mMediaPlayer.Info.GetDurationMs() / 1000f;
+		int totalminutes = (int)(durationSeconds / 60);
+		int totalseconds = (int)(durationSeconds % 60);
+		float currentSeconds = mMediaPlayer.Control.GetCurrentTimeMs() / 1000f;
+		int minutes = (int)(currentSeconds / 60);
+		int seconds = (int)(currentSeconds % 60);
 		mTimeText.text = string.Format(format, minutes, seconds, totalminutes, totalseconds);
 		float time = mMediaPlayer.Control.GetCurrentTimeMs() / mMediaPlayer.Info.GetDurationMs();
 		mSlider.onValueChanged.RemoveListener(OnVideoSeekSlider);

@@ -64,9 +64,9 @@ public class TopFrameUI : MonoBehaviour
         isBo = false;
         if (File.Exists(EditProjectUI.btn_path + "Data/ControlData.txt"))
         {
-            string strsW = File.ReadAllText(EditProjectUI.btn_path + "Data/ControlData.txt", Encoding.UTF8);
+            string json = File.ReadAllText(EditProjectUI.btn_path + "Data/ControlData.txt", Encoding.UTF8);
 
-            dataList = JsonMapper.ToObject<List<Data>>(strsW);
+            dataList = JsonMapper.ToObject<List<Data>>(json);
         }
         Hitinfo.is_Play = PlayType.stop;
     }
@@ -169,16 +169,16 @@ public class TopFrameUI : MonoBehaviour
         File.WriteAllText(Application.dataPath + "/ControlData.txt", JsonMapper.ToJson(dataList));
 
         //遍历控制UI的列表节点
-        foreach (HierarchyUI.OnObj oool in HierarchyUI.Instance.onObjList)
+        foreach (HierarchyUI.OnObj onObj in HierarchyUI.Instance.onObjList)
         {
 
-            if (oool.PareObj.name != "天气")
+            if (onObj.PareObj.name != "天气")
             {
                 //类型父节点
-                if (typeDic.ContainsKey(oool.PareObj.name) == false)
+                if (typeDic.ContainsKey(onObj.PareObj.name) == false)
                 {
                     GameObject Obj = GameObject.Instantiate(prefabBut.gameObject);
-                    Obj.transform.Find("Text").GetComponent<Text>().text = oool.PareObj.name;
+                    Obj.transform.Find("Text").GetComponent<Text>().text = onObj.PareObj.name;
                     Obj.transform.SetParent(grid.transform);
                     GameObject Obj2 = GameObject.Instantiate(Group);
                     Obj2.transform.SetParent(grid.transform);
@@ -192,16 +192,16 @@ public class TopFrameUI : MonoBehaviour
                     });
                     Obj.SetActive(true);
                     Obj.GetComponent<Button>().enabled = false;
-                    typeDic.Add(oool.PareObj.name, new List<GameObject> { Obj, Obj2 });
+                    typeDic.Add(onObj.PareObj.name, new List<GameObject> { Obj, Obj2 });
                 }
 
-                List<GameObject> objList = typeDic[oool.PareObj.name];
+                List<GameObject> objList = typeDic[onObj.PareObj.name];
                 //当节点被隐藏或被删除则执行
                 foreach (GameObject obj in objList)
                 {
                     //通过比较节点Obj与父物体下所有子物体的判断是否被隐藏或删除，能确保节点对应子物体，若子物体
                     //被销毁，则当前Obj为NULL,即可确定该节点应被删除
-                    if ((oool.ButObjList.Contains(obj) == false) && destroyDic.ContainsKey(obj))
+                    if ((onObj.ButObjList.Contains(obj) == false) && destroyDic.ContainsKey(obj))
                     {
                         foreach (GameObject gameO in destroyDic[obj])
                         {
@@ -225,7 +225,7 @@ public class TopFrameUI : MonoBehaviour
                 destroyObjList.Clear();
 
                 //有节点产生则执行
-                foreach (GameObject obj in oool.ButObjList)
+                foreach (GameObject obj in onObj.ButObjList)
                 {
                     objList[0].GetComponent<Button>().enabled = true;
                     if (objList.Contains(obj) == false)
@@ -237,7 +237,7 @@ public class TopFrameUI : MonoBehaviour
                         destroyDic.Add(obj, new List<GameObject>());
 
                         Obj.GetComponent<Button>().interactable = true;
-                        switch (oool.PareObj.name)
+                        switch (onObj.PareObj.name)
                         {
                             case "图片": type = ComponentType.Texture; break;
                             case "物体": type = ComponentType.Model; break;
@@ -281,7 +281,7 @@ public class TopFrameUI : MonoBehaviour
                 }
 
                 objList[1].GetComponent<LayoutElement>().minHeight = sonBut.GetComponent<RectTransform>().rect.size.y * (objList.Count - 2);
-                typeDic[oool.PareObj.name] = objList;
+                typeDic[onObj.PareObj.name] = objList;
             }
         }
 

@@ -680,7 +680,7 @@ public class UICreateXml
         if (File.Exists(filepath))
         {
             bool _IsExist = false;
-            bool _Isbo = false;
+            bool _IsFound = false;
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(filepath);
             XmlNodeList xmlNodeList = xmlDoc.SelectSingleNode("transforms").ChildNodes;
@@ -712,7 +712,7 @@ public class UICreateXml
                             typeXmlData.XmlDa = _xmldata;
                             typeXmlDataList.Add(typeXmlData);
                         }
-                        _Isbo = true;
+                        _IsFound = true;
                         break;
                     }
                 }
@@ -737,7 +737,7 @@ public class UICreateXml
             }
             if (_xmldata != null)
             {
-                if (!_Isbo)
+                if (!_IsFound)
                 {
                     typeXmlData typeXmlData = new typeXmlData();
                     typeXmlData.Name = _xmldata.Name;

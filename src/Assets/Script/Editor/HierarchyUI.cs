@@ -32,7 +32,7 @@ public class HierarchyUI : MonoBehaviour
     /// <summary> 窗口展开后上面所有文件夹和物体 </summary>
     public List<OnObj> onObjList = new List<OnObj>();
 
-    private int cont;
+    private int sceneType;
     /// <summary> 纵览场景中包含子对象的词典（主要用于存储灯光对象的，通过组件进行识别），并将该词典传到UpdateTree，传给灯光方法  （sum 在复用的时以这个作为变量名加上其词典里面对应的下标） </summary>
     public Dictionary<string, List<GameObject>> componentDic = new Dictionary<string, List<GameObject>>();
 
@@ -212,8 +212,7 @@ public class HierarchyUI : MonoBehaviour
             Destroy(deleteObjList[0].ThisObj);
             deleteObjList.RemoveAt(0);
         }
-        GameObject toDelete = GameObject.Find("New Game Object");
-        Destroy(toDelete);
+        Destroy(GameObject.Find("New Game Object"));
         PlusService.ARVRMemeory.ClearMemory();
     }
     #endregion
@@ -232,8 +231,7 @@ public class HierarchyUI : MonoBehaviour
                 foreach (GameObject itemObj in obj.ButList)
                 {
                     //将所有变量转变为小写
-                    string ob = itemObj.name.ToLower();
-                    if (ob.IndexOf(findInputField.text.ToLower()) >= 0)
+                    if (itemObj.name.ToLower().IndexOf(findInputField.text.ToLower()) >= 0)
                     {
                         itemObj.SetActive(true);
                         if (!parList.Contains(obj))
@@ -382,15 +380,15 @@ public class HierarchyUI : MonoBehaviour
     /// <summary>
     /// 纵览场景或新建图层调用的方法
     /// </summary>
-    public void ParentObj_ParentObjEvent(GameObject tagStr)
+    public void ParentObj_ParentObjEvent(GameObject changedObj)
     {
-        GetScene(ParentObj.objList, parentGrid, contentButtonObj.GetComponent<LayoutElement>().minWidth, tagStr);
+        GetScene(ParentObj.objList, parentGrid, contentButtonObj.GetComponent<LayoutElement>().minWidth, changedObj);
     }
     public void OnDestroy()
     {
         ParentObj.ParentObjEvent -= ParentObj_ParentObjEvent;
     }
-    public void GetScene(List<ParentObj.ParentObj_data> _dataList, GameObject _parentObj, float _minWidth, GameObject tagStr)
+    public void GetScene(List<ParentObj.ParentObj_data> _dataList, GameObject _parentObj, float _minWidth, GameObject changedObj)
     {
         foreach (ParentObj.ParentObj_data dataItem in _dataList)
         {
@@ -400,52 +398,52 @@ public class HierarchyUI : MonoBehaviour
                 switch (dataItem.GetObj().tag)
                 {
                     case "Light":
-                        if (tagStr.CompareTag("Light"))
+                        if (changedObj.CompareTag("Light"))
                         {
-                            cont = (int)SceneTypeEnum.Light;
+                            sceneType = (int)SceneTypeEnum.Light;
                             onObjList = SetGrid(onObjList, _parentObj, "灯光", dataItem.GetObj(), false);
                         }
                         break;
                     case "Obj":
                     case "Fbx":
-                        if (tagStr.CompareTag("Obj")|| tagStr.CompareTag("Fbx"))
+                        if (changedObj.CompareTag("Obj")|| changedObj.CompareTag("Fbx"))
                         {
-                            cont = (int)SceneTypeEnum.Obj;
+                            sceneType = (int)SceneTypeEnum.Obj;
                             onObjList = SetGrid(onObjList, _parentObj, "物体", dataItem.GetObj(), false);
                         }
                         break;
                     case "particle":
-                        if (tagStr.CompareTag("particle"))
+                        if (changedObj.CompareTag("particle"))
                         {
-                            cont = (int)SceneTypeEnum.Particle;
+                            sceneType = (int)SceneTypeEnum.Particle;
                             onObjList = SetGrid(onObjList, _parentObj, "特效", dataItem.GetObj(), false);
                         }
                         break;
                     case "Texture":
-                        if (tagStr.CompareTag("Texture"))
+                        if (changedObj.CompareTag("Texture"))
                         {
-                            cont = (int)SceneTypeEnum.TuPian;
+                            sceneType = (int)SceneTypeEnum.TuPian;
                             onObjList = SetGrid(onObjList, _parentObj, "图片", dataItem.GetObj(), false);
                         }
                         break;
                     case "txt":
-                        if (tagStr.CompareTag("txt"))
+                        if (changedObj.CompareTag("txt"))
                         {
-                            cont = (int)SceneTypeEnum.WenZi;
+                            sceneType = (int)SceneTypeEnum.WenZi;
                             onObjList = SetGrid(onObjList, _parentObj, "字体", dataItem.GetObj(), false);
                         }
                         break;
                     case "avi":
-                        if (tagStr.CompareTag("avi"))
+                        if (changedObj.CompareTag("avi"))
                         {
-                            cont = (int)SceneTypeEnum.Avi;
+                            sceneType = (int)SceneTypeEnum.Avi;
                             onObjList = SetGrid(onObjList, _parentObj, "视频", dataItem.GetObj(), false);
                         }
                         break;
                     case "mp3":
-                        if (tagStr.CompareTag("mp3"))
+                        if (changedObj.CompareTag("mp3"))
                         {
-                            cont = (int)SceneTypeEnum.ShengYin;
+                            sceneType = (int)SceneTypeEnum.ShengYin;
                             onObjList = SetGrid(onObjList, _parentObj, "音频", dataItem.GetObj(), false);
                         }
                         break;
@@ -456,18 +454,18 @@ public class HierarchyUI : MonoBehaviour
         }
         if (!EditProjectUI.is_ar)
         {
-            cont = (int)SceneTypeEnum.Obj;
+            sceneType = (int)SceneTypeEnum.Obj;
             _strName = "晴天";
             onObjList = SetGrid(onObjList, _parentObj, "天气", GameObject.Find("Canvas").transform.Find("weather").gameObject, false);
         }
         else if (EditProjectUI.is_ar && EditProjectUI.is_mr)
         {
-            cont = (int)SceneTypeEnum.Obj;
+            sceneType = (int)SceneTypeEnum.Obj;
             onObjList = SetGrid(onObjList, _parentObj, "AR模板", null, false);
-            if (tagStr.layer == 5)
+            if (changedObj.layer == 5)
             {
-                _strName = StartScript.GetName(tagStr);
-                onObjList = SetGrid(onObjList, _parentObj, "AR模板", tagStr, false);
+                _strName = StartScript.GetName(changedObj);
+                onObjList = SetGrid(onObjList, _parentObj, "AR模板", changedObj, false);
             }
         }
         //更新onObjList，将更新的内容传给自身   
@@ -555,7 +553,7 @@ public class HierarchyUI : MonoBehaviour
         }
 
         //遍历物体层枚举，获取当前物体的循环标记，从枚举中获取对应的文件夹名字
-        _textureName = Enum.GetName(typeof(SceneTypeEnum), cont);
+        _textureName = Enum.GetName(typeof(SceneTypeEnum), sceneType);
 
         if (alreadyExists)
         {

@@ -45,12 +45,12 @@ public class ARCameraInit : MonoBehaviour
         cameraTexturePath = "Resources/Texture/AR/cameraTexture.png";
         returnTexturePath = "Resources/Texture/AR/returnTexture.png";
         restorationTexturePath = "Resources/Texture/AR/restorationTexture.png";
-        GameObject a = new GameObject();
-        a.name = "NewLight";
-        Light c = a.AddComponent<Light>();
-        c.type = LightType.Directional;
-        a.transform.localEulerAngles = new Vector3(50.936f, 0f, 0f);
-        a.transform.localPosition = new Vector3(0f, 8f, 0f);
+        GameObject lightObj = new GameObject();
+        lightObj.name = "NewLight";
+        Light light = lightObj.AddComponent<Light>();
+        light.type = LightType.Directional;
+        lightObj.transform.localEulerAngles = new Vector3(50.936f, 0f, 0f);
+        lightObj.transform.localPosition = new Vector3(0f, 8f, 0f);
 
         weather.SetActive(false);
         weatherUI.SetActive(false);

@@ -214,12 +214,10 @@ public class CompileUI : MonoBehaviour
                 itemgo.SetActive(true);
                 itemgo.name = go.name;
                 itemgo.transform.Find("lev").GetComponent<Text>().resizeTextForBestFit = true;
-                var ptf = itemgo.transform.Find("lev");
-                ptf.position = new Vector3(itemgo.transform.Find("lev").position.x + 10, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
+                itemgo.transform.Find("lev").position = new Vector3(itemgo.transform.Find("lev").position.x + 10, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
                 itemgo.transform.Find("lev").GetComponent<Text>().text = "子:";
                 itemgo.transform.Find("name").GetComponent<Text>().resizeTextForBestFit = true;
-                var ptc = itemgo.transform.Find("name");
-                ptc.position = new Vector3(itemgo.transform.Find("name").position.x + 10, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
+                itemgo.transform.Find("name").position = new Vector3(itemgo.transform.Find("name").position.x + 10, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
                 itemgo.transform.Find("name").GetComponent<Text>().text = i.name;
                 itemgo.transform.SetParent(gridObj.transform);
                 itemgo.GetComponent<Button>().onClick.AddListener(() =>
@@ -239,12 +237,10 @@ public class CompileUI : MonoBehaviour
                         itemgo.SetActive(true);
                         itemgo.name = go.name;
                         itemgo.transform.Find("lev").GetComponent<Text>().resizeTextForBestFit = true;
-                        var ptf = itemgo.transform.Find("lev");
-                        ptf.position = new Vector3(itemgo.transform.Find("lev").position.x + 20, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
+                        itemgo.transform.Find("lev").position = new Vector3(itemgo.transform.Find("lev").position.x + 20, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
                         itemgo.transform.Find("lev").GetComponent<Text>().text = "子2:";
                         itemgo.transform.Find("name").GetComponent<Text>().resizeTextForBestFit = true;
-                        var ptc = itemgo.transform.Find("name");
-                        ptc.position = new Vector3(itemgo.transform.Find("name").position.x + 20, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
+                        itemgo.transform.Find("name").position = new Vector3(itemgo.transform.Find("name").position.x + 20, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
                         itemgo.transform.Find("name").GetComponent<Text>().text = i.name;
                         itemgo.transform.SetParent(gridObj.transform);
                         itemgo.GetComponent<Button>().onClick.AddListener(() =>
@@ -263,13 +259,11 @@ public class CompileUI : MonoBehaviour
                                 itemgo.SetActive(true);
                                 itemgo.name = go.name;
                                 itemgo.transform.Find("lev").GetComponent<Text>().resizeTextForBestFit = true;
-                                var ptf = itemgo.transform.Find("lev");
-                                ptf.position = new Vector3(itemgo.transform.Find("lev").position.x + 30, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
+                                itemgo.transform.Find("lev").position = new Vector3(itemgo.transform.Find("lev").position.x + 30, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
                                 itemgo.transform.Find("lev").GetComponent<Text>().text = "子3:";
 
                                 itemgo.transform.Find("name").GetComponent<Text>().resizeTextForBestFit = true;
-                                var ptc = itemgo.transform.Find("name");
-                                ptc.position = new Vector3(itemgo.transform.Find("name").position.x + 30, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
+                                itemgo.transform.Find("name").position = new Vector3(itemgo.transform.Find("name").position.x + 30, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
                                 itemgo.transform.Find("name").GetComponent<Text>().text = j.name;
                                 itemgo.transform.SetParent(gridObj.transform);
                                 itemgo.GetComponent<Button>().onClick.AddListener(() =>
@@ -288,12 +282,10 @@ public class CompileUI : MonoBehaviour
                                         itemgo.SetActive(true);
                                         itemgo.name = go.name;
                                         itemgo.transform.Find("lev").GetComponent<Text>().resizeTextForBestFit = true;
-                                        var ptf = itemgo.transform.Find("lev");
-                                        ptf.position = new Vector3(itemgo.transform.Find("lev").position.x + 40, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
+                                        itemgo.transform.Find("lev").position = new Vector3(itemgo.transform.Find("lev").position.x + 40, itemgo.transform.Find("lev").position.y, itemgo.transform.Find("lev").position.z);
                                         itemgo.transform.Find("lev").GetComponent<Text>().text = "子4:";
                                         itemgo.transform.Find("name").GetComponent<Text>().resizeTextForBestFit = true;
-                                        var ptc = itemgo.transform.Find("name");
-                                        ptc.position = new Vector3(itemgo.transform.Find("name").position.x + 40, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
+                                        itemgo.transform.Find("name").position = new Vector3(itemgo.transform.Find("name").position.x + 40, itemgo.transform.Find("name").position.y, itemgo.transform.Find("name").position.z);
                                         itemgo.transform.Find("name").GetComponent<Text>().text = k.name;
                                         itemgo.transform.SetParent(gridObj.transform);
                                         itemgo.GetComponent<Button>().onClick.AddListener(() =>

@@ -12,18 +12,18 @@ public class NodesOnDrag : MonoBehaviour, IDragHandler,IPointerDownHandler,IPoin
     public GameObject GO;
     //路径
     public string path;
-    private float is_eventBo;
+    private float dragState;
 
     private Texture2D _texture;
 
     private GameObject prefabObj;
-    private GameObject prefab;
+    private GameObject nodesPanel;
     private void Awake()
     {
-        prefab = GameObject.Find("NodesComponent");
+        nodesPanel = GameObject.Find("NodesComponent");
         _texture = new Texture2D(100,100);
 
-        is_eventBo = (-1) * 3;
+        dragState = (-1) * 3;
     }
 
     // Use this for initialization
@@ -35,26 +35,26 @@ public class NodesOnDrag : MonoBehaviour, IDragHandler,IPointerDownHandler,IPoin
     // Update is called once per frame
     void Update()
     {
-        if(is_eventBo == 0)
+        if(dragState == 0)
         {
             ScreenToViewportPoint();
         }
     }
     public void ScreenToViewportPoint()
     {
-        Vector3 temp1 = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(Input.mousePosition);
-        Vector3 pos = prefab.GetComponent<RectTransform>().position;
-        Vector2 myRect = prefab.GetComponent<RectTransform>().rect.size;
+        Vector3 mousePoint = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(Input.mousePosition);
+        Vector3 pos = nodesPanel.GetComponent<RectTransform>().position;
+        Vector2 myRect = nodesPanel.GetComponent<RectTransform>().rect.size;
 
         Vector3 pos1 = new Vector3(pos.x - myRect.x / 2 + 213, pos.y - myRect.y / 2);
         Vector3 pos2 = new Vector3(pos.x + myRect.x / 2, pos.y + myRect.y / 2);
 
-        Vector3 temp2 = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(pos1);
+        Vector3 minPoint = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(pos1);
 
-        Vector3 temp3 = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(pos2);
+        Vector3 maxPoint = lightCamera.fc.GetComponent<Camera>().ScreenToViewportPoint(pos2);
 
         //比较
-        if(temp2.x<temp1.x && temp3.x > temp1.x && temp2.y < temp1.y && temp3.y > temp1.y)
+        if(minPoint.x<mousePoint.x && maxPoint.x > mousePoint.x && minPoint.y < mousePoint.y && maxPoint.y > mousePoint.y)
         {
             isBo = true;
         }
@@ -66,15 +66,15 @@ public class NodesOnDrag : MonoBehaviour, IDragHandler,IPointerDownHandler,IPoin
 
     public void OnDrag(PointerEventData eventData)
     {
-        is_eventBo = 0f;
+        dragState = 0f;
         prefabObj.transform.position = Input.mousePosition;
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        is_eventBo = (-1) * 1;
+        dragState = (-1) * 1;
         isBo = false;
-        if(null == prefab.transform.Find("New Game Object"))
+        if(null == nodesPanel.transform.Find("New Game Object"))
         {
             switch (type)
             {
@@ -126,18 +126,18 @@ public class NodesOnDrag : MonoBehaviour, IDragHandler,IPointerDownHandler,IPoin
                     break;
             }
             prefabObj.name = "New Game Object";
-            prefabObj.transform.SetParent(prefab.transform);
+            prefabObj.transform.SetParent(nodesPanel.transform);
             prefabObj.GetComponent<RectTransform>().position =Input.mousePosition;
         }
         else
         {
-            Destroy(prefab.transform.Find("New Game Object").gameObject);
+            Destroy(nodesPanel.transform.Find("New Game Object").gameObject);
         }
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        is_eventBo = 1f;
+        dragState = 1f;
         string m_beforeTerm = string.Empty;
         string m_afterTerm = string.Empty;
 

@@ -213,7 +213,7 @@ public class EnvironmentObjUI : MonoBehaviour
 						goList[j].SetActive(true);
 						this.typeBBackImage.rectTransform.anchoredPosition = new Vector2(0, -26.8f);
 						this.typeBBackImage.rectTransform.offsetMax = new Vector2(-48.3f, -26.8f);
-						this.typeBBackImage.rectTransform.sizeDelta = new Vector2(this.typeBBackImage.rectTransform.sizeDelta.x, 22f * (float)(_strList.Count / 10 + 1));
+						this.typeBBackImage.rectTransform.sizeDelta = new Vector2(this.typeBBackImage.rectTransform.sizeDelta.x, 22f * (_strList.Count / 10 + 1));
 					}
 					else if (this.unfoldButton.transform.Find("PackUPImage").gameObject.activeSelf)
 					{
@@ -352,7 +352,7 @@ public class EnvironmentObjUI : MonoBehaviour
 		{
 			this.typeBBackImage.rectTransform.anchoredPosition = new Vector2(0, -26.8f);
 			this.typeBBackImage.rectTransform.offsetMax = new Vector2(-48.3f, -26.8f);
-			this.typeBBackImage.rectTransform.sizeDelta = new Vector2(this.typeBBackImage.rectTransform.sizeDelta.x, 22f * (float)(_strList.Count / 10 + 1));
+			this.typeBBackImage.rectTransform.sizeDelta = new Vector2(this.typeBBackImage.rectTransform.sizeDelta.x, 22f * (_strList.Count / 10 + 1));
 		}
 		this.parentGO.transform.localScale = Vector3.one;
 		this.couGridObj.GetComponent<RectTransform>().anchoredPosition = this.vecPosition;
@@ -366,8 +366,8 @@ public class EnvironmentObjUI : MonoBehaviour
 
 	public void SetTypeButton()
 	{
-		int num = 0;
-		int num2 = 0;
+		int maxCategoryCount = 0;
+		int maxLabelCount = 0;
 		GameObject go = new GameObject();
 		foreach (KeyValuePair<string, List<DataBase.LableContent>> kvp in this.typeStrDic)
 		{
@@ -397,15 +397,15 @@ public class EnvironmentObjUI : MonoBehaviour
 				{
 					go = goObj;
 				}
-				num = ((num > kvp.Value.Count) ? num : kvp.Value.Count);
+				maxCategoryCount = ((maxCategoryCount > kvp.Value.Count) ? maxCategoryCount : kvp.Value.Count);
 				foreach (DataBase.LableContent item2 in kvp.Value)
 				{
-					num2 = ((num2 > item2.LableList.Count) ? num2 : item2.LableList.Count);
+					maxLabelCount = ((maxLabelCount > item2.LableList.Count) ? maxLabelCount : item2.LableList.Count);
 				}
 				this.typeObjDic.Add(goObj, null);
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < maxCategoryCount; i++)
 		{
 			GameObject goObj2 = UnityEngine.Object.Instantiate(this.typeBParentObj);
 			goObj2.transform.SetParent(this.typeBGrid.transform);
@@ -414,7 +414,7 @@ public class EnvironmentObjUI : MonoBehaviour
 			goObj2.SetActive(false);
 			this.gameObjList.Add(goObj2);
 		}
-		for (int j = 0; j < num2; j++)
+		for (int j = 0; j < maxLabelCount; j++)
 		{
 			GameObject goObj3 = UnityEngine.Object.Instantiate(this.tagBParentObj);
 			goObj3.transform.SetParent(this.tagBGrid.transform);
@@ -468,8 +468,7 @@ public class EnvironmentObjUI : MonoBehaviour
 			this.gameObjList[i].SetActive((i < 10) ? true : false);
 			goList.Add(this.gameObjList[i]);
 			yield return null;
-			int num = i + 1;
-			i = num;
+			i = i + 1;
 		}
 		try
 		{

@@ -24,15 +24,15 @@ public class TopFrame : MonoBehaviour
 
     public void AddModel(string _strName, GameObject _obj, ComponentType type, string _leftNodeJson, string _rightNodeJson)
     {
-        AddComponent(component_model, _strName, _obj, type, Json2NodeData_Left(_leftNodeJson), Json2NodeData_Left(_rightNodeJson));
+        AddComponent(component_model, _strName, _obj, type, Json2NodeData(_leftNodeJson), Json2NodeData(_rightNodeJson));
     }
 
-    List<NodeData> Json2NodeData_Left(string leftJson)
+    List<NodeData> Json2NodeData(string json)
     {
         List<NodeData> nodeList = null;
-        if (leftJson != string.Empty)
+        if (json != string.Empty)
         {
-            nodeList = JsonMapper.ToObject<List<NodeData>>(leftJson);
+            nodeList = JsonMapper.ToObject<List<NodeData>>(json);
             foreach (var item in nodeList)
             {
                 item.id = MainManager.Instance.GetID();
@@ -146,24 +146,24 @@ public class TopFrame : MonoBehaviour
 
     public void JudgeNodes()
     {
-        bool bo = false;
+        bool hasComponent = false;
         foreach (var item in TopFrameUI.Instance.destroyButDic)
         {
-            bo = false;
+            hasComponent = false;
             foreach (var com in MainManager.Instance.componentList)
             {
                 if (com != null)
                 {
                     if (com.animatorObj == item.Key)
                     {
-                        bo = true;
+                        hasComponent = true;
                         item.Value.GetComponent<Button>().interactable = false;
                         item.Value.GetComponent<NodesOnDrag>().enabled = false;
                     }
                 }
 
             }
-            if (!bo)
+            if (!hasComponent)
             {
                 item.Value.GetComponent<Button>().interactable = true;
                 item.Value.GetComponent<NodesOnDrag>().enabled = true;

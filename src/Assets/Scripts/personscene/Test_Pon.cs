@@ -229,7 +229,7 @@ public class Test_Pon : MonoBehaviour
         }
     }
 
-    public void WorldToUIPoint(GameObject cpuinfo, Vector3 positionV3)
+    public void WorldToUIPoint(GameObject label, Vector3 positionV3)
     {
         //将world坐标系中的点position,将这个点投影到屏幕空间，返回的是这个点的屏幕坐标
         Vector3 screenPos = Vector3.zero;
@@ -243,6 +243,6 @@ public class Test_Pon : MonoBehaviour
             screenPos = lightCamera.tc.GetComponent<Camera>().WorldToScreenPoint(positionV3);
         }
 
-        cpuinfo.transform.position = screenPos;
+        label.transform.position = screenPos;
     }
 }

@@ -69,8 +69,7 @@ public class SelectSpritetUI : MonoBehaviour
         {
             foreach (var item in selectScriptObjList)
             {
-                var str1 = item.name.ToLower();
-                if (str1.IndexOf(findInputField.text.ToLower()) >= 0)
+                if (item.name.ToLower().IndexOf(findInputField.text.ToLower()) >= 0)
                 {
                     item.SetActive(true);
                 }
@@ -414,7 +413,7 @@ public class SelectSpritetUI : MonoBehaviour
             {
                 GameObject gameObj = UnityEngine.Object.Instantiate(prefabImageObj);
                 string[] _arr = item.Split('\\', '/');
-                string soundName = StartScript.WindowsToIOS(item);
+                string videoPath = StartScript.WindowsToIOS(item);
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().texture = Resources.Load<Texture2D>("Texture/Save/SaveTexture_Avi");
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().SetNativeSize();
                 gameObj.transform.Find("Text").GetComponent<Text>().text = _arr[_arr.Length - 1];
@@ -424,11 +423,11 @@ public class SelectSpritetUI : MonoBehaviour
                 {
                     if (aviText == null)
                     {
-                        VideoEditPanel.Instance.SetUrl(soundName);
+                        VideoEditPanel.Instance.SetUrl(videoPath);
                     }
                     else
                     {
-                        aviText.text = soundName;
+                        aviText.text = videoPath;
                     }
                     parentGO.SetActive(false);
                 });
@@ -507,7 +506,7 @@ public class SelectSpritetUI : MonoBehaviour
             foreach (KeyValuePair<GameObject, ARCompileUI.ContentTextAttribute> item in ARCompileUI.Instance.textContentDic)
             {
                 GameObject gameObj = UnityEngine.Object.Instantiate(prefabImageObj);
-                string soundName = StartScript.SetModifyTheName(item.Value.ThisObj.name);
+                string contentName = StartScript.SetModifyTheName(item.Value.ThisObj.name);
                 GameObject go = item.Value.ThisObj;
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().texture = Resources.Load<Texture2D>("Texture/Save/SaveTexture_xml");
                 gameObj.transform.Find("Button/RawImage").GetComponent<RawImage>().SetNativeSize();
@@ -517,7 +516,7 @@ public class SelectSpritetUI : MonoBehaviour
                 gameObj.transform.SetParent(prefabGridObj.transform);
                 gameObj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
-                    soundText.text = soundName;
+                    soundText.text = contentName;
                     ARCompileUI.Instance.textButDic[goobj].ContentObj = go;
                     ARCompileUI.Instance.textButDic[goobj].ContentName = go.name;
                     ARCompileUI.Instance.textButDic[goobj].Volume = go.GetComponent<Image>().color.a;
@@ -594,7 +593,7 @@ public class SelectSpritetUI : MonoBehaviour
             foreach (KeyValuePair<string, List<string>> item in ProjectUI.Instance.modelDic)
             {
                 GameObject gameObj = UnityEngine.Object.Instantiate(prefabImageObj);
-                string soundName = item.Value[3];
+                string displayName = item.Value[3];
                 string _name = item.Key;
                 string _path = item.Value[0];
                 Texture2D t2d = new Texture2D(4, 4);
@@ -609,7 +608,7 @@ public class SelectSpritetUI : MonoBehaviour
                 gameObj.transform.SetParent(prefabGridObj.transform);
                 gameObj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
-                    SelectExchangeObj.Instance.ExchangeObj(soundName, _name, _path, _go.transform);
+                    SelectExchangeObj.Instance.ExchangeObj(displayName, _name, _path, _go.transform);
                 });
                 gameObj.SetActive(true);
                 gameObj.transform.localScale = Vector3.one;
@@ -631,13 +630,13 @@ public class SelectSpritetUI : MonoBehaviour
             List<List<string>> valueList = new List<List<string>>(ProjectUI.Instance.modelDic.Values);
             for (int i = 0; i < keyList.Count; i++)
             {
-                string soundName = valueList[i][3];
+                string displayName = valueList[i][3];
                 string _name = keyList[i];
                 string _path = valueList[i][0];
                 selectScriptObjList[i].transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 selectScriptObjList[i].transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
-                    SelectExchangeObj.Instance.ExchangeObj(soundName, _name, _path, _go.transform);
+                    SelectExchangeObj.Instance.ExchangeObj(displayName, _name, _path, _go.transform);
                 });
             }
         }

@@ -242,30 +242,30 @@ public class ARCompileUI : MonoBehaviour
         GameObject thisObj = Instantiate(ARUI.Instance.linkButton.gameObject);
         thisObj.transform.localScale = Vector3.one;
         thisObj.name = "LinkButton" + (linkButDic.Count + 1);
-        LinkAttribute albumListAttribute = new LinkAttribute();
-        albumListAttribute.ThisObj = thisObj;
-        albumListAttribute.Type = thisObj.name + thisObj.GetInstanceID();
+        LinkAttribute attribute = new LinkAttribute();
+        attribute.ThisObj = thisObj;
+        attribute.Type = thisObj.name + thisObj.GetInstanceID();
         if (_uuid == null)
         {
-            albumListAttribute.Uuid = Guid.NewGuid().ToString();
+            attribute.Uuid = Guid.NewGuid().ToString();
             name = GetTable.GetAttribute("LinkName") + (linkButDic.Count + 1);
         }
         else
         {
-            albumListAttribute.Uuid = _uuid;
+            attribute.Uuid = _uuid;
         }
-        albumListAttribute.BackName = name;
-        StartScript.insert_value(thisObj, "uuid", albumListAttribute.Uuid);
+        attribute.BackName = name;
+        StartScript.insert_value(thisObj, "uuid", attribute.Uuid);
         StartScript.insert_value(thisObj, "name", name);
         thisObj.transform.SetParent(ARUI.Instance.gridObj.transform);
 
         if (linkButDic.ContainsKey(thisObj))
         {
-            linkButDic[thisObj] = albumListAttribute;
+            linkButDic[thisObj] = attribute;
         }
         else
         {
-            linkButDic.Add(thisObj, albumListAttribute);
+            linkButDic.Add(thisObj, attribute);
             attributeObjList.Add(thisObj);
         }
         thisObj.SetActive(true);
@@ -289,30 +289,30 @@ public class ARCompileUI : MonoBehaviour
         GameObject thisObj = Instantiate(ARUI.Instance.videoButton.gameObject);
         thisObj.transform.localScale = Vector3.one;
         thisObj.name = "VideoButton" + (videoButDic.Count + 1);
-        VideoAttribute albumListAttribute = new VideoAttribute();
-        albumListAttribute.ThisObj = thisObj;
-        albumListAttribute.Type = thisObj.name + thisObj.GetInstanceID();
+        VideoAttribute attribute = new VideoAttribute();
+        attribute.ThisObj = thisObj;
+        attribute.Type = thisObj.name + thisObj.GetInstanceID();
         if (_uuid == null)
         {
-            albumListAttribute.Uuid = Guid.NewGuid().ToString();
+            attribute.Uuid = Guid.NewGuid().ToString();
             name = GetTable.GetAttribute("VideoName") + (videoButDic.Count + 1);
         }
         else
         {
-            albumListAttribute.Uuid = _uuid;
+            attribute.Uuid = _uuid;
         }
-        albumListAttribute.BackName = name;
-        StartScript.insert_value(thisObj, "uuid", albumListAttribute.Uuid);
+        attribute.BackName = name;
+        StartScript.insert_value(thisObj, "uuid", attribute.Uuid);
         StartScript.insert_value(thisObj, "name", name);
-        albumListAttribute.Volume = 1f;
+        attribute.Volume = 1f;
         thisObj.transform.SetParent(ARUI.Instance.gridObj.transform);
         if (videoButDic.ContainsKey(thisObj))
         {
-            videoButDic[thisObj] = albumListAttribute;
+            videoButDic[thisObj] = attribute;
         }
         else
         {
-            videoButDic.Add(thisObj, albumListAttribute);
+            videoButDic.Add(thisObj, attribute);
             attributeObjList.Add(thisObj);
         }
         thisObj.SetActive(true);
@@ -328,30 +328,30 @@ public class ARCompileUI : MonoBehaviour
         GameObject thisObj = Instantiate(ARUI.Instance.textButton.gameObject);
         thisObj.transform.localScale = Vector3.one;
         thisObj.name = "TextButton" + (textButDic.Count + 1);
-        TextAttribute albumListAttribute = new TextAttribute();
-        albumListAttribute.ThisObj = thisObj;
-        albumListAttribute.Type = thisObj.name + thisObj.GetInstanceID();
+        TextAttribute attribute = new TextAttribute();
+        attribute.ThisObj = thisObj;
+        attribute.Type = thisObj.name + thisObj.GetInstanceID();
         if (_uuid == null)
         {
-            albumListAttribute.Uuid = Guid.NewGuid().ToString();
+            attribute.Uuid = Guid.NewGuid().ToString();
             name = GetTable.GetAttribute("TextName") + (textButDic.Count + 1);
         }
         else
         {
-            albumListAttribute.Uuid = _uuid;
+            attribute.Uuid = _uuid;
         }
-        albumListAttribute.BackName = name;
-        StartScript.insert_value(thisObj, "uuid", albumListAttribute.Uuid);
+        attribute.BackName = name;
+        StartScript.insert_value(thisObj, "uuid", attribute.Uuid);
         StartScript.insert_value(thisObj, "name", name);
         thisObj.transform.SetParent(ARUI.Instance.gridObj.transform);
         thisObj.SetActive(true);
         if (textButDic.ContainsKey(thisObj))
         {
-            textButDic[thisObj] = albumListAttribute;
+            textButDic[thisObj] = attribute;
         }
         else
         {
-            textButDic.Add(thisObj, albumListAttribute);
+            textButDic.Add(thisObj, attribute);
             attributeObjList.Add(thisObj);
         }
         thisObj.SetActive(true);
@@ -377,30 +377,30 @@ public class ARCompileUI : MonoBehaviour
         thisObj.transform.localPosition = ARUI.Instance.contentImage.transform.localPosition;
         TextEditManager.Instance.SelectContainer(thisObj.GetComponent<TextContainer>());
         thisObj.SetActive(true);
-        ContentTextAttribute albumListAttribute = new ContentTextAttribute();
-        albumListAttribute.ThisObj = thisObj;
-        albumListAttribute.Type = thisObj.name + thisObj.GetInstanceID();
-        albumListAttribute.BackName = thisObj.name;
-        albumListAttribute.Volume = 1f;
+        ContentTextAttribute attribute = new ContentTextAttribute();
+        attribute.ThisObj = thisObj;
+        attribute.Type = thisObj.name + thisObj.GetInstanceID();
+        attribute.BackName = thisObj.name;
+        attribute.Volume = 1f;
         if (_uuid == null)
         {
-            albumListAttribute.Uuid = Guid.NewGuid().ToString();
+            attribute.Uuid = Guid.NewGuid().ToString();
             name = GetTable.GetAttribute("ContentName") + (textContentDic.Count + 1);
         }
         else
         {
-            albumListAttribute.Uuid = _uuid;
+            attribute.Uuid = _uuid;
         }
-        albumListAttribute.BackName = name;
-        StartScript.insert_value(thisObj, "uuid", albumListAttribute.Uuid);
+        attribute.BackName = name;
+        StartScript.insert_value(thisObj, "uuid", attribute.Uuid);
         StartScript.insert_value(thisObj, "name", name);
         if (textContentDic.ContainsKey(thisObj))
         {
-            textContentDic[thisObj] = albumListAttribute;
+            textContentDic[thisObj] = attribute;
         }
         else
         {
-            textContentDic.Add(thisObj, albumListAttribute);
+            textContentDic.Add(thisObj, attribute);
             attributeObjList.Add(thisObj);
         }
         TextEditManager.Instance.containerList.Add(thisObj.GetComponent<TextContainer>());
@@ -417,30 +417,30 @@ public class ARCompileUI : MonoBehaviour
         GameObject thisObj = Instantiate(ARUI.Instance.musicButton.gameObject);
         thisObj.transform.localScale = Vector3.one;
         thisObj.name = "MusicButton" + (musicButDic.Count + 1);
-        MusicAttribute albumListAttribute = new MusicAttribute();
-        albumListAttribute.ThisObj = thisObj;
-        albumListAttribute.Type = thisObj.name + thisObj.GetInstanceID();
-        albumListAttribute.Volume = 1f;
+        MusicAttribute attribute = new MusicAttribute();
+        attribute.ThisObj = thisObj;
+        attribute.Type = thisObj.name + thisObj.GetInstanceID();
+        attribute.Volume = 1f;
         if (_uuid == null)
         {
-            albumListAttribute.Uuid = Guid.NewGuid().ToString();
+            attribute.Uuid = Guid.NewGuid().ToString();
             name = GetTable.GetAttribute("AudioName") + (musicButDic.Count + 1);
         }
         else
         {
-            albumListAttribute.Uuid = _uuid;
+            attribute.Uuid = _uuid;
         }
-        albumListAttribute.BackName = name;
-        StartScript.insert_value(thisObj, "uuid", albumListAttribute.Uuid);
+        attribute.BackName = name;
+        StartScript.insert_value(thisObj, "uuid", attribute.Uuid);
         StartScript.insert_value(thisObj, "name", name);
         thisObj.transform.SetParent(ARUI.Instance.gridObj.transform);
         if (musicButDic.ContainsKey(thisObj))
         {
-            musicButDic[thisObj] = albumListAttribute;
+            musicButDic[thisObj] = attribute;
         }
         else
         {
-            musicButDic.Add(thisObj, albumListAttribute);
+            musicButDic.Add(thisObj, attribute);
             attributeObjList.Add(thisObj);
         }
         thisObj.SetActive(true);

@@ -41,8 +41,7 @@ public class SceneUI : MonoBehaviour
 
     void OnApplicationFocus(bool s)
     {
-        HighlightingSystem.HighlightingRenderer a = FindObjectOfType<HighlightingSystem.HighlightingRenderer>();
-        Destroy(a);
+        Destroy(FindObjectOfType<HighlightingSystem.HighlightingRenderer>());
     }
     void Awake()
     {
@@ -64,11 +63,11 @@ public class SceneUI : MonoBehaviour
         createList = new List<GameObject>();
         isbool = false;
 
-        string path = EditProjectUI.is_mr ? "AR工程:" : "VR工程";
+        string projectKind = EditProjectUI.is_mr ? "AR工程:" : "VR工程";
         EditProjectUI.btn_path = EditProjectUI.btn_path.Replace("/", "\\");
-        string[] filePath = EditProjectUI.btn_path.Split('\\');
-        string nameUrl = filePath.Length >= 2 ? filePath[filePath.Length - 2] : filePath[filePath.Length - 1];
-        transform.Find("TitleImage").transform.Find("Text/text").GetComponent<Text>().text = path+ " " + nameUrl;
+        string[] pathParts = EditProjectUI.btn_path.Split('\\');
+        string projectName = pathParts.Length >= 2 ? pathParts[pathParts.Length - 2] : pathParts[pathParts.Length - 1];
+        transform.Find("TitleImage").transform.Find("Text/text").GetComponent<Text>().text = projectKind+ " " + projectName;
         transform.Find("TitleImage").transform.Find("Text").GetComponent<Button>().onClick.AddListener(() =>
         {
             Application.OpenURL(EditProjectUI.btn_path);//用指定的程序打开文档
@@ -204,7 +203,7 @@ public class SceneUI : MonoBehaviour
                 }
             }
             str = item.Icontype;
-            bool isBool = false;
+            bool hasSubmenu = false;
             foreach (var item1 in CreateXml.typeDict)
             {
                 if (item1.Key == item.Lid)
@@ -213,7 +212,7 @@ public class SceneUI : MonoBehaviour
                     {
                         Instance.GetChild(item2, gameObj);
                     }
-                    isBool = true;
+                    hasSubmenu = true;
                     break;
                 }
             }
@@ -252,7 +251,7 @@ public class SceneUI : MonoBehaviour
             }
             gameObj.GetComponent<Button>().onClick.AddListener(() =>
             {
-                if (isBool == false)
+                if (hasSubmenu == false)
                 {
                     Hidemessage(gameObj, gameObj.name);
                 }

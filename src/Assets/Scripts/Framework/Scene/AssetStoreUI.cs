@@ -187,16 +187,16 @@ public class AssetStoreUI : MonoBehaviour
 
     public void GetZiping()
     {
-        bool _isbo = false;
+        bool downloading = false;
         foreach (KeyValuePair<GameObject, DownlondType> key in assetStorePrefabObjDic)
         {
             if (key.Value == DownlondType.ziping)
             {
-                _isbo = true;
+                downloading = true;
                 break;
             }
         }
-        if (_isbo)
+        if (downloading)
         {
             foreach (KeyValuePair<GameObject, DownlondType> key in assetStorePrefabObjDic)
             {
@@ -345,9 +345,8 @@ public class AssetStoreUI : MonoBehaviour
                 string url = redJson["data"][i]["uriPath"].ToString();
                 string url2 = redJson["data"][i]["url"] != null ? redJson["data"][i]["url"].ToString() : "http://www.sample-store.example";
                 string name = redJson["data"][i]["fileName"].ToString();
-                int sum = i;
                 byte[] _bytes = imageWWW.bytes;
-                GameObject butObj = assetStorePrefabObjList[sum].transform.Find("DownlondButton").gameObject;
+                GameObject butObj = assetStorePrefabObjList[i].transform.Find("DownlondButton").gameObject;
 
                 if (!_downTypeDic.ContainsKey(butObj))
                 {
@@ -389,12 +388,12 @@ public class AssetStoreUI : MonoBehaviour
 
     }
 
-    public void AddOpenWebEvent(GameObject obj, string name)
+    public void AddOpenWebEvent(GameObject obj, string url)
     {
         obj.transform.parent.transform.Find("ParticularsButton").GetComponent<Button>().onClick.RemoveAllListeners();
         obj.transform.parent.transform.Find("ParticularsButton").GetComponent<Button>().onClick.AddListener(() =>
         {
-            OpenURL(name);
+            OpenURL(url);
         });
     }
     public void OpenURL(string url)

@@ -144,12 +144,9 @@ public class MainManager : MonoBehaviour
             }
             else
             {
-                string m_Name = "扫描";
-                string m_Name1 = "初始摄像机";
-
-                if (data.nodeName == m_Name)
+                if (data.nodeName == "扫描")
                 {
-                    nodeText.text = m_Name1;
+                    nodeText.text = "初始摄像机";
 
                 }
                 else

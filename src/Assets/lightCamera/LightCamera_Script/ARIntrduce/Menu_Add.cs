@@ -29,7 +29,7 @@ public class Menu_Add : MonoBehaviour
 
     GameObject animatorButObj;
 
-    bool is_getoer;
+    bool is_built;
 
     static Dictionary<string, int> pa;
 
@@ -74,7 +74,7 @@ public class Menu_Add : MonoBehaviour
 
         this.component = component;
 
-        if (is_getoer)
+        if (is_built)
         {
             GetAnimatorData();
         }
@@ -153,13 +153,13 @@ public class Menu_Add : MonoBehaviour
     public void SetWriteJson()
     {
         //读到文件
-        string _ajc = LitJson.JsonMapper.ToJson(addDataList);
+        string json = LitJson.JsonMapper.ToJson(addDataList);
 
         if (!Directory.Exists(EditProjectUI.btn_path + "Data"))
         {
             Directory.CreateDirectory(EditProjectUI.btn_path + "Data");
         }
-        File.WriteAllText(EditProjectUI.btn_path + "Data/addData.txt", _ajc, Encoding.UTF8);
+        File.WriteAllText(EditProjectUI.btn_path + "Data/addData.txt", json, Encoding.UTF8);
     }
     /// <summary>   
     /// 获取菜单列表数据
@@ -268,7 +268,7 @@ public class Menu_Add : MonoBehaviour
 
         obj.SetActive(true);
 
-        is_getoer = true;
+        is_built = true;
 
         GetAnimatorData();
         

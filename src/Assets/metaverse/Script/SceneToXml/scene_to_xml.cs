@@ -32,7 +32,7 @@ public class scene_to_xml : MonoBehaviour {
 		Assembly.GetExecutingAssembly().GetType(classname).GetMethod(methed).Invoke(null , obj);
 	}
 	
-	IEnumerator sss()
+	IEnumerator save_xml()
 	{
         StartCoroutine(show());
         if (null != NeedJson.Instance)
@@ -148,19 +148,17 @@ public class scene_to_xml : MonoBehaviour {
     public void go()
     {
         is_save = false;
-        StartCoroutine(sss());
+        StartCoroutine(save_xml());
     }
 	public static string get_field_value(GameObject go, string field)
 	{
 		for (int i = 0; i < go.transform.childCount; i++)
 		{
-			var game = go.transform.GetChild(i).gameObject;
-			string name = game.name;
+			string name = go.transform.GetChild(i).gameObject.name;
 			int n = name.IndexOf(field + ":");
 			if (n >= 0)
 			{
-				string des = name.Substring(n + field.Length + 1);
-				return des;
+				return name.Substring(n + field.Length + 1);
 			}
 		}
 		return string.Empty;
