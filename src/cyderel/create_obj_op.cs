@@ -58,19 +58,19 @@ namespace cyderel
         {
             if (cancall == 1&&filename.Contains(".obj"))
             {
-                GameObject scrollView = new GameObject();
-                scrollView.AddComponent<OBJ>();
+                GameObject obj = new GameObject();
+                obj.AddComponent<OBJ>();
                 if(parent == null)
                 {
-                    scrollView.transform.parent = GameObject.Find("ParentObj").transform;
+                    obj.transform.parent = GameObject.Find("ParentObj").transform;
                 }
                 else
                 {
-                    scrollView.transform.parent = parent.transform;
+                    obj.transform.parent = parent.transform;
                 }
-                scrollView.GetComponent<OBJ>().objPath = filename.Replace("\\","/");
+                obj.GetComponent<OBJ>().objPath = filename.Replace("\\","/");
                 
-                scrollView.GetComponent<OBJ>().go_create(null);
+                obj.GetComponent<OBJ>().go_create(null);
                 
             }
         }

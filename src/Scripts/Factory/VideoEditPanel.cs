@@ -75,17 +75,17 @@ public class VideoEditPanel : MonoBehaviour
         {
             SelectSpritetUI.Instance.SetAvi(null);
         });
-        input_path.onEndEdit.AddListener(delegate (string var)
+        input_path.onEndEdit.AddListener(delegate (string path)
         {
             str = operationVideoModel.url;
-            operationVideoModel.Load(var);
-            Debug.Log(var);
-            Debug.Log(StartScript.WindowsToIOS(var.ToLower()).Contains(StartScript.WindowsToIOS(EditProjectUI.btn_path.ToLower())));
-            if (RegexUtil.IsURL(var))
+            operationVideoModel.Load(path);
+            Debug.Log(path);
+            Debug.Log(StartScript.WindowsToIOS(path.ToLower()).Contains(StartScript.WindowsToIOS(EditProjectUI.btn_path.ToLower())));
+            if (RegexUtil.IsURL(path))
             {
                 if (mediaPlayer.is_result)
                 {
-                    NeedJson.Instance.SetPathList(StartScript.GetUUID(videoObject), var);
+                    NeedJson.Instance.SetPathList(StartScript.GetUUID(videoObject), path);
                 }
             }
             else
@@ -189,7 +189,7 @@ public class VideoEditPanel : MonoBehaviour
             {
                 applyToMesh_Target._mesh = videoObject.GetComponent<MeshRenderer>();
 
-                DisableControls(false);
+                SetControlsInteractable(false);
                 isOpen = true;
                 operationVideoModel.isOpen = isOpen;
                 
@@ -238,7 +238,7 @@ public class VideoEditPanel : MonoBehaviour
     {
         if (toggle_stop.isOn)
         {
-            DisableControls(true);
+            SetControlsInteractable(true);
 
             if (isOpen)
             {
@@ -256,24 +256,24 @@ public class VideoEditPanel : MonoBehaviour
         operationVideoModel.isOpen = isOpen;
     }
 
-    void DisableControls(bool active)
+    void SetControlsInteractable(bool interactable)
     {
-        input_path.interactable = active;
-        dropDown_shape.interactable = active;
-        toggle_loop.interactable = active;
-        trigger_auto.interactable = active;
-        trigger_toObject.interactable = active;
+        input_path.interactable = interactable;
+        dropDown_shape.interactable = interactable;
+        toggle_loop.interactable = interactable;
+        trigger_auto.interactable = interactable;
+        trigger_toObject.interactable = interactable;
 
-        if (active)
+        if (interactable)
         {
             if (trigger_toObject.isOn)
             {
-                input_objectID.interactable = active;
+                input_objectID.interactable = interactable;
             }
         }
         else
         {
-            input_objectID.interactable = active;
+            input_objectID.interactable = interactable;
         }
     }
 
@@ -341,7 +341,7 @@ public class VideoEditPanel : MonoBehaviour
 
         if (isOpen)
         {
-            DisableControls(false);
+            SetControlsInteractable(false);
             toggle_play.isOn = true;
         }
         else

@@ -58,7 +58,7 @@ public class ColorWindow : MonoBehaviour
             if (arg0 == 1)
                 arg0 -= 0.001f;
             slider_s.transform.Find("v1").GetComponent<InputField>().text = arg0.ToString("f3") + string.Empty;
-            de1(arg0, 1);
+            SetPreviewHsv(arg0, 1);
             
         });
         input_s = (slider_s.transform.Find("v1").GetComponent<InputField>());
@@ -81,7 +81,7 @@ public class ColorWindow : MonoBehaviour
             if (arg0 == 1)
                 arg0 -= 0.001f;
             slider_b.transform.Find("v1").GetComponent<InputField>().text = arg0.ToString("f3");
-            de1(arg0, 0);
+            SetPreviewHsv(arg0, 0);
         });
         (slider_b.transform.Find("v1").GetComponent<InputField>()).onEndEdit.AddListener((arg0) =>
         {
@@ -231,7 +231,7 @@ public class ColorWindow : MonoBehaviour
 
 
 
-    private void de1(float arg0, int op)
+    private void SetPreviewHsv(float arg0, int op)
     {
         float h = 0;
         float s = 0;
@@ -440,7 +440,7 @@ public class ColorWindow : MonoBehaviour
             else
             {
                 mat.EnableKeyword("_EMISSION");
-                mat.SetFloat("_Mode", (float)1);
+                mat.SetFloat("_Mode", 1f);
 
                 mat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);
                 mat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.Zero);

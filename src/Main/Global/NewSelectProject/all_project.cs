@@ -121,7 +121,7 @@ public class all_project : MonoBehaviour
 
             if (!Directory.Exists(s1[0]))
                 continue;
-            GameObject copy_but1 = (GameObject)Instantiate(copy_but);
+            GameObject copy_but1 = Instantiate(copy_but);
             copy_but1.transform.parent = copy_but.transform.parent;
             copy_but1.transform.localScale = Vector3.one;
             copy_but1.transform.FindChild("Select_project_window_Btn_name").GetComponent<Text>().text = s1[1];
@@ -256,19 +256,19 @@ public class all_project : MonoBehaviour
     /// <summary>
     /// 设置选择ARVR
     /// </summary>
-    /// <param name="isBo">if set to <c>true</c> [is ar].</param>
-    private void SetProjectType(bool isBo)
+    /// <param name="isAR">if set to <c>true</c> [is ar].</param>
+    private void SetProjectType(bool isAR)
     {
-        projectARButton.interactable = !isBo;
-        projectVRButton.interactable = isBo;
-        is_ar = isBo;
-        foreach (var var in ARObjList)
+        projectARButton.interactable = !isAR;
+        projectVRButton.interactable = isAR;
+        is_ar = isAR;
+        foreach (var go in ARObjList)
         {
-            var.SetActive(isBo);
+            go.SetActive(isAR);
         }
-        foreach (var var in VRObjList)
+        foreach (var go in VRObjList)
         {
-            var.SetActive(!isBo);
+            go.SetActive(!isAR);
         }
     }
 
@@ -672,14 +672,14 @@ public class all_project : MonoBehaviour
         yield return 1;
         if (File.Exists(_btn_path + "/" + _fileName + ".xml"))
         {
-            FileInfo folder = new FileInfo(_btn_path + "/" + _fileName + ".xml");
-            folder.MoveTo(_btn_path + "/" + Select_project_window_project_name.GetComponent<InputField>().text + ".xml");
+            FileInfo file = new FileInfo(_btn_path + "/" + _fileName + ".xml");
+            file.MoveTo(_btn_path + "/" + Select_project_window_project_name.GetComponent<InputField>().text + ".xml");
         }
         yield return 1;
         if (File.Exists(_btn_path + "/" + _fileName + ".txt"))
         {
-            FileInfo folder = new FileInfo(_btn_path + "/" + _fileName + ".txt");
-            folder.MoveTo(_btn_path + "/" + Select_project_window_project_name.GetComponent<InputField>().text + ".txt");
+            FileInfo file = new FileInfo(_btn_path + "/" + _fileName + ".txt");
+            file.MoveTo(_btn_path + "/" + Select_project_window_project_name.GetComponent<InputField>().text + ".txt");
         }
         yield return 1;
         if (!Directory.Exists(btn_path + "Texture"))

@@ -336,8 +336,8 @@ public class StartScript{
 			}
 			if (item.Name.Contains(".mtl"))
 			{
-				string obj = File.ReadAllText(item.FullName, System.Text.Encoding.UTF8);
-				string[] strArrayMtl = obj.Split('\n');
+				string mtlText = File.ReadAllText(item.FullName, System.Text.Encoding.UTF8);
+				string[] strArrayMtl = mtlText.Split('\n');
 				//打开当前文件夹下mtl文件，读取map_?信息
 				//先创建map文件夹
 				if (!Directory.Exists(_modelFileName+"/"+_name+"/map"))
