@@ -174,6 +174,27 @@ public class LauncherTests
         }
     }
 
+    // A template without its .txt gives no project type: the launcher stays, as the Open button leaves it for such a file.
+    [Fact]
+    public void Template_without_its_txt_leaves_the_launcher_shown()
+    {
+        using (var w = new World(copyData: true))
+        {
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(Path.Combine(w.Data, "StreamingAssets", "AR名片图文", "AR名片图文.zip")))
+            {
+                zip.BeginUpdate();
+                zip.Delete("AR名片图文/AR名片图文.txt");
+                zip.CommitUpdate();
+            }
+            Start(w);
+            Click(Content + "ExampleObj1");
+            NewName(w, "t1");
+            Click(NP + "FoundButton");
+            Assert.True(Engine.RunUntil(() => Debug.Lines.Contains("出錯了！"), 200), Log);
+            Assert.True(Shown(L + "NewProjectUI"));
+        }
+    }
+
     [Fact]
     public void Change_button_takes_name_and_folder_from_the_save_dialog_and_Chinese_is_refused()
     {

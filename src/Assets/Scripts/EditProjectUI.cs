@@ -1150,6 +1150,7 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
                 }));
                 this.loadingObj.GetComponent<Loading>().SetScene(EditProjectUI.btn_path, EditProjectUI.is_ar);
                 inputMessage.mypro_path = EditProjectUI.btn_path;
+                this.gameObject.SetActive(false);
             }
         }
         catch (System.Exception ex)
@@ -1157,7 +1158,6 @@ public class EditProjectUI : UnityEngine.MonoBehaviour
             UnityEngine.Debug.Log("出錯了！");
             UnityEngine.Debug.Log(ex);
         }
-        this.gameObject.SetActive(false);
     }
 
     private void wirteFile(string path, string info)

@@ -313,8 +313,8 @@ public class ScaleNode : MonoBehaviour
         {
             scaleV3 = Vector3.one;
             time_Value = 0;
-            easeDropdown.value = 0;
             vectorData = new VectorData();
+            easeDropdown.value = 0;
         }
         else
         {

@@ -149,7 +149,7 @@ public class TextAndTextureUI : MonoBehaviour
         if (key.ThisObj == null)
         {
             UICreateXml.CreateInstance().deleteXml(key.Type);
-            File.Delete(EditProjectUI.btn_path + "/Data/" + key.ThisObj.name);
+            File.Delete(EditProjectUI.btn_path + "/Data/" + go.name);
             return;
         }
         uiXmlData = new UICreateXml.xmlData();

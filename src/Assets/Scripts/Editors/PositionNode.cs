@@ -435,8 +435,8 @@ public class PositionNode : MonoBehaviour
             rotationV3_world = Vector3.zero;
             rotationV3_local = Vector3.zero;
             time_Value = 0;
-            easeDropdown.value = 0;
             vectorData = new VectorData();
+            easeDropdown.value = 0;
             positionTypeDropdown.value = 0;
         }
         else

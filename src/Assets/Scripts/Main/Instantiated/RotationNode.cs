@@ -333,8 +333,8 @@ public class RotationNode : MonoBehaviour {
             rotationV3_local = Vector3.zero;
             rotationV3_world = Vector3.zero;
             time_Value = 0;
-            easeDropdown.value = 0;
             vectorData = new VectorData();
+            easeDropdown.value = 0;
             rotationTypeDropdown.value = 0;
         }
         else {
